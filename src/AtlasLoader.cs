@@ -1,0 +1,44 @@
+using UnityEngine;
+using Blocksters.Terrain.renderer;
+using Blocksters.Terrain;
+using Blocksters.Terrain.chunk;
+
+public class AtlasLoader : MonoBehaviour
+{
+    public int HorizontalTextures;
+    public int VerticalTextures;
+    public Material material;
+    public float Padding;
+
+    void Start()
+    {
+        // Each tile's UV size is shrunk by Padding. With 16 tiles across and padding 0.1, a tile
+        // is 0.05625 wide.
+        float textureWidth = 1f / HorizontalTextures * (1f - Padding);
+        float textureHeight = 1f / VerticalTextures * (1f - Padding);
+        Vector4 textureSize = new Vector4(textureWidth, textureHeight, 0, 0);
+        material.SetVector("_TextureSize", textureSize);
+
+        Rect[] textureUv = new Rect[HorizontalTextures * VerticalTextures];
+        for (int h = 0; h < VerticalTextures; h++)
+        {
+            for (int v = 0; v < HorizontalTextures; v++)
+            {
+                // Tile ids run row by row. The Rect holds the column and row index, not UVs.
+                int id = h * HorizontalTextures + v;
+                textureUv[id] = new Rect(v, h, 1, 1);
+            }
+        }
+        MeshBuilder.textureUv = textureUv;
+        
+        string rybEncArray = string.Empty;
+        foreach (Vector2 rybEnc in RYBUtil.RGBEnc)
+        {
+            int r = Mathf.RoundToInt(rybEnc.x);
+            int y = Mathf.RoundToInt(rybEnc.y);
+            int encoded = r << 4 | y;
+            rybEncArray += encoded + ", ";
+        }
+        Debug.Log(rybEncArray);
+    }
+}
