@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Blocksters.MathLib;
 using Blocksters.Terrain;
 using Blocksters.Terrain.chunk;
+using Blocksters.Terrain.RayTracer;
 using Blocksters.Terrain.renderer;
 
 using UnityEngine;
@@ -30,7 +31,7 @@ public class AirReplicatorPlacer : Placer
         return block.type.scoopable || block.type.diggable;
     }
 
-    protected override Vector3i GetSelected(RayTracer.Hit hit)
+    protected override Vector3i GetSelected(Hit hit)
     {
         return new Vector3i(hit.x,hit.y, hit.z);
     }

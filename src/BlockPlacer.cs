@@ -1,8 +1,6 @@
 using Blocksters.Terrain.chunk;
 using Blocksters.MathLib;
 
-using InvGameItem = InvGameItem;
-using InvBaseItem = InvBaseItem;
 using UnityEngine;
 
 using Vector3 = UnityEngine.Vector3;

@@ -3,14 +3,13 @@ using System;
 using Blocksters.MathLib;
 using Blocksters.Terrain;
 using Blocksters.Terrain.chunk;
+using Blocksters.Terrain.RayTracer;
 using Blocksters.Terrain.renderer;
 
 using UnityEngine;
 
 using Vector3 = UnityEngine.Vector3;
 
-using InvGameItem = InvGameItem;
-using InvBaseItem = InvBaseItem;
 
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;

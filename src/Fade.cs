@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Blocksters.Performance;
 
 /// <summary>
 /// Full-screen overlay fades on a temporary object tagged and placed on layer 24, which destroys

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Blocksters.Performance;
 
 /// <summary>
 /// Fades to a colour and stays opaque until FadeBack is called on the instance.

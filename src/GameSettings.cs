@@ -1,5 +1,4 @@
 using UnityEngine;
-using Blocksters.Performance;
 
 /// <summary>
 /// Receives preference values by SendMessage and applies them to graphics, audio, camera and

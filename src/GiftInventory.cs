@@ -1,4 +1,3 @@
-using Behave.Runtime;
 using System;
 using System.Collections;
 using System.Collections.Generic;

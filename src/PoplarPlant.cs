@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Blocksters.MathLib;
 using Blocksters.Terrain.chunk;
-using Blocksters.Performance;
 using UnityEngine;
 
 /// <summary>

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using Blocksters.MathLib;
 using Blocksters.Terrain.generator;
 using Blocksters.Terrain.chunk;
+using Blocksters.Terrain.RayTracer;
 using Blocksters.Terrain.renderer;
-using Blocksters.Performance;
 
 [RequireComponent( typeof(FGWorker) )]
 public class TerrainLoader : MonoBehaviour {
