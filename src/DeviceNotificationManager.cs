@@ -35,6 +35,7 @@ public class DeviceNotificationManager : MonoBehaviour
 			string name = Path.GetFileName( subdir );
 			AddNotification(name, "Furnace");
 			AddNotification(name, "Cauldron");
+			AddNotification(name, "Anvil");
 		}
 	}
 

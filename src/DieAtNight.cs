@@ -91,9 +91,8 @@ public class DieAtNight : MonoBehaviour
         Color32 toRGB(BlockLight light)
         {
         Color sun = timeManager.realSun;
-        // Block light plus the sun scaled by the S channel, times 16, cast to byte; values past
-        // 255 wrap instead of clamping.
-        return new Color32((byte)((light.R + sun.r * light.S) * 16), (byte)((light.G + sun.g * light.S) * 16), (byte)((light.B + sun.b * light.S) * 16), (byte)255);
+        // Block light plus the sun scaled by the S channel, times 16, clamped to 255.
+        return new Color32((byte)Mathf.Min(255, (light.R + sun.r * light.S) * 16), (byte)Mathf.Min(255, (light.G + sun.g * light.S) * 16), (byte)Mathf.Min(255, (light.B + sun.b * light.S) * 16), (byte)255);
         }
 
 

@@ -150,8 +150,8 @@ public class DisplayRecipe : MonoBehaviour {
                     // Subtracting per slot lets repeated ingredients draw down the same owned
                     // total across the grid.
                     invCount[item.name] -= count;
-                    if (ind != null && invCount[item.name] > 0) {
-                        ind.enabled = false;
+                    if (ind != null && invCount[item.name] >= 0) {
+                        ind.enabled = true;
                     }
                 }
 

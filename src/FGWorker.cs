@@ -25,7 +25,7 @@ public class FGWorker : MonoBehaviour {
 	void Update()
 	{
 		// At least one queued job runs each frame before the time check can stop the loop.
-		float start = Time.time - Time.deltaTime;
+		float start = Time.realtimeSinceStartup;
 		
 		while (true) {
 			var job = dequeue();
@@ -35,7 +35,7 @@ public class FGWorker : MonoBehaviour {
 
 			job();
 
-			if (Time.time - start >= 0.02f)
+			if (Time.realtimeSinceStartup - start >= 0.02f)
 				break;
 		}
 	}

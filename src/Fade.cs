@@ -41,9 +41,7 @@ public class Fade : MonoBehaviour {
         
         tex.Apply();
 
-        // Goes through the static field, so a second fade started meanwhile would receive this
-        // capture.
-        fade.guiTexture.texture = tex;
+        guiTexture.texture = tex;
 
         yield return new WaitForSeconds(wait);
 

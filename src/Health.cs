@@ -124,6 +124,7 @@ public class Health : HealthBase
             GameObject.FindWithTag("Player").GetComponent<PlayerHealth>().OnDeath += RemoveAngry;
             OnDeath += AngryDeath;
             angry = true;
+            NameLabel.SendMessage("ChangeNameColor", SendMessageOptions.DontRequireReceiver);
         }
 
         // Each matching effect is applied in array order: Constant adds to adj and Percent
@@ -293,7 +294,7 @@ public class Health : HealthBase
             if (lootDrop.prefab != null && Random.value < lootDrop.probability)
             {
                 //create num to drop
-                int count = Random.Range(1, lootDrop.count);
+                int count = Random.Range(1, lootDrop.count + 1);
 
                 //spawn the pickup
                 GameObject droppedLoot = (GameObject)Instantiate(lootDrop.prefab,

@@ -33,9 +33,7 @@ public class IfController : MonoBehaviour
     }
     private void OnEnable()
     {
-        bool on = ControllerCheck.hasController;
-        if (!connected) on = !on;
-        if (!on) gameObject.SetActive(false);
+        HandleOnController(ControllerCheck.hasController);
     }
     private void OnDestroy()
     {

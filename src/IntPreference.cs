@@ -78,8 +78,8 @@ public class IntPreference : MonoBehaviour {
 
         OnCultureChange();
 
-        // Steps per integer value, e.g. min 0, max 10, step 1 gives 11 stops.
-        slider.numberOfSteps = (platformMax - min + 1) / step;
+        // One stop per step, both ends included: min 0, max 10, step 2 gives 6 stops.
+        slider.numberOfSteps = (platformMax - min) / step + 1;
 
         slider.eventReceiver = gameObject;
         slider.functionName = "OnSliderChange";

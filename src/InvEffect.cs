@@ -34,6 +34,10 @@ public class InvEffect
         Magic = 13,
 		RadialDamage = 14,
 		AllergyDamage = 15,
+		Fire = 16,
+		DragonWrath = 17,
+		Mount = 18,
+		Bleed = 19,
 
 		ATTRIBUTE_TYPES = 25,
         HealthMagic = 26,
@@ -71,6 +75,8 @@ public class InvEffect
 	{
 		Added = 0, // Absolute value added.
 		Percent = 1, // Value will be a percentage relative to some global attribute such as character max damage.
+		Constant = Added,
+		Value = Added,
 	}
 
     public Identifier   id;

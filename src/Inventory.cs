@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using BlockStory.MiniJSON;
+using MiniJSON;
 
 public class Inventory : MonoBehaviour
 {
@@ -680,7 +680,7 @@ public class Inventory : MonoBehaviour
 		
 		KillPlayerController();
 		
-		Analytics.LogEvent("Show Furnace");
+		Analytics.LogEvent("Show Cauldron");
 		
 		CraftingOutputSlotSpeedUp.location = block.location;
 		Notify.location = block.location;
@@ -1113,7 +1113,9 @@ public class Inventory : MonoBehaviour
 		this.invFurnace.SetActive(false);
 		this.invChest.SetActive(false);
 		this.invCraftTable.SetActive(false);
-		this.invFurnace.SetActive(false);
+		this.invCauldron.SetActive(false);
+		this.invAnvil.SetActive(false);
+		this.invColoringBlock.SetActive(false);
 		this.invInventory.SetActive(true);
 		
 		UIItemStorage uistorage = this.invPetStorage.GetComponent<UIItemStorage>();
@@ -1190,8 +1192,8 @@ public class Inventory : MonoBehaviour
 		
 		if (!string.IsNullOrEmpty(str))
 		{
-			Dictionary<string, object> table = (Dictionary<string, object>)Json.Deserialize(www.text);
-			int amount = (int)table["amount"];
+			Dictionary<string, object> table = Json.Deserialize(www.text) as Dictionary<string, object>;
+			int amount = table != null && table.ContainsKey("amount") ? Convert.ToInt32(table["amount"]) : 0;
 			Debug.Log("COUPON: Award " + amount + " Diamonds");
 			
 			if (amount > 0)
@@ -1268,6 +1270,7 @@ public class Inventory : MonoBehaviour
 		verifyPurchaseWindow.gameObject.SetActive(false);
 		invFurnace.SetActive(false);
 		invCauldron.SetActive(false);
+		invAnvil.SetActive(false);
 		invColoringBlock.SetActive(false);
 		coloringIndexIcon.SetActive(false);
 		invPetInventory.SetActive(false);
@@ -1345,6 +1348,7 @@ public class Inventory : MonoBehaviour
 		this.verifyPurchaseWindow.gameObject.SetActive(false);
 		this.invFurnace.SetActive(false);
 		this.invCauldron.SetActive(false);
+		this.invAnvil.SetActive(false);
 		this.invColoringBlock.SetActive(false);
 		this.coloringIndexIcon.SetActive(false);
 		this.invPetInventory.SetActive(false);

@@ -40,9 +40,10 @@ public class LocklessQueue<TYPE> : IQueue<TYPE> {
 	}
 
     public int count() {
-	    while (!_first.IsValid && _first.Next != null)
-			_first = _first.Next;
-	    return _first.IsValid?1:0;
+	    int n = 0;
+	    for (var item = _first; item != null; item = item.Next)
+			n += item.Count;
+	    return n;
 	}
 
 	class Item {
@@ -57,6 +58,10 @@ public class LocklessQueue<TYPE> : IQueue<TYPE> {
 			Next = null;
 	    }
 	
+	    public int Count {
+			get { return _count - _pos; }
+	    }
+
 	    public bool IsValid {
 			get { return _pos < _count; }
 	    }

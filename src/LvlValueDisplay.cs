@@ -17,6 +17,6 @@ public class LvlValueDisplay : MonoBehaviour {
 
 	void UpdateLevel( int curLvl ) {
 		// Levels are zero-based, so level 0 shows as 1; a leading space pads single digits.
-		label.text = (curLvl<10 ? " " : string.Empty)+(curLvl+1).ToString();
+		label.text = (curLvl+1<10 ? " " : string.Empty)+(curLvl+1).ToString();
 	}
 }

@@ -17,14 +17,14 @@ public class MessageDispatcher : MonoBehaviour
 
     void Update()
     {
-        float time = Time.time;
+        float time = Time.realtimeSinceStartup;
         // At least one message is sent per frame even when time has run out.
         do
         {
             if (!queue.dispatch())
                 return;
         }
-        while (Time.time - time < maxLatency);
+        while (Time.realtimeSinceStartup - time < maxLatency);
     }
 
     public void Send(string go, string method, object key, object data)

@@ -4,11 +4,12 @@ using UnityEngine;
 public class ModifyAttributeRegen : CharacterAttributeModifier
 {
 	public float tick = 1;
+	IEnumerator running;
 	
 	public override void Activate()
 	{
 		if (tick > 0)
-			StartCoroutine(Apply());
+			StartCoroutine(running = Apply());
 	}
 	
 	private IEnumerator Apply()
@@ -24,6 +25,6 @@ public class ModifyAttributeRegen : CharacterAttributeModifier
 	
 	public override void Deactivate()
 	{
-		StopCoroutine(Apply());
+		StopCoroutine(running);
 	}
 }

@@ -7,11 +7,12 @@ public class ModifyAttributeRegenBasis : CharacterAttributeModifierBasis
 	/// Static, so every regen-basis component shares one tick length.
 	/// </summary>
 	public static float tick = 1;
+	IEnumerator running;
 
 	public override void Activate()
 	{
         if (tick > 0)
-			StartCoroutine(Apply());
+			StartCoroutine(running = Apply());
 	}
 	
 	private IEnumerator Apply()
@@ -31,6 +32,6 @@ public class ModifyAttributeRegenBasis : CharacterAttributeModifierBasis
 	
 	public override void Deactivate()
 	{
-		StopCoroutine(Apply());
+		StopCoroutine(running);
 	}
 }

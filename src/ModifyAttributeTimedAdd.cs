@@ -5,11 +5,12 @@ public class ModifyAttributeTimedAdd : ModifyAttributeScaledAdd
 {
 	public float seconds;
 	public float tick = 1;
+	IEnumerator running;
 	
 	public override void Activate()
 	{
 		if (tick > 0)
-			StartCoroutine(Apply());
+			StartCoroutine(running = Apply());
 	}
 
 	private IEnumerator Apply()
@@ -27,6 +28,6 @@ public class ModifyAttributeTimedAdd : ModifyAttributeScaledAdd
 
 	public override void Deactivate()
 	{
-		StopCoroutine(Apply());
+		StopCoroutine(running);
 	}
 }

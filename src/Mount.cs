@@ -50,6 +50,7 @@ public class Mount : MonoBehaviour
 	[System.NonSerialized]
 	public bool mounted;
 	private float speed;
+	private float backSpeed;
 	private float sidewaySpeed;
 	private float flySpeed;
 	private float swimSpeed;
@@ -74,6 +75,7 @@ public class Mount : MonoBehaviour
 		// Original speeds are cached here so UnMount can restore them after OnMount overwrites
 		// them with the mount values.
 		speed = mobMotor.movement.maxForwardSpeed;
+		backSpeed = mobMotor.movement.maxBackwardsSpeed;
 		sidewaySpeed = mobMotor.movement.maxSidewaysSpeed;
 		flySpeed = mobMotor.flying.flySpeed;
 		swimSpeed = mobMotor.swimming.swimmingSpeed;
@@ -148,7 +150,7 @@ public class Mount : MonoBehaviour
 		mogaControl.playerCamera = cameraPivotTransform;
 		playerMotor.enabled = true;
 		mobMotor.movement.maxForwardSpeed = speed;
-		mobMotor.movement.maxBackwardsSpeed = speed;
+		mobMotor.movement.maxBackwardsSpeed = backSpeed;
 		mobMotor.movement.maxSidewaysSpeed = sidewaySpeed;
 		mobMotor.flying.flySpeed = flySpeed;
 		mobMotor.swimming.swimmingSpeed = swimSpeed;

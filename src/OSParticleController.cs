@@ -65,8 +65,8 @@ public class OSParticleController : MonoBehaviour {
 				{
 					// Sets both the tint property and the main colour, so either kind of shader
 					// picks it up.
-					_material.SetColor("_TintColor", Color.Lerp(animationColor[i], animationColor[i + 1], thisStep));
-					_material.color = Color.Lerp(animationColor[i], animationColor[i + 1], thisStep);
+					_material.SetColor("_TintColor", Color.Lerp(animationColor[i], animationColor[i + 1], thisStep / timeStep));
+					_material.color = Color.Lerp(animationColor[i], animationColor[i + 1], thisStep / timeStep);
 					thisStep += Time.deltaTime;
 					yield return null;
 				}

@@ -42,7 +42,6 @@ public class PetExperience : MonoBehaviour {
 		motor = gameObject.GetComponent<AICharacterMotor>();
 
 		curExp = CharPrefs.Current().GetInt(name+" Current Experience", 0);
-		maxExp = CalculateMaxExp(curLvl);
 		controller.attackDamage = CharPrefs.Current().GetFloat(name+" Attack", controller.attackDamage);
 
 		float maxHealth = CharPrefs.Current().GetFloat(name+" MaxHealth", health.maxHealth);
@@ -53,6 +52,7 @@ public class PetExperience : MonoBehaviour {
 			Debug.LogWarning("PET EXP: Current level does not match calculated level", gameObject);
 			curLvl = levelHealth;
 		}
+		maxExp = CalculateMaxExp(curLvl);
 
 		health.maxHealth = maxHealth;
 		if (curHealth > 1) {

@@ -91,7 +91,7 @@ public class RepairSlot : UIStorageSlot
                     
                     // Capped by both the consumables held and the damage; zero when no consumable
                     // matches or the item is at a full stack.
-                    return Mathf.Min(item.count, repairItem.damage);
+                    return Mathf.Min(item.count * consume.repair, repairItem.damage);
                 }  
             }
             return 0;
@@ -116,7 +116,7 @@ public class RepairSlot : UIStorageSlot
     {
         get
         {
-            if (repairItem != null && observedItem != null)
+            if (consume != null && repairItem != null && observedItem != null)
             {
                 // Price scaled by the share of durability being restored, divided by repair per
                 // consumable. Example: price 100, modifier 0.75, RepairCount 10, durability 40,
@@ -200,14 +200,14 @@ public class RepairSlot : UIStorageSlot
         // Cleared so that the repairItem setter's ProcessRepair returns early while saved state is
         // being loaded.
         didInit = false;
-        storage.LoadData(location);
-        Notify.location = location;
         // These statics point at the most recently enabled slot, so later calls act on that slot's
-        // location.
+        // location. Set before loading, whose repairItem changes stop the repair through them.
         AddLocation = MasterDatabase.instance.AddAnvil;
         RemoveLocation = MasterDatabase.instance.RemoveAnvil;
         AddCraftTime = AddRepairTime;
         RemoveCraftTime = RemoveRepairTime;
+        storage.LoadData(location);
+        Notify.location = location;
         speedUp.OnPurchase += OnPurchase;
         timedFill.OnComplete += OnComplete;
         speedUp.Activate();
@@ -268,7 +268,9 @@ public class RepairSlot : UIStorageSlot
     void CalculateRepairTime()
     {
         Debug.Log("startTime = " + startTime.ToString());
-        finalTime = startTime.AddMinutes(ConsumptionTime);
+        // The remaining ticks come one RepairRate apart from repairTick on, so the last one is
+        // at repairTick + (TickCount - 1) * RepairRate.
+        finalTime = ConsumptionTime > 0 ? repairTick.AddMinutes(ConsumptionTime - RepairRate) : startTime;
         Debug.Log("finalTime = " + finalTime.ToString());
     }
 

@@ -30,7 +30,7 @@ public class SolidReplicatorPlacer : Placer
         int copyAmount = count;
         while (copyAmount > 0)
         {
-            placePos -= normal;
+            placePos += normal;
             Block otherBlock = world[placePos];
             // Cells that already hold the same block are passed over and don't use up the count.
             if (otherBlock.id == blockType.id)

@@ -77,6 +77,9 @@ public class SoulCatcher:MonoBehaviour{
         if(attackTimer<0){//set our timer to 0 if it was at negative
             attackTimer=0;
         }
+        if(attackTimer>0){
+            return;
+        }
 
         // Keeps the beam stretched between player and target each frame while a cast is running.
         if(lineEffectTemp!=null && target!=null && player!=null && wave!=null){

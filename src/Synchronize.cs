@@ -186,16 +186,15 @@ public class Synchronize : MonoBehaviour
 					
 			bool retry = true;
 			int retryCount = 5;
-			// At most five SyncFile calls per file. The loop repeats only when the success
-			// callback fires, and an error ends it.
+			// At most five SyncFile calls per file: an error tries again, a success ends the loop.
 			while(retry && retryCount > 0)
 			{
 				retry = false;
 				retryCount--;
 				
 				var syncYield = client.SyncFile(ROOT.app_folder, f.FullName, null,
-					dateTime => { retry = true; },
-					(error) => { Debug.Log(error); retry = false; });
+					dateTime => { retry = false; },
+					(error) => { Debug.Log(error); retry = true; });
 				while(syncYield.MoveNext()) yield return syncYield.Current;	
 			}
 				

@@ -68,7 +68,7 @@ public class Tnt : MonoBehaviour
             }
             // If the TNT block is removed before exploding, the fuse object goes too. After it
             // blows, the cleared cell must not cut short the sound and the final wait.
-            if (type.name != "TNT" && !blowed)
+            if (canBlow && type.name != "TNT" && !blowed)
             {
                 Destroy(gameObject);
             }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks a button that has news (a completed achievement); AchievementManager switches it through enabled.
+public class Attention : MonoBehaviour
+{
+}

@@ -1,0 +1,12 @@
+namespace Blocksters.Logger
+{
+	public static class LogManager
+	{
+		private static IAppender appender;
+
+		public static void Configure(IAppender appender)
+		{
+			LogManager.appender = appender;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Blocksters.Terrain.generator
+{
+	public enum Biome
+	{
+		Plains, Forest, Desert
+	}
+}

@@ -1,0 +1,4 @@
+// A slot of the quick-slot bar.
+public class UIQuickStorageSlot : UIStorageSlot
+{
+}

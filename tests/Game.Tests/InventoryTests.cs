@@ -1,0 +1,595 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Blocksters.MathLib;
+using UnityEngine;
+using Xunit;
+
+public class InventoryTests
+{
+	public class Clicks : MonoBehaviour
+	{
+		public int count;
+		void OnClick() { count++; }
+		void SaveCharacterData() { count++; }
+	}
+
+	public class TestHealth : HealthBase
+	{
+		public List<float> hits = new List<float>();
+		public List<InvEffect.Identifier> types = new List<InvEffect.Identifier>();
+		protected override void Start() { }
+		public override float GetHealth() { return 100; }
+		public override float GetMaxHealth() { return 200; }
+		public override bool IsDead() { return false; }
+		public override void AddjustCurrentHealth(float adj) { }
+		public override void Attacked(float adj, bool player, InvEffect.Identifier type)
+		{
+			hits.Add(adj);
+			types.Add(type);
+		}
+	}
+
+	static T Add<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	static InvBaseItem Item(string name, int durability = 1, InvBaseItem.Slot slot = InvBaseItem.Slot.Weapon)
+	{
+		InvBaseItem item = new InvBaseItem();
+		item.name = name;
+		item.durability = durability;
+		item.slot = slot;
+		item.effects = new List<InvEffect>();
+		return item;
+	}
+
+	static void Database(params InvBaseItem[] items)
+	{
+		GameObject go = new GameObject("Database");
+		go.SetActive(false);
+		go.AddComponent<InvDatabase>().items = new List<InvBaseItem>(items);
+		go.SetActive(true);
+	}
+
+	static T Storage<T>(string name, int size) where T : InventoryStorage
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		T storage = go.AddComponent<T>();
+		storage.storageName = name;
+		storage.size = size;
+		go.SetActive(true);
+		return storage;
+	}
+
+	static T Slot<T>(Transform parent) where T : UIStorageSlot
+	{
+		GameObject go = new GameObject("Slot");
+		go.transform.parent = parent;
+		go.AddComponent<BoxCollider>();
+		T slot = go.AddComponent<T>();
+		slot.durabilityBar = new GameObject("Bar");
+		slot.icon = Add<UISprite>("Icon");
+		slot.LockedSprite = Add<UISprite>("Locked");
+		return slot;
+	}
+
+	static ItemSlot At(ItemStorage storage, int index)
+	{
+		return new List<ItemSlot>(storage)[index];
+	}
+
+	// The inventory's scene: every inspector field gets its own object, the quick-slot bar gets ten
+	// slots, and the objects the start-up looks for exist.
+	static Inventory Build()
+	{
+		Engine.Reset();
+		Add<UICustomCursor>("Cursor");
+		Add<ItemDropLoot>("Drop").gameObject.tag = "DiamondMineDrop";
+		Add<Clicks>("Player").gameObject.tag = "Player";
+		GameObject go = new GameObject("Settings");
+		go.tag = "Settings";
+		go.SetActive(false);
+		Inventory inv = go.AddComponent<Inventory>();
+		MethodInfo add = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
+		foreach (FieldInfo f in typeof(Inventory).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (f.FieldType == typeof(GameObject))
+				f.SetValue(inv, new GameObject(f.Name));
+			else if (typeof(Component).IsAssignableFrom(f.FieldType))
+				f.SetValue(inv, add.MakeGenericMethod(f.FieldType).Invoke(new GameObject(f.Name), null));
+		}
+		foreach (GameObject button in new GameObject[] { inv.radar, inv.UseButton, inv.UseClockButton, inv.UnmountButton })
+			button.AddComponent<Clicks>();
+		inv.functionButtons = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+			inv.functionButtons[i] = Add<Clicks>("Function").gameObject;
+		inv.invTabs = new GameObject[] { Add<Clicks>("Tab0").gameObject, Add<Clicks>("Tab1").gameObject, Add<Clicks>("Tab2").gameObject };
+		inv.touchLook = new TouchLook[] { Add<TouchLook>("Look") };
+		inv.quickSlotStorage.storageName = "Quick";
+		inv.quickSlotStorage.size = 10;
+		InvEquipment equipment = Add<InvEquipment>("Equipment");
+		inv.quickSlots = new List<GameObject>();
+		for (int i = 0; i < 10; i++)
+		{
+			UIQuickStorageSlot slot = Slot<UIQuickStorageSlot>(inv.quickSlotBar.transform);
+			slot.transform.position = new Vector3(-52 + i, 0, 0);
+			slot.gameObject.AddComponent<UIEquip>().equipment = equipment;
+			slot.gameObject.AddComponent<UIAutoButtonKey>();
+			inv.quickSlots.Add(slot.gameObject);
+		}
+		inv.quickSlotBar.AddComponent<UIItemStorage>().storage = inv.quickSlotStorage;
+		inv.quickSlotModifier.AddComponent<BoxCollider>().size = new Vector3(5, 1, 1);
+		go.AddComponent<StatsCollector>().pointsLabel = Add<UILabel>("Points");
+		inv.purchaseItemWindow.SetActive(false);
+		go.SetActive(true);
+		Engine.RunFrames(3);
+		inv.GameMode();
+		Engine.RunFrame();
+		Engine.Log.Clear();
+		return inv;
+	}
+
+	static void Release(string button)
+	{
+		Engine.ReleaseButton(button);
+		Engine.RunFrame();
+	}
+
+	[Fact]
+	public void StartUpFitsTheQuickSlotsAndHidesTheInventory()
+	{
+		Inventory inv = Build();
+		Assert.Same(inv, Inventory.Instance);
+		Assert.Same(GameObject.FindWithTag("DiamondMineDrop").GetComponent<ItemDropLoot>(), Digger.dropChance);
+		Assert.False(inv.inventoryGameObject.activeSelf);
+		Assert.True(inv.JumpButton.activeSelf);
+		// Five slots of width 1 inside the 5 wide modifier at x = -37.5 * 4/3: floor(10 - 1.4) = 8.
+		Assert.Equal(8, inv.quickSlots.Count);
+		Assert.False(At(inv.quickSlotStorage, 7).Locked);
+		Assert.True(At(inv.quickSlotStorage, 8).Locked);
+		Assert.True(UICustomCursor.current.Locked);
+	}
+
+	[Fact]
+	public void PanelsOpenOverTheGameAndGameModeClosesThem()
+	{
+		Inventory inv = Build();
+		inv.SendMessage("ShowStatsPanel");
+		Assert.True(inv.statsGameObject.activeSelf);
+		Assert.False(inv.hud.activeSelf);
+		Assert.False(inv.guiCamera.enabled);
+		Assert.False(inv.motor.enabled);
+		Assert.False(UICustomCursor.current.Locked);
+		Assert.True(inv.isWindowOpen());
+		Assert.Contains("Analytics event: Show Stats", Engine.Log);
+		Assert.Equal("0", inv.GetComponent<StatsCollector>().pointsLabel.text);
+		inv.GameMode();
+		Assert.False(inv.statsGameObject.activeSelf);
+		Assert.False(inv.isWindowOpen());
+		Assert.True(inv.hud.activeSelf && inv.motor.enabled && inv.guiCamera.enabled);
+		Assert.True(UICustomCursor.current.Locked);
+		Assert.False(UICustomCursor.current.Visible);
+	}
+
+	[Fact]
+	public void StationsShowTheirPanelAndGameModeHidesTheAnvil()
+	{
+		Inventory inv = Build();
+		inv.SendMessage("ShowAnvil", new BlockHit { location = new Vector3i(1, 2, 3) });
+		Assert.Equal(new Vector3i(1, 2, 3), RepairSlot.location);
+		Assert.Equal(new Vector3i(1, 2, 3), Notify.location);
+		Assert.True(inv.invAnvil.activeSelf && inv.inventoryGameObject.activeSelf && inv.invCrafting.activeSelf);
+		Assert.False(inv.invItemStore.activeSelf || inv.invPlayerSlots.activeSelf);
+		inv.GameMode();
+		Assert.False(inv.invAnvil.activeSelf);
+		inv.SendMessage("ShowCauldron", new BlockHit { location = new Vector3i(4, 5, 6) });
+		Assert.Equal(new Vector3i(4, 5, 6), CraftingOutputSlotSpeedUp.location);
+		Assert.True(inv.invCauldron.activeSelf);
+		Assert.Contains("Analytics event: Show Cauldron", Engine.Log);
+		Assert.DoesNotContain("Analytics event: Show Furnace", Engine.Log);
+		inv.KillGUI();
+		Assert.False(inv.invCauldron.activeSelf || inv.invAnvil.activeSelf);
+	}
+
+	[Fact]
+	public void InventoryKeyOpensAndClosesAndPadKeysCycleTabs()
+	{
+		Inventory inv = Build();
+		Release("Inventory");
+		Assert.True(inv.inventoryGameObject.activeSelf && inv.invPlayerTool.activeSelf && inv.inventorySlotOpen.activeSelf);
+		Assert.False(inv.inventorySlotClosed.activeSelf);
+		Assert.Contains("Analytics event: Show Inventory", Engine.Log);
+		Release("Quick Slot Prev");
+		Assert.Equal(1, inv.invTabs[2].GetComponent<Clicks>().count);
+		Release("Quick Slot Next");
+		Assert.Equal(1, inv.invTabs[0].GetComponent<Clicks>().count);
+		Release("Inventory");
+		Assert.False(inv.inventoryGameObject.activeSelf);
+		Assert.True(inv.hud.activeSelf);
+	}
+
+	[Fact]
+	public void PadPicksQuickSlotsAsTheWeapon()
+	{
+		Database(Item("Sword", 10), Item("Dirt"));
+		Inventory inv = Build();
+		At(inv.quickSlotStorage, 0).item = InvDatabase.CreateItem("Dirt", 0, 3);
+		At(inv.quickSlotStorage, 1).item = InvDatabase.CreateItem("Sword", 0, 10);
+		InvEquipment equipment = inv.quickSlots[0].GetComponent<UIEquip>().equipment;
+		Release("Quick Slot Next");
+		Assert.Equal("Dirt", equipment.GetItem(InvBaseItem.Slot.Weapon).name);
+		Release("Quick Slot Next");
+		Assert.Equal("Sword", equipment.GetItem(InvBaseItem.Slot.Weapon).name);
+		Assert.True(inv.quickSlots[1].GetComponent<UIEquip>().IsEquipped());
+		Release("Quick Slot Prev");
+		Release("Quick Slot Prev");
+		// From the first slot the pad wraps round to the last of the eight that fit.
+		Assert.Null(equipment.GetItem(InvBaseItem.Slot.Weapon));
+		Assert.True(inv.quickSlots[7].GetComponent<UIEquip>().IsEquipped());
+	}
+
+	[Fact]
+	public void KeysPressTheHudButtons()
+	{
+		Inventory inv = Build();
+		Release("Quests");
+		Release("Screenshot");
+		Release("Use Radar");
+		Release("Use");
+		Release("Unmount");
+		Assert.Equal(1, inv.functionButtons[3].GetComponent<Clicks>().count);
+		Assert.Equal(1, inv.functionButtons[0].GetComponent<Clicks>().count);
+		Assert.Equal(1, inv.radar.GetComponent<Clicks>().count);
+		Assert.Equal(1, inv.UseButton.GetComponent<Clicks>().count);
+		Assert.Equal(1, inv.UnmountButton.GetComponent<Clicks>().count);
+		Release("Settings");
+		Assert.Equal(1, inv.functionButtons[1].GetComponent<Clicks>().count);
+		inv.SendMessage("MainSettings");
+		Release("Settings");
+		Assert.False(inv.settingsCamera.gameObject.activeSelf);
+		Assert.Equal(1, inv.functionButtons[1].GetComponent<Clicks>().count);
+	}
+
+	[Fact]
+	public void RecipeBookOpensOnTheOpenStationsTab()
+	{
+		Database(Item("Iron"));
+		Inventory inv = Build();
+		RecipeBook book = Add<RecipeBook>("Book");
+		book.gameObject.AddComponent<UITable>();
+		book.lockedTemplate = new GameObject("Locked");
+		book.lockedTemplate.AddComponent<DisplayLockedRecipe>();
+		inv.recipeBookManager.book = book;
+		GameObject furnace = new GameObject("Furnace Recipes");
+		furnace.SetActive(false);
+		inv.recipeBookManager.managers = new RecipeManager[] { null, furnace.AddComponent<RecipeManager>() };
+		Recipe recipe = new Recipe();
+		recipe.locked = true;
+		recipe.result = InvDatabase.CreateItem("Iron", 0, 1);
+		inv.recipeBookManager.managers[1].recipes = new List<Recipe> { recipe };
+		furnace.SetActive(true);
+		inv.SendMessage("ShowFurnace", new BlockHit { location = new Vector3i(0, 0, 0) });
+		inv.SendMessage("InitRecipeBook");
+		Engine.RunFrame();
+		Assert.True(inv.recipeBookFurnace.isChecked);
+		Assert.False(inv.recipeBookStandard.isChecked || inv.recipeBookAnvil.isChecked);
+		Assert.True(inv.recipeBookGo.activeSelf);
+		Assert.False(inv.invFurnace.activeSelf);
+		Assert.Contains("Analytics event: Show Furnace Recipe Book", Engine.Log);
+		Assert.Equal("z_recipe", book.transform.GetChild(0).name);
+		inv.SendMessage("CloseRecipeBook");
+		Assert.False(inv.recipeBookGo.activeSelf);
+	}
+
+	[Fact]
+	public void DiamondWindowsToggleAndAPurchaseNeedsPayment()
+	{
+		Database(Item("Diamond"), Item("Sword", 10));
+		Inventory inv = Build();
+		inv.ShowMoreDiamond();
+		Assert.True(inv.moreDiamondWindow.activeSelf);
+		Assert.False(inv.guiCamera.gameObject.activeSelf);
+		Assert.False(UICustomCursor.current.Locked);
+		inv.ShowMoreDiamond();
+		Assert.False(inv.moreDiamondWindow.activeSelf);
+		Assert.True(inv.guiCamera.gameObject.activeSelf);
+		Assert.True(UICustomCursor.current.Locked);
+		inv.ShowPurchaseDiamond();
+		Assert.True(inv.purchaseDiamondWindow.activeSelf);
+		inv.ShowPurchaseDiamond();
+		Assert.False(inv.purchaseDiamondWindow.activeSelf);
+		ItemExperiment offer = Add<ItemExperiment>("Offer");
+		offer.offer.name = "Sword";
+		offer.ask.name = "Diamond";
+		inv.ShowVerifyPurchase(offer, "A sword for a diamond");
+		Assert.True(inv.verifyPurchaseWindow.gameObject.activeSelf);
+		Assert.Null(UIAutoButtonKey.currentDefault);
+		Assert.Equal(0, DiamondManager.balance);
+		Assert.Contains("VERIFY PURCHASE: A sword for a diamond (unpaid)", Engine.Log);
+		inv.CloseVerifyPurchase();
+		Assert.False(inv.verifyPurchaseWindow.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CouponAwardsTheAmountTheServerAnswers()
+	{
+		Inventory inv = Build();
+		inv.couponCode.text = "12a3456 7";
+		Engine.AnswerWebRequest("https://www.game-service.example/api/diamond/123-456-7/redeem", "{\"amount\": 5}");
+		inv.ShowRedeemCoupon();
+		Assert.True(inv.couponMessage.enabled && inv.petNameWindow.activeSelf);
+		inv.RedeemCoupon();
+		Assert.False(inv.petNameWindow.activeSelf);
+		Engine.RunFrames(2);
+		Assert.Equal(5, DiamondManager.balance);
+		Assert.Equal("Awarded 5 Diamonds!", inv.messageWindow.message);
+		Assert.True(inv.messageWindow.gameObject.activeSelf && inv.messageWindow.ok.visible);
+		inv.messageWindow.SendMessage("OnOk");
+		Assert.False(inv.messageWindow.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CouponFailsWithoutAPositiveAmount()
+	{
+		foreach (string answer in new string[] { null, "{\"amount\":0}", "not json" })
+		{
+			Inventory inv = Build();
+			inv.couponCode.text = "111";
+			if (answer != null)
+				Engine.AnswerWebRequest("https://www.game-service.example/api/diamond/111/redeem", answer);
+			inv.RedeemCoupon();
+			Engine.RunFrames(2);
+			Assert.Equal(0, DiamondManager.balance);
+			Assert.True(inv.messageWindow.gameObject.activeSelf);
+			Assert.Equal("ShowPurchaseDiamond", inv.messageWindow.cancel.function);
+			inv.messageWindow.SendMessage("OnCancel");
+			Assert.True(inv.purchaseDiamondWindow.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void NameWindowsAskForThePetAndTheBed()
+	{
+		Inventory inv = Build();
+		PetNames names = Add<PetNames>("Names");
+		names.mobManager = new GameObject("Mobs");
+		names.petInputLabel = Add<UILabel>("Input");
+		Engine.RunFrame();
+		PetNames.current = PetNames.Type.Cat;
+		inv.ShowPetNamePanel();
+		Assert.Equal("Please enter pet name", inv.petNameTitle.text);
+		Assert.Equal("Cat_Pet", inv.petNameWindowLabel.text);
+		Assert.True(inv.petNameMessage.enabled);
+		Assert.False(inv.bedNameMessage.enabled || inv.couponMessage.enabled);
+		names.petInputLabel.text = "Tom";
+		names.OnChangePetName();
+		Assert.Equal("Tom", PetNames.GetPetName(PetNames.Type.Cat));
+		Assert.False(inv.petNameWindow.activeSelf);
+		inv.ShowBedNamePanel();
+		Assert.Equal("Bed", inv.petNameWindowLabel.text);
+		Assert.True(inv.bedNameMessage.enabled && inv.petNameWindow.activeSelf);
+	}
+
+	[Fact]
+	public void PetInventoryShowsThePetsStorageWithItsPaidRowsLocked()
+	{
+		Database(Item("Bone"));
+		Inventory inv = Build();
+		InventoryStorage rex = Storage<InventoryStorage>("Rex", 16);
+		At(rex, 0).item = InvDatabase.CreateItem("Bone", 0, 2);
+		UIItemStorage view = inv.invPetStorage.AddComponent<UIItemStorage>();
+		inv.invPetStorage.AddComponent<StorageLockedRows>();
+		ABTestingStorageExperiment experiment = inv.invPetStorage.AddComponent<ABTestingStorageExperiment>();
+		experiment.variant = new NumberExperiment.ExperimentVariant[3];
+		for (int i = 0; i < 3; i++)
+			experiment.variant[i] = new NumberExperiment.ExperimentVariant();
+		List<UIStorageSlot> slots = new List<UIStorageSlot>();
+		for (int i = 0; i < 16; i++)
+			slots.Add(Slot<UIStorageSlot>(inv.invPetStorage.transform));
+		inv.invCauldron.SetActive(true);
+		inv.invAnvil.SetActive(true);
+		inv.ShowPetInventoryDialog(rex);
+		Engine.RunFrame();
+		Assert.True(inv.invPetInventory.activeSelf && inv.inventoryGameObject.activeSelf);
+		Assert.False(inv.invCauldron.activeSelf || inv.invAnvil.activeSelf || inv.invColoringBlock.activeSelf);
+		Assert.Same(rex, view.storage);
+		Assert.Equal("Rex Inventory Row 4", experiment.variant[2].variantName);
+		Assert.Equal("Bone", slots[0].observedItem.name);
+		Assert.True(slots[0].CanAccept(null));
+		Assert.False(slots[8].CanAccept(null));
+		Assert.True(slots[8].LockedSprite.gameObject.activeSelf);
+		Assert.False(slots[8].collider.enabled);
+	}
+
+	[Fact]
+	public void LookModeAndTiltFollowTheSettings()
+	{
+		Inventory inv = Build();
+		inv.Rotation("Joy");
+		Assert.True(inv.rightJoystick.activeSelf && inv.control.joyRotation);
+		Assert.False(inv.touchLook[0].enabled || inv.control.tiltRotation);
+		inv.Rotation("Drag");
+		Assert.True(inv.touchLook[0].enabled);
+		Assert.False(inv.rightJoystick.activeSelf);
+		UICustomCursor.current.Position = new Vector2(512, 576);
+		Engine.RunFrame();
+		// Cursor (512, 576) of 1024x768 reads as a tilt of (0.75, 0.5).
+		Assert.Equal(new Vector3(-50, 75, 0), inv.tiltDot.transform.localPosition);
+		inv.SendMessage("CalibrateTilt");
+		Engine.RunFrame();
+		Assert.Equal(new Vector3(0, 0, 0), inv.tiltDot.transform.localPosition);
+	}
+
+	[Fact]
+	public void ExitSavesTheCharacterAndLoadsTheMenu()
+	{
+		Inventory inv = Build();
+		CharPrefs.Current().SetInt("Current Level", 7);
+		inv.SendMessage("ExitToMenu");
+		Assert.Equal(1, GameObject.FindWithTag("Player").GetComponent<Clicks>().count);
+		string[] files = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "characters"), "*.chr");
+		Assert.Contains(files, f => File.ReadAllText(f).Contains("\"Current Level\":7"));
+		Assert.False(inv.hud.activeSelf);
+		Engine.RunFrames(80, 0.05f);
+		Assert.Equal("Menu", Application.loadedLevelName);
+		inv.SendMessage("RateApp");
+		Assert.Contains("market://details?id=YOUR_LITE_APP_ID", Engine.OpenedUrls);
+	}
+
+	[Fact]
+	public void DeathScreenStopsInput()
+	{
+		Inventory inv = Build();
+		inv.SendMessage("DiePanel", "");
+		Assert.Equal("You DIED!!!", inv.nonRewardedDieLabel.text);
+		Assert.True(inv.dieGameObject.activeSelf && inv.nonRewardedDiePanel.activeSelf);
+		Assert.NotNull(GameObject.FindWithTag("Fade"));
+		Release("Inventory");
+		Assert.False(inv.inventoryGameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ItemTemplateReadsItsOptionsAndEffects()
+	{
+		InvBaseItem item = Item("Apple");
+		item.options = InvBaseItem.Option.Consumable | InvBaseItem.Option.TwoHanded;
+		InvEffect energy = new InvEffect { id = InvEffect.Identifier.Energy, amount = 2.9f };
+		InvEffect armor = new InvEffect { id = InvEffect.Identifier.Armor, modifier = InvEffect.Modifier.Percent };
+		item.effects.Add(energy);
+		item.effects.Add(armor);
+		Assert.True(item.consumable && item.twoHanded);
+		Assert.False(item.collectable);
+		Assert.Equal(2, item.energy);
+		Assert.Same(armor, item.FindEffect(160));
+		Assert.Null(item.FindEffect(32));
+	}
+
+	[Fact]
+	public void EffectsDamageTheTargetNowOrOverTime()
+	{
+		Engine.Reset();
+		TestHealth user = Add<TestHealth>("User");
+		TestHealth target = Add<TestHealth>("Target");
+		InvEffect hit = new InvEffect { id = InvEffect.Identifier.NormalDamage, amount = 5 };
+		hit.Apply(user.gameObject, target.gameObject);
+		Assert.Equal(new List<float> { -5 }, target.hits);
+		InvEffect poison = new InvEffect { id = InvEffect.Identifier.PoisonDamage, amount = 5, duration = 5 };
+		poison.Apply(user.gameObject, target.gameObject);
+		Engine.RunFrames(300, 0.05f);
+		Assert.Equal(6, target.hits.Count);
+		Assert.Equal(-1, target.hits[5]);
+		InvEffect blast = new InvEffect { id = InvEffect.Identifier.RadialDamage, amount = 8, duration = 4 };
+		target.transform.position = new Vector3(10, 10, 11.5f);
+		target.gameObject.AddComponent<BoxCollider>();
+		blast.Apply(user.gameObject, target.gameObject, new Vector3(10, 10, 10));
+		// The box's nearest point is 1 away of the 4 radius: 75% of -8.
+		Assert.Equal(-6, target.hits[6], 3);
+	}
+
+	[Fact]
+	public void SandClockSlowsTimeUntilTheEffectCompletes()
+	{
+		Engine.Reset();
+		InvBaseItem clock = Item("Sand Clock");
+		clock.effects.Add(new InvEffect { id = InvEffect.Identifier.SlowTime, modifier = InvEffect.Modifier.Value, amount = 0.1f, duration = 3 });
+		Database(clock);
+		TestHealth player = Add<TestHealth>("Player");
+		player.gameObject.tag = "Player";
+		InventoryCollector collector = Add<InventoryCollector>("Inventory");
+		collector.equipment = collector.gameObject.AddComponent<InvEquipment>();
+		SandClock sand = Add<SandClock>("Clock");
+		sand.collector = collector;
+		sand.handToolObj = new GameObject("Hand");
+		sand.UseClock();
+		Engine.RunFrames(60);
+		Assert.Equal(0.5f, Time.timeScale, 3);
+		Engine.RunFrames(500);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Null(player.FindTimedEffect(InvEffect.Identifier.SlowTime, InvEffect.Modifier.Value));
+	}
+
+	[Fact]
+	public void CollectorStacksItemsAndTheHeldItemWearsOut()
+	{
+		Engine.Reset();
+		Database(Item("Dirt"), Item("Hat", 50, InvBaseItem.Slot.Hat));
+		InventoryCollector collector = Add<InventoryCollector>("Inventory");
+		collector.maxStack = 10;
+		collector.equipment = collector.gameObject.AddComponent<InvEquipment>();
+		InventoryStorage bag = Storage<InventoryStorage>("Bag", 2);
+		collector.storage = new ItemStorage[] { bag };
+		Assert.True(collector.CanCollect("Dirt", 0, 15));
+		collector.Collect("Dirt", 0, 15);
+		Assert.Equal(15, collector.Count("Dirt", 0));
+		Assert.Equal(10, At(bag, 0).item.count);
+		Assert.False(collector.CanCollect("Hat", 0, 50));
+		Assert.False(collector.CanCollect("Stone", 0, 1));
+		collector.equipment.Equip(InvBaseItem.Slot.Weapon, At(bag, 1));
+		for (int i = 0; i < 5; i++)
+			collector.Consume();
+		Assert.Null(At(bag, 1).item);
+		Assert.Null(collector.equipment.GetItem(InvBaseItem.Slot.Weapon));
+		At(bag, 1).Locked = true;
+		Assert.False(collector.CanCollect("Dirt", 0, 1));
+		// The storage keeps its slots with the character.
+		Assert.Equal(10, At(Storage<InventoryStorage>("Bag", 2), 0).item.count);
+	}
+
+	[Fact]
+	public void EquippedItemsHangTheirModelOnTheAttachmentPoint()
+	{
+		Engine.Reset();
+		InvBaseItem hat = Item("Hat", 50, InvBaseItem.Slot.Hat);
+		hat.attachment = new GameObject("HatModel");
+		InvBaseItem cap = Item("Cap", 50, InvBaseItem.Slot.Hat);
+		cap.attachment = new GameObject("CapModel");
+		InvEquipment equipment = Add<InvEquipment>("Equipment");
+		InvAttachmentPoint head = Add<InvAttachmentPoint>("Head");
+		head.slot = InvBaseItem.Slot.Hat;
+		equipment.attachments = new InvAttachmentPoint[] { head };
+		ItemSlot slot = new ItemSlot();
+		slot.item = new InvGameItem(hat, 0, 50);
+		equipment.Equip(InvBaseItem.Slot.Hat, slot);
+		Transform model = head.transform.GetChild(0);
+		Assert.Equal("HatModel(Clone)", model.name);
+		slot.item = slot.item;
+		Assert.Same(model, head.transform.GetChild(0));
+		slot.item = new InvGameItem(cap, 0, 50);
+		Engine.RunFrame();
+		Assert.Equal(1, head.transform.childCount);
+		Assert.Equal("CapModel(Clone)", head.transform.GetChild(0).name);
+		Assert.Equal(Vector3.zero, head.transform.GetChild(0).localPosition);
+	}
+
+	[Fact]
+	public void StorageSlotShowsTheLockAndRefusesItems()
+	{
+		Engine.Reset();
+		Database(Item("Sword", 40));
+		UIStorageSlot a = Slot<UIStorageSlot>(null);
+		UIStorageSlot b = Slot<UIStorageSlot>(null);
+		a.Bind(new ItemSlot());
+		b.Bind(new ItemSlot());
+		a.slot.item = InvDatabase.CreateItem("Sword", 0, 70);
+		Assert.True(a.durabilityBar.activeSelf);
+		b.slot.Locked = true;
+		Assert.True(b.LockedSprite.gameObject.activeSelf);
+		Assert.False(b.icon.enabled || b.collider.enabled);
+		a.SendMessage("OnClick");
+		Assert.Equal(70, UIItemSlot.draggedItem.count);
+		Assert.Null(a.slot.item);
+		b.SendMessage("OnClick");
+		Assert.NotNull(UIItemSlot.draggedItem);
+		b.slot.Locked = false;
+		b.SendMessage("OnClick");
+		Assert.Null(UIItemSlot.draggedItem);
+		Assert.Equal(2, b.observedItem.stackCount);
+		Assert.Equal(10, b.observedItem.damage);
+		Assert.Null(a.Replace(InvDatabase.CreateItem("Sword", 0, 0)));
+		Assert.Null(a.slot.item);
+	}
+}
