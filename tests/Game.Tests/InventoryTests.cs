@@ -215,8 +215,8 @@ public class InventoryTests
 	[Fact]
 	public void PadPicksQuickSlotsAsTheWeapon()
 	{
-		Database(Item("Sword", 10), Item("Dirt"));
 		Inventory inv = Build();
+		Database(Item("Sword", 10), Item("Dirt"));
 		At(inv.quickSlotStorage, 0).item = InvDatabase.CreateItem("Dirt", 0, 3);
 		At(inv.quickSlotStorage, 1).item = InvDatabase.CreateItem("Sword", 0, 10);
 		InvEquipment equipment = inv.quickSlots[0].GetComponent<UIEquip>().equipment;
@@ -249,6 +249,7 @@ public class InventoryTests
 		Release("Settings");
 		Assert.Equal(1, inv.functionButtons[1].GetComponent<Clicks>().count);
 		inv.SendMessage("MainSettings");
+		Engine.RunFrame();
 		Release("Settings");
 		Assert.False(inv.settingsCamera.gameObject.activeSelf);
 		Assert.Equal(1, inv.functionButtons[1].GetComponent<Clicks>().count);
@@ -257,8 +258,8 @@ public class InventoryTests
 	[Fact]
 	public void RecipeBookOpensOnTheOpenStationsTab()
 	{
-		Database(Item("Iron"));
 		Inventory inv = Build();
+		Database(Item("Iron"));
 		RecipeBook book = Add<RecipeBook>("Book");
 		book.gameObject.AddComponent<UITable>();
 		book.lockedTemplate = new GameObject("Locked");
@@ -288,8 +289,8 @@ public class InventoryTests
 	[Fact]
 	public void DiamondWindowsToggleAndAPurchaseNeedsPayment()
 	{
-		Database(Item("Diamond"), Item("Sword", 10));
 		Inventory inv = Build();
+		Database(Item("Diamond"), Item("Sword", 10));
 		inv.ShowMoreDiamond();
 		Assert.True(inv.moreDiamondWindow.activeSelf);
 		Assert.False(inv.guiCamera.gameObject.activeSelf);
@@ -377,8 +378,8 @@ public class InventoryTests
 	[Fact]
 	public void PetInventoryShowsThePetsStorageWithItsPaidRowsLocked()
 	{
-		Database(Item("Bone"));
 		Inventory inv = Build();
+		Database(Item("Bone"));
 		InventoryStorage rex = Storage<InventoryStorage>("Rex", 16);
 		At(rex, 0).item = InvDatabase.CreateItem("Bone", 0, 2);
 		UIItemStorage view = inv.invPetStorage.AddComponent<UIItemStorage>();

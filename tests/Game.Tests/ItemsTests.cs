@@ -65,7 +65,6 @@ public class ItemsTests : IDisposable
 
 	public void Dispose()
 	{
-		foreach (string l in Engine.Log) if (l.Contains("xception") || l.Contains("receiver") || l.Contains("rror")) File.AppendAllText("/tmp/items_log.txt", l + "\n----\n");
 		if (terrain != null)
 			terrain.world.Stop();
 		TerrainLoader.GlobalPersistence = null;
@@ -372,7 +371,7 @@ public class ItemsTests : IDisposable
 		new GameObject("Master").AddComponent<MasterDatabase>();
 		WorldManager.loadedWorldName = "W";
 		RepairSlot.location = new Vector3i(1, 2, 3);
-		Items(Item("Iron"), Item("Sword", 40, 100));
+		Items(Item("Iron"), Item("Sword", 40, 100), Item("Stone"));
 		GameObject panel = Off("Anvil");
 		GameObject material = new GameObject("Material"), item = new GameObject("Item");
 		material.transform.parent = item.transform.parent = panel.transform;
@@ -458,6 +457,20 @@ public class ItemsTests : IDisposable
 		Assert.Equal(5, anvil.observedItem.count);
 		Assert.Equal(40, anvil.repairItemSlot.observedItem.count);
 		Assert.True(Logged("REPAIR: Complete"));
+		Assert.False(anvil.timedFill.enabled);
+	}
+
+	[Fact]
+	public void AnvilRepairIsBoundByTheMaterialHeldAndStopsForOtherMaterial()
+	{
+		RepairSlot anvil = Anvil(1);
+		Repair(anvil);
+		anvil.slot.item = InvDatabase.CreateItem("Iron", 0, 3);
+		Assert.Equal(6, anvil.RepairCount);
+		Assert.Equal(5.625, anvil.ConsumptionTime, 3);
+
+		anvil.slot.item = InvDatabase.CreateItem("Stone", 0, 3);
+		Assert.Equal(0, anvil.RepairCount);
 		Assert.False(anvil.timedFill.enabled);
 	}
 

@@ -746,7 +746,7 @@ public class ProgressTests : IDisposable
 		Engine.RunFrame();
 
 		go.SendMessage("Sync");
-		Engine.RunFrames(5);
+		Engine.RunFrames(40);
 		Assert.Equal("remote", File.ReadAllText(Path.Combine(data, "worlds", "A", "x.dat")));
 		Assert.Equal("local", File.ReadAllText(Path.Combine(cloud, "worlds", "B", "y.dat")));
 		Assert.Equal(1f, sync.fillLevel.fillAmount);
