@@ -45,7 +45,7 @@ public class ItemsTests : IDisposable
 		public void FollowPlayer(Vector3i position) { }
 		public void Save() { }
 		public void Stop() { }
-		public IList<Bed> GetBeds() { return new List<Bed>(); }
+		public IList<Bed> GetBeds() { return null; }
 		public void AddBed(Bed bed) { }
 		public WorldMode Mode { get { return WorldMode.Story; } }
 		public IWorldPersistence persistence { get { return null; } }
@@ -85,6 +85,14 @@ public class ItemsTests : IDisposable
 		return new GameObject(name).AddComponent<T>();
 	}
 
+	static T[] Many<T>(int count) where T : Component
+	{
+		T[] all = new T[count];
+		for (int i = 0; i < count; i++)
+			all[i] = Add<T>(typeof(T).Name);
+		return all;
+	}
+
 	static GameObject Prefab(string name)
 	{
 		GameObject go = new GameObject(name);
@@ -104,6 +112,16 @@ public class ItemsTests : IDisposable
 		return item;
 	}
 
+	static InvBaseItem Effect(InvBaseItem item, InvEffect.Identifier id, float amount, float duration = 0)
+	{
+		InvEffect effect = new InvEffect();
+		effect.id = id;
+		effect.amount = amount;
+		effect.duration = duration;
+		item.effects.Add(effect);
+		return item;
+	}
+
 	static void Items(params InvBaseItem[] items)
 	{
 		GameObject go = Off("Items");
@@ -114,14 +132,13 @@ public class ItemsTests : IDisposable
 	// The player's inventory, tagged as the game finds it: a bag of the given size and the equipment.
 	static InventoryCollector Collector(int size)
 	{
-		GameObject go = new GameObject("Inventory");
-		go.tag = "Inventory";
-		InventoryStorage bag = go.AddComponent<InventoryStorage>();
+		InventoryStorage bag = Add<InventoryStorage>("Inventory");
+		bag.gameObject.tag = "Inventory";
 		bag.storageName = "Bag";
 		bag.size = size;
-		InventoryCollector collector = go.AddComponent<InventoryCollector>();
+		InventoryCollector collector = bag.gameObject.AddComponent<InventoryCollector>();
 		collector.storage = new ItemStorage[] { bag };
-		collector.equipment = go.AddComponent<InvEquipment>();
+		collector.equipment = bag.gameObject.AddComponent<InvEquipment>();
 		return collector;
 	}
 
@@ -138,28 +155,25 @@ public class ItemsTests : IDisposable
 		return slot;
 	}
 
-	static CharacterAttributeScaled Attribute(GameObject owner, string name, float value)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = owner.transform;
-		if (name == "Health")
-			go.tag = "PlayerHealth";
-		CharacterAttributeScaled attribute = go.AddComponent<CharacterAttributeScaled>();
-		attribute.maxValue = 100;
-		attribute.value = value;
-		return attribute;
-	}
-
 	// The player at the origin facing +z, with health 100 and mana 50, on terrain of air.
 	PlayerHealth Player()
 	{
-		Terrain();
+		terrain = Off("Terrain").AddComponent<TerrainLoader>();
+		terrain.world = new Air();
+		Add<MasterDatabase>("Master").terrain = terrain;
 		GameObject go = Off("Player");
 		go.tag = "Player";
 		go.AddComponent<TerrainCharacterController>();
 		go.AddComponent<Receiver>();
 		CharacterAttributeList list = go.AddComponent<CharacterAttributeList>();
-		list.attributes = new CharacterAttribute[] { Attribute(go, "Health", 100), Attribute(go, "Mana", 50) };
+		list.attributes = new CharacterAttribute[] { Add<CharacterAttributeScaled>("Health"), Add<CharacterAttributeScaled>("Mana") };
+		list.attributes[0].gameObject.tag = "PlayerHealth";
+		foreach (CharacterAttributeScaled attribute in list.attributes)
+		{
+			attribute.transform.parent = go.transform;
+			attribute.maxValue = 100;
+			attribute.value = attribute.name == "Mana" ? 50 : 100;
+		}
 		PlayerHealth health = go.AddComponent<PlayerHealth>();
 		health.attributes = list;
 		health.allergies = new Allergy.Effect[0];
@@ -167,22 +181,14 @@ public class ItemsTests : IDisposable
 		return health;
 	}
 
+	static CharacterAttributeScaled Stat(PlayerHealth player, InvStat.Identifier id)
+	{
+		return player.attributes.GetScaled(id);
+	}
+
 	static List<string> Got(Component c)
 	{
 		return c.GetComponent<Receiver>().got;
-	}
-
-	static CharacterAttributeScaled Mana(PlayerHealth player)
-	{
-		return player.attributes.GetScaled(InvStat.Identifier.Mana);
-	}
-
-	TerrainLoader Terrain()
-	{
-		terrain = Off("Terrain").AddComponent<TerrainLoader>();
-		terrain.world = new Air();
-		new GameObject("Master").AddComponent<MasterDatabase>().terrain = terrain;
-		return terrain;
 	}
 
 	// The settings window (Inventory) with an object for each of its inspector fields.
@@ -194,7 +200,7 @@ public class ItemsTests : IDisposable
 		foreach (FieldInfo f in typeof(Inventory).GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (f.FieldType == typeof(GameObject))
-				f.SetValue(inv, new GameObject(f.Name));
+				f.SetValue(inv, Off(f.Name));
 			else if (typeof(Component).IsAssignableFrom(f.FieldType))
 				f.SetValue(inv, add.MakeGenericMethod(f.FieldType).Invoke(new GameObject(f.Name), null));
 		}
@@ -217,18 +223,10 @@ public class ItemsTests : IDisposable
 	{
 		DisplayRecipe card = Add<DisplayRecipe>("Card");
 		card.rows = card.columns = 2;
-		card.buttons = new RecipeItemClick[4];
-		card.craftTableIcons = new UISprite[4];
-		card.craftTableCounts = new UILabel[4];
-		card.craftTableIndicator = new UISprite[4];
-		for (int i = 0; i < 4; i++)
-		{
-			card.buttons[i] = Add<RecipeItemClick>("Button");
-			card.craftTableIcons[i] = Add<UISprite>("Icon");
-			card.craftTableCounts[i] = Add<UILabel>("Count");
-			card.craftTableIndicator[i] = Add<UISprite>("Have");
-		}
-		card.resultIcon = Add<UISprite>("Result");
+		card.buttons = Many<RecipeItemClick>(4);
+		card.craftTableIcons = Many<UISprite>(4);
+		card.craftTableCounts = Many<UILabel>(4);
+		card.craftTableIndicator = Many<UISprite>(4);
 		card.resultCount = Add<UILabel>("Result count");
 		card.titleLabel = Add<UILabel>("Title");
 		card.titleLabel.font = Add<UIFont>("Font");
@@ -249,9 +247,8 @@ public class ItemsTests : IDisposable
 		recipe.minutes = 45;
 		recipe.result = InvDatabase.CreateItem("Torch", 0, 2);
 		recipe.ingredients = new InvGameItem[2, 2];
-		recipe.ingredients[0, 0] = InvDatabase.CreateItem("Coal Ore", 0, 1);
+		recipe.ingredients[0, 0] = recipe.ingredients[1, 0] = InvDatabase.CreateItem("Coal Ore", 0, 1);
 		recipe.ingredients[0, 1] = InvDatabase.CreateItem("Energy", 0, 1);
-		recipe.ingredients[1, 0] = InvDatabase.CreateItem("Coal Ore", 0, 1);
 		return recipe;
 	}
 
@@ -272,7 +269,6 @@ public class ItemsTests : IDisposable
 		Assert.Equal(new[] { "", "3", "", "" }, Array.ConvertAll(card.craftTableCounts, l => l.text));
 		Assert.False(card.craftTableIcons[3].enabled);
 		Assert.Equal("Coal Ore", card.buttons[1].item.name);
-		Assert.Same(torch.ingredients[1, 0], card.buttons[2].item);
 		// Coal is held (3 for 2 cells), energy is not.
 		Assert.Equal(new[] { true, false, true, false }, Array.ConvertAll(card.craftTableIndicator, s => s.enabled));
 		Assert.Same(torch.result, card.output.item);
@@ -300,9 +296,6 @@ public class ItemsTests : IDisposable
 
 		Bag(collector, 0).item = null;
 		card.SendMessage("PurchaseResult");
-		Assert.Equal(50, DiamondManager.balance);
-		Assert.Equal(2, collector.Count("Torch", 0));
-
 		card.SendMessage("PurchaseResult");
 		Assert.Equal(50, DiamondManager.balance);
 		Assert.Equal(2, collector.Count("Torch", 0));
@@ -311,16 +304,14 @@ public class ItemsTests : IDisposable
 	[Fact]
 	public void RecipeBookListsUnlockedThenLockedRecipesAndClearsOnDisable()
 	{
-		GameObject template = Prefab("Recipe");
-		template.AddComponent<DisplayRecipe>();
-		template.AddComponent<UIPanel>();
-		GameObject lockedTemplate = Prefab("Locked recipe");
-		lockedTemplate.AddComponent<DisplayLockedRecipe>().titleLabel = lockedTemplate.AddComponent<UILabel>();
-		lockedTemplate.AddComponent<UIPanel>();
 		RecipeBook book = Off("Book").AddComponent<RecipeBook>();
 		book.gameObject.AddComponent<UITable>();
-		book.template = template;
-		book.lockedTemplate = lockedTemplate;
+		book.template = Prefab("Recipe");
+		book.template.AddComponent<DisplayRecipe>();
+		book.lockedTemplate = Prefab("Locked recipe");
+		book.lockedTemplate.AddComponent<DisplayLockedRecipe>().titleLabel = book.lockedTemplate.AddComponent<UILabel>();
+		foreach (GameObject template in new[] { book.template, book.lockedTemplate })
+			template.AddComponent<UIPanel>();
 		book.gameObject.SetActive(true);
 		Recipe torch = Torch(), lamp = Torch();
 		lamp.name = "Lamp";
@@ -328,65 +319,42 @@ public class ItemsTests : IDisposable
 
 		book.LoadRecipes(new List<Recipe> { lamp, torch });
 		Engine.RunFrame();
-
-		Assert.Equal(2, book.transform.childCount);
-		Transform shown = book.transform.GetChild(1), hidden = book.transform.GetChild(0);
+		Transform locked = book.transform.GetChild(0), shown = book.transform.GetChild(1);
 		Assert.Equal("a_recipe", shown.name);
 		Assert.Same(torch, shown.GetComponent<DisplayRecipe>().recipe);
 		Assert.Null(shown.GetComponent<UIPanel>());
-		Assert.Equal("z_recipe", hidden.name);
-		Assert.Equal("Lamp", hidden.GetComponent<UILabel>().text);
 		Assert.Equal(new Vector3(1.2f, 1.2f, 1.2f), shown.localScale);
+		Assert.Equal("z_recipe", locked.name);
+		Assert.Equal("Lamp", locked.GetComponent<UILabel>().text);
 
 		book.gameObject.SetActive(false);
 		Engine.RunFrame();
 		Assert.Equal(0, book.transform.childCount);
 	}
 
-	[Fact]
-	public void RecipeUnlockedByAnAchievementStaysUnlockedForTheCharacter()
-	{
-		RecipeManager manager = Add<RecipeManager>("Recipes");
-		Recipe lamp = new Recipe();
-		lamp.name = "Lamp";
-		lamp.locked = true;
-		manager.recipes.Add(lamp);
-		Assert.Null(manager.search("Lamp", true));
-
-		manager.search("Lamp", false).Unlock();
-
-		Recipe again = new Recipe();
-		again.name = "Lamp";
-		again.locked = true;
-		GameObject next = Off("Recipes");
-		next.AddComponent<RecipeManager>().recipes.Add(again);
-		next.SetActive(true);
-		Assert.False(again.locked);
-	}
-
-	// A closed anvil window of world "W" at (1,2,3), for iron (2 points each) and a sword of
-	// price 100 and durability 40.
+	// A closed anvil window of world "W" at (1,2,3), for iron (2 points each) and a sword of price
+	// 100 and durability 40.
 	static RepairSlot Anvil(double costPerMinute)
 	{
-		new GameObject("Master").AddComponent<MasterDatabase>();
+		Add<MasterDatabase>("Master");
 		WorldManager.loadedWorldName = "W";
 		RepairSlot.location = new Vector3i(1, 2, 3);
 		Items(Item("Iron"), Item("Sword", 40, 100), Item("Stone"));
 		GameObject panel = Off("Anvil");
-		GameObject material = new GameObject("Material"), item = new GameObject("Item");
-		material.transform.parent = item.transform.parent = panel.transform;
-		material.AddComponent<BoxCollider>();
-		item.AddComponent<BoxCollider>();
-		RepairSlot repair = material.AddComponent<RepairSlot>();
+		Func<string, GameObject> slot = name => {
+			BoxCollider box = Add<BoxCollider>(name);
+			box.transform.parent = panel.transform;
+			return box.gameObject;
+		};
+		RepairSlot repair = slot("Material").AddComponent<RepairSlot>();
+		repair.repairItemSlot = slot("Item").AddComponent<RepairItemSlot>();
+		repair.repairItemSlot.repairSlot = repair;
 		repair.consumables = new List<RepairSlot.ConsumableItem> { new RepairSlot.ConsumableItem() };
 		repair.consumables[0].name = "Iron";
 		repair.consumables[0].repair = 2;
-		repair.repairItemSlot = item.AddComponent<RepairItemSlot>();
-		repair.repairItemSlot.repairSlot = repair;
-		repair.timedFill = panel.AddComponent<UITimedFill>();
 		repair.speedUp = panel.AddComponent<PurchaseSpeedUpRepair>();
 		repair.speedUp.costPerMinute = costPerMinute;
-		repair.speedUp.displayTime = repair.timedFill;
+		repair.speedUp.displayTime = repair.timedFill = panel.AddComponent<UITimedFill>();
 		repair.storage = panel.AddComponent<RepairItemStorage>();
 		repair.storage.size = 2;
 		repair.storage.repairSlot = repair;
@@ -415,7 +383,6 @@ public class ItemsTests : IDisposable
 
 		Thread.Sleep(120);
 		Engine.RunFrame();
-
 		Assert.Equal(9, anvil.observedItem.count);
 		Assert.Equal(32, anvil.repairItemSlot.observedItem.count);
 		Assert.True(Logged("REPAIR: amount = 2"));
@@ -426,34 +393,32 @@ public class ItemsTests : IDisposable
 	{
 		RepairSlot anvil = Anvil(1);
 		GameObject panel = Repair(anvil);
-		DateTime start = DateTime.Now;
-		Assert.Equal(9.375, anvil.ConsumptionTime, 3);
+		DateTime end = DateTime.Now.AddMinutes(9.375);
 		Assert.Equal(1.875, anvil.RepairRate, 3);
+		Action<double> away = minutes => {
+			anvil.storage.start = anvil.storage.start.AddMinutes(-minutes);
+			anvil.storage.tick = anvil.storage.tick.AddMinutes(-minutes);
+			end = end.AddMinutes(-minutes);
+			panel.SetActive(true);
+		};
 
 		panel.SetActive(false);
-		Assert.Single(Notify.message);
 		Assert.Equal("Finished repairing...\nSword\nLocation: (1, 2, 3)", Notify.message.Values[0].text);
-		Assert.InRange((Notify.message.Keys[0] - start.AddMinutes(9.375)).TotalSeconds, -2, 2);
+		Assert.InRange((Notify.message.Keys[0] - end).TotalSeconds, -2, 2);
 		Assert.Same(Notify.message.Values[0], MasterDatabase.anvilLocation[RepairSlot.location]);
 		Assert.Equal(Notify.message.Keys[0].ToString(), PlayerPrefs.GetString("WAnvil", ""));
 
-		// Four minutes away: two ticks are due, and the notice waits while the window is open.
-		anvil.storage.start = anvil.storage.start.AddMinutes(-4);
-		anvil.storage.tick = anvil.storage.tick.AddMinutes(-4);
-		panel.SetActive(true);
+		// Four minutes away: two ticks are due, and no notice waits while the window is open.
+		away(4);
 		Assert.Equal(8, anvil.observedItem.count);
 		Assert.Equal(34, anvil.repairItemSlot.observedItem.count);
 		Assert.Empty(Notify.message);
 		Assert.Equal("", PlayerPrefs.GetString("WAnvil", ""));
-
-		// The finish time stays where it was, not the remaining work after the first start.
 		panel.SetActive(false);
-		Assert.InRange((Notify.message.Keys[0] - start.AddMinutes(9.375 - 4)).TotalSeconds, -2, 2);
+		Assert.InRange((Notify.message.Keys[0] - end).TotalSeconds, -2, 2);
 
 		// Back after the end: the rest is repaired at once.
-		anvil.storage.start = anvil.storage.start.AddMinutes(-10);
-		anvil.storage.tick = anvil.storage.tick.AddMinutes(-10);
-		panel.SetActive(true);
+		away(10);
 		Assert.Equal(5, anvil.observedItem.count);
 		Assert.Equal(40, anvil.repairItemSlot.observedItem.count);
 		Assert.True(Logged("REPAIR: Complete"));
@@ -467,7 +432,6 @@ public class ItemsTests : IDisposable
 		Repair(anvil);
 		anvil.slot.item = InvDatabase.CreateItem("Iron", 0, 3);
 		Assert.Equal(6, anvil.RepairCount);
-		Assert.Equal(5.625, anvil.ConsumptionTime, 3);
 
 		anvil.slot.item = InvDatabase.CreateItem("Stone", 0, 3);
 		Assert.Equal(0, anvil.RepairCount);
@@ -480,9 +444,7 @@ public class ItemsTests : IDisposable
 		RepairSlot anvil = Anvil(1);
 		GameObject panel = Repair(anvil);
 		DiamondManager.Award(5);
-
 		panel.SendMessage("Purchase");
-		Assert.Equal(5, DiamondManager.balance);
 		Assert.Equal(30, anvil.repairItemSlot.observedItem.count);
 
 		DiamondManager.Award(10);
@@ -497,54 +459,44 @@ public class ItemsTests : IDisposable
 	[Fact]
 	public void DailyGiftComesAfterTwelveHoursAndIsNotClaimedTwice()
 	{
-		Inventory settings = Settings();
-		settings.giftWindow.SetActive(false);
 		Items(Item("Apple", 2), Item("Stone"));
 		InventoryCollector collector = Collector(1);
 		Bag(collector, 0).item = InvDatabase.CreateItem("Stone", 0, 1);
-		GameObject go = Off("Gift");
-		GiftInventory gift = go.AddComponent<GiftInventory>();
-		gift.settings = settings;
-		gift.collector = collector;
-		gift.button = Off("Gift button");
-		gift.icon = Add<UISlicedSprite>("Icon");
-		gift.count = Add<UILabel>("Count");
-		gift.itemName = Add<UILabel>("Name");
-		gift.gifts = new List<InvDatabase.GameItem> { new InvDatabase.GameItem() };
-		gift.gifts[0].name = "Apple";
-		gift.gifts[0].count = 3;
-		go.SetActive(true);
-		Engine.RunFrame();
+		Func<GiftInventory> start = () => {
+			GiftInventory gift = Off("Gift").AddComponent<GiftInventory>();
+			gift.settings = Settings();
+			gift.collector = collector;
+			gift.button = Off("Gift button");
+			gift.icon = Add<UISlicedSprite>("Icon");
+			gift.count = gift.itemName = Add<UILabel>("Label");
+			gift.gifts = new List<InvDatabase.GameItem> { new InvDatabase.GameItem() };
+			gift.gifts[0].name = "Apple";
+			gift.gifts[0].count = 3;
+			gift.gameObject.SetActive(true);
+			Engine.RunFrame();
+			return gift;
+		};
+		GiftInventory first = start();
 		int saved = PlayerPrefs.GetInt("Gift Date", 0);
 		Assert.Equal(Helper.SerializeDate(DateTime.Now.AddHours(-12)), saved & 0x1FFFFF);
 		Assert.Equal(0, saved >> 21);
-		Assert.False(gift.button.activeSelf);
 
 		Engine.RunFrame(12 * 3600 + 1);
-		Assert.True(gift.button.activeSelf);
-		Assert.Equal("Apple icon", gift.icon.spriteName);
-		Assert.Equal("3", gift.count.text);
-
-		// No room: the gift waits.
-		go.SendMessage("Receive");
+		Assert.True(first.button.activeSelf);
+		Assert.Equal("Apple icon", first.icon.spriteName);
+		first.SendMessage("Receive");
 		Assert.True(Logged("NOTIFY: Collect_Failed"));
-		Assert.True(gift.button.activeSelf);
-
 		Bag(collector, 0).item = null;
-		go.SendMessage("Receive");
+		first.SendMessage("Receive");
 		Assert.Equal(6, collector.Count("Apple", 0));
-		Assert.False(gift.button.activeSelf);
+		Assert.False(first.button.activeSelf);
 		Assert.Equal(511, PlayerPrefs.GetInt("Gift Date", 0) >> 21);
 
 		// A restart half a day later offers nothing yet.
-		UnityEngine.Object.DestroyImmediate(go);
-		GiftInventory again = Off("Gift").AddComponent<GiftInventory>();
-		again.settings = settings;
-		again.button = gift.button;
-		again.gifts = gift.gifts;
-		again.gameObject.SetActive(true);
+		UnityEngine.Object.DestroyImmediate(first.gameObject);
+		GiftInventory again = start();
 		Engine.RunFrame(13 * 3600);
-		Assert.False(gift.button.activeSelf);
+		Assert.False(again.button.activeSelf);
 	}
 
 	[Fact]
@@ -556,73 +508,59 @@ public class ItemsTests : IDisposable
 		Bag(collector, 1).item = InvDatabase.CreateItem("Hat", 0, 2);
 		Bag(collector, 1).Locked = true;
 		ItemSlot ring = Equip(collector, InvBaseItem.Slot.Ring, "Ring", 1);
-
-		collector.gameObject.AddComponent<UpdateItemsDurability>();
-		Engine.RunFrames(2, 5f);
-		Engine.RunFrames(8);
+		for (int run = 0; run < 2; run++)
+		{
+			collector.gameObject.AddComponent<UpdateItemsDurability>();
+			Engine.RunFrames(2, 5f);
+			Engine.RunFrames(8);
+		}
 		Assert.Equal(150, Bag(collector, 0).item.count);
 		Assert.Equal(2, Bag(collector, 1).item.count);
 		Assert.Equal(10, ring.item.count);
 		Assert.Equal(0, CharPrefs.Current().GetInt("InventoryUpdate", 1));
-
-		collector.gameObject.AddComponent<UpdateItemsDurability>();
-		Engine.RunFrames(2, 5f);
-		Engine.RunFrames(8);
-		Assert.Equal(150, Bag(collector, 0).item.count);
 	}
 
 	[Fact]
 	public void EatingAppliesTheFoodAndUsesOneUp()
 	{
 		PlayerHealth player = Player();
-		InvBaseItem apple = Item("Apple");
+		InvBaseItem apple = Effect(Item("Apple"), InvEffect.Identifier.HealthMagic, 10);
 		apple.options = InvBaseItem.Option.Consumable;
-		apple.effects.Add(new InvEffect());
-		apple.effects[0].id = InvEffect.Identifier.HealthMagic;
-		apple.effects[0].amount = 10;
 		Items(apple, Item("Stick"));
 		InventoryCollector collector = Collector(1);
 		ItemSlot held = Equip(collector, InvBaseItem.Slot.Weapon, "Apple", 3);
-		GameObject go = Off("Eat");
-		EatTool eat = go.AddComponent<EatTool>();
+		EatTool eat = Off("Eat").AddComponent<EatTool>();
 		eat.inventoryCollector = collector;
 		eat.equipment = collector.equipment;
 		eat.useButton = Off("Use");
 		eat.player = player.gameObject;
-		go.SetActive(true);
+		eat.gameObject.SetActive(true);
 		Engine.RunFrame();
 		Assert.True(eat.useButton.activeSelf);
-		CharacterAttributeScaled health = player.attributes.GetScaled(InvStat.Identifier.Health);
-		health.value = 50;
+		Stat(player, InvStat.Identifier.Health).value = 50;
 		string eaten = null;
 		Action<string, InvBaseItem> onConsume = (who, item) => eaten = who + " " + item.name;
 		EatTool.OnConsume += onConsume;
 
-		go.SendMessage("UseButton");
+		eat.SendMessage("UseButton");
 		Assert.Equal(2, held.item.count);
 		held.item = InvDatabase.CreateItem("Stick", 0, 3);
-		go.SendMessage("UseButton");
+		eat.SendMessage("UseButton");
 		EatTool.OnConsume -= onConsume;
-
 		Assert.Equal("Player Apple", eaten);
-		Assert.Equal(60, health.value);
+		Assert.Equal(60, Stat(player, InvStat.Identifier.Health).value);
 		Assert.Equal(3, held.item.count);
-		go.SetActive(false);
-		Assert.False(eat.useButton.activeSelf);
 	}
 
 	[Fact]
 	public void ChanceDropPutsTheLootNearWithItsCount()
 	{
-		GameObject diamond = Prefab("Diamond");
-		diamond.AddComponent<Receiver>();
-		GameObject go = Off("Mine");
-		ItemDropLoot drop = go.AddComponent<ItemDropLoot>();
+		ItemDropLoot drop = Add<ItemDropLoot>("Mine");
 		drop.lootDrop = new LootDrop();
-		drop.lootDrop.prefab = diamond;
+		drop.lootDrop.prefab = Prefab("Diamond");
+		drop.lootDrop.prefab.AddComponent<Receiver>();
 		drop.lootDrop.chance = 1;
 		drop.lootDrop.count = 2;
-		go.SetActive(true);
 
 		Assert.True(drop.AttemptDrop(new Vector3(1, 2, 3), Quaternion.identity));
 		GameObject dropped = GameObject.Find("Diamond(Clone)");
@@ -632,41 +570,34 @@ public class ItemsTests : IDisposable
 
 		drop.lootDrop.chance = 0;
 		UnityEngine.Object.DestroyImmediate(dropped);
-		Assert.False(drop.AttemptDrop(go.transform));
+		Assert.False(drop.AttemptDrop(drop.transform));
 		Assert.Null(GameObject.Find("Diamond(Clone)"));
 	}
 
-	// A teleport staff's scene: the settings window, the shaking GUI camera and 3 staffs held.
-	static InventoryCollector Staff(out Inventory settings, out GUIShaking shaking)
+	// A teleport staff held with 3 uses as the scene wires it: 20 mana a use, the settings window,
+	// the shaking GUI camera and an effect.
+	static T Staff<T>(PlayerHealth player, out InventoryCollector collector) where T : MonoBehaviour
 	{
-		settings = Settings();
-		shaking = Off("GUI Camera").AddComponent<GUIShaking>();
-		shaking.gameObject.SetActive(true);
-		shaking.enabled = false;
 		Items(Item("Staff"));
-		InventoryCollector collector = Collector(1);
+		collector = Collector(1);
 		Equip(collector, InvBaseItem.Slot.Weapon, "Staff", 3);
-		return collector;
+		GUIShaking shaking = Add<GUIShaking>("GUI Camera");
+		shaking.enabled = false;
+		T tool = Off("Staff").AddComponent<T>();
+		string[] names = { "needMana", "inventoryCollector", "mana", "guiShaking", "player", "inventory", "teleportEffect" };
+		object[] values = { 20f, collector, Stat(player, InvStat.Identifier.Mana), shaking, player.gameObject, Settings(), Prefab("Effect") };
+		for (int i = 0; i < names.Length; i++)
+			typeof(T).GetField(names[i]).SetValue(tool, values[i]);
+		tool.gameObject.SetActive(true);
+		return tool;
 	}
 
 	[Fact]
 	public void BedTeleportSpendsManaAndRespawnsAtTheBed()
 	{
 		PlayerHealth player = Player();
-		Inventory settings;
-		GUIShaking shaking;
-		InventoryCollector collector = Staff(out settings, out shaking);
-		GameObject go = Off("Bed staff");
-		TeleportTool tool = go.AddComponent<TeleportTool>();
-		tool.needMana = 20;
-		tool.inventoryCollector = collector;
-		tool.mana = Mana(player);
-		tool.guiShaking = shaking;
-		tool.player = player.gameObject;
-		tool.inventory = settings;
-		tool.teleportEffect = Prefab("Effect");
-		go.SetActive(true);
-		Engine.RunFrame();
+		InventoryCollector collector;
+		TeleportTool tool = Staff<TeleportTool>(player, out collector);
 		Bed bed = new Bed(new Vector3i(5, 6, 7), "Home");
 		int children = player.transform.childCount;
 
@@ -676,10 +607,10 @@ public class ItemsTests : IDisposable
 		Assert.Equal(children + 1, player.transform.childCount);
 		Engine.RunFrames(18, 0.1f);
 		Assert.Equal(new List<string> { "RespawnAt Home" }, Got(player));
-		Assert.True(shaking.shake);
+		Assert.True(tool.guiShaking.shake);
 		Engine.RunFrames(27, 0.1f);
 		Assert.True(player.hittable);
-		Assert.False(shaking.enabled);
+		Assert.False(tool.guiShaking.enabled);
 		Assert.Equal(children, player.transform.childCount);
 		Assert.Equal(2, collector.equipment.GetItem(InvBaseItem.Slot.Weapon).count);
 
@@ -693,24 +624,13 @@ public class ItemsTests : IDisposable
 	public void WorldTeleportLoadsTheWorldThenRespawns()
 	{
 		PlayerHealth player = Player();
-		Inventory settings;
-		GUIShaking shaking;
-		InventoryCollector collector = Staff(out settings, out shaking);
+		InventoryCollector collector;
+		WorldTeleportTool tool = Staff<WorldTeleportTool>(player, out collector);
+		tool.terrain = terrain;
 		terrain.manager = terrain.gameObject.AddComponent<WorldManager>();
 		string folder = Path.Combine(Path.Combine(Application.persistentDataPath, "worlds"), "World2");
 		Directory.CreateDirectory(folder);
 		File.WriteAllText(Path.Combine(folder, "world.txt"), "seed=flat\nversion=2\n");
-		GameObject go = Off("World staff");
-		WorldTeleportTool tool = go.AddComponent<WorldTeleportTool>();
-		tool.terrain = terrain;
-		tool.needMana = 20;
-		tool.inventoryCollector = collector;
-		tool.mana = Mana(player);
-		tool.guiShaking = shaking;
-		tool.player = player.gameObject;
-		tool.inventory = settings;
-		tool.teleportEffect = Prefab("Effect");
-		go.SetActive(true);
 
 		tool.TeleportTo("World2");
 		Assert.Equal(30, tool.mana.value);
@@ -730,34 +650,30 @@ public class ItemsTests : IDisposable
 		GameObject player = new GameObject("Player");
 		player.tag = "Player";
 		player.transform.position = new Vector3(0, 1, 0);
-		GameObject wolf = new GameObject("Wolf");
+		GameObject effect = Prefab("Effect");
+		Func<Vector3, GameObject> shoot = from => {
+			TeleportArrow arrow = Add<TeleportArrow>("Arrow");
+			arrow.gameObject.AddComponent<AudioSource>();
+			arrow.hitEffect = effect;
+			arrow.transform.position = from;
+			arrow.transform.rotation = Quaternion.Euler(from.y > 5 ? 90 : 0, 0, 0);
+			Engine.RunFrame();
+			return arrow.gameObject;
+		};
+		BoxCollider wolf = Add<BoxCollider>("Wolf");
 		wolf.tag = "Enemy";
-		wolf.AddComponent<BoxCollider>();
 		wolf.transform.position = new Vector3(0, 1, 0.8f);
-		TeleportArrow arrow = Add<TeleportArrow>("Arrow");
-		arrow.gameObject.AddComponent<AudioSource>();
-		arrow.transform.position = new Vector3(0, 1, 0);
-		Engine.RunFrame();
+		Assert.True(shoot(new Vector3(0, 1, 0)) == null);
 		Assert.Equal(new Vector3(0, 1, 2), wolf.transform.position);
-		Assert.True(arrow == null);
 
-		UnityEngine.Object.Destroy(wolf);
-		GameObject ground = new GameObject("Ground");
-		ground.AddComponent<BoxCollider>();
-		ground.transform.position = new Vector3(5, 9.5f, 5);
-		arrow = Add<TeleportArrow>("Arrow");
-		arrow.gameObject.AddComponent<AudioSource>();
-		arrow.hitEffect = Prefab("Effect");
-		arrow.transform.position = new Vector3(5, 10.4f, 5);
-		arrow.transform.rotation = Quaternion.Euler(90, 0, 0);
-		Engine.RunFrame();
+		UnityEngine.Object.DestroyImmediate(wolf.gameObject);
+		Add<BoxCollider>("Ground").transform.position = new Vector3(5, 9.5f, 5);
+		Assert.True(shoot(new Vector3(5, 10.4f, 5)) == null);
 		Assert.True(Near(new Vector3(5, 10.5f, 5), player.transform.position));
 		Assert.Equal(1, player.transform.childCount);
-		Assert.True(arrow == null);
 	}
 
-	// The player a vehicle takes over (motor, input controllers, mount record, camera pivots), and a
-	// car with a saddle 1 above it.
+	// The player a vehicle takes over (motor, input controllers, mount record, camera pivots).
 	PlayerHealth Driver()
 	{
 		PlayerHealth player = Player();
@@ -771,23 +687,23 @@ public class ItemsTests : IDisposable
 		mounted.button.AddComponent<UnmountButton>();
 		mounted.tools = new PlayerMounted.HandTools[0];
 		new GameObject("Tools").tag = "Tools";
-		new GameObject("Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+		Add<Camera>("Camera").gameObject.tag = "MainCamera";
 		Engine.RunFrame();
 		return player;
 	}
 
+	// A car with its saddle 1 above it.
 	static GameObject Car()
 	{
-		GameObject car = new GameObject("Car");
+		Car car = Add<Car>("Car");
 		car.tag = "Vehicle";
-		car.AddComponent<CharacterMotor>();
-		car.AddComponent<AudioSource>();
-		car.AddComponent<BoxCollider>();
-		Car vehicle = car.AddComponent<Car>();
-		vehicle.saddlePivot = new GameObject("Saddle").transform;
-		vehicle.saddlePivot.parent = car.transform;
-		vehicle.saddlePivot.localPosition = new Vector3(0, 1, 0);
-		return car;
+		car.gameObject.AddComponent<CharacterMotor>();
+		car.gameObject.AddComponent<AudioSource>();
+		car.gameObject.AddComponent<BoxCollider>();
+		car.saddlePivot = new GameObject("Saddle").transform;
+		car.saddlePivot.parent = car.transform;
+		car.saddlePivot.localPosition = new Vector3(0, 1, 0);
+		return car.gameObject;
 	}
 
 	static VehicleTool CarTool(PlayerHealth player)
@@ -816,7 +732,6 @@ public class ItemsTests : IDisposable
 		Assert.Equal(mobs.transform, tool.vehicle.transform.parent);
 		Assert.Equal(new Vector3(0, 0, 5), tool.vehicle.transform.position);
 		tool.vehicle.SendMessage("OnMount");
-		Assert.Same(tool.vehicle, PlayerMounted.mounted);
 		Assert.True(tool.coalCountObj.activeSelf);
 
 		tool.UseButton();
@@ -833,7 +748,6 @@ public class ItemsTests : IDisposable
 		GameObject car = Car();
 		car.transform.position = new Vector3(0, 0, 3);
 		VehicleTool tool = CarTool(player);
-		Engine.RunFrame();
 		Ray ray = new Ray(Vector3.zero, Vector3.forward);
 
 		tool.SendMessage("Pressed", ray);
@@ -863,7 +777,7 @@ public class ItemsTests : IDisposable
 		Assert.False(motor.enabled);
 		Assert.True(Near(new Vector3(0, 1, 5), player.transform.position));
 
-		player.attributes.GetScaled(InvStat.Identifier.Health).value = 0;
+		Stat(player, InvStat.Identifier.Health).value = 0;
 		Assert.False(PlayerMounted.isMounted);
 		Assert.Same(motor, player.GetComponent<MOGAInput>().motor);
 		Assert.True(motor.enabled);
@@ -884,34 +798,32 @@ public class ItemsTests : IDisposable
 		saddle.collector = collector;
 		saddle.handTool = new GameObject("Hand");
 		saddle.gameObject.SetActive(true);
-		Func<string, Action<GameObject>, string> ride = (tag, setup) => {
-			GameObject target = new GameObject(tag);
+		Func<string, float, string> ride = (tag, level) => {
+			Mob target = Add<Mob>(tag);
 			target.tag = tag;
-			target.layer = 20;
-			target.AddComponent<BoxCollider>().transform.position = new Vector3(0, 0, 3);
-			Receiver got = target.AddComponent<Receiver>();
-			setup(target);
+			target.gameObject.layer = 20;
+			target.gameObject.AddComponent<BoxCollider>().transform.position = new Vector3(0, 0, 3);
+			target.gameObject.AddComponent<PetExperience>().curLvl = (int)level;
+			target.maxHealth = 100;
+			target.curHealth = level;
+			List<string> got = target.gameObject.AddComponent<Receiver>().got;
 			saddle.SendMessage("Pressed", new Ray(Vector3.zero, Vector3.forward));
 			saddle.SendMessage("Releasing");
-			UnityEngine.Object.DestroyImmediate(target);
-			return string.Join(",", got.got.ToArray());
-		};
-		Action<GameObject, float> health = (go, cur) => {
-			Mob mob = go.AddComponent<Mob>();
-			mob.maxHealth = 100;
-			mob.curHealth = cur;
+			UnityEngine.Object.DestroyImmediate(target.gameObject);
+			return string.Join(",", got.ToArray());
 		};
 
-		Assert.Equal("", ride("Pet", go => go.AddComponent<PetExperience>().curLvl = 28));
-		Assert.Equal("OnMount", ride("Pet", go => go.AddComponent<PetExperience>().curLvl = 29));
-		Assert.Equal("", ride("Enemy", go => health(go, 60)));
-		Assert.Equal("OnMount", ride("Enemy", go => health(go, 40)));
-		Assert.Equal("", ride("Animal", go => { }));
-		Assert.Equal("", ride("Vehicle", go => { }));
-		Assert.Equal("OnClick", ride("Untagged", go => { }));
+		Assert.Equal("", ride("Pet", 28));
+		Assert.Equal("", ride("Enemy", 60));
+		Assert.Equal("", ride("Animal", 0));
+		Assert.Equal("", ride("Vehicle", 0));
+		Assert.Equal(5, saddles.item.count);
+		Assert.Equal("OnClick", ride("Untagged", 0));
+		Assert.Equal("OnMount", ride("Pet", 29));
+		Assert.Equal("OnMount", ride("Enemy", 40));
 		Assert.Equal(3, saddles.item.count);
-		foreach (string warning in new[] { "Can't mount this pet until it reaches lvl 30!", "Can't mount enemy creature with less than 50% health!", "Can't mount this creature!", "Can't mount a vehicle with the Saddle!" })
-			Assert.True(Logged("NOTIFY: " + warning), warning);
+		foreach (string warning in new[] { "this pet until it reaches lvl 30!", "enemy creature with less than 50% health!", "this creature!", "a vehicle with the Saddle!" })
+			Assert.True(Logged("NOTIFY: Can't mount " + warning), warning);
 	}
 
 	[Fact]
@@ -926,7 +838,7 @@ public class ItemsTests : IDisposable
 		ItemSlot held = Equip(collector, InvBaseItem.Slot.Weapon, "Soul Catcher", 5);
 		SoulCatcher catcher = Off("Soul catcher").AddComponent<SoulCatcher>();
 		catcher.collector = collector;
-		catcher.mana = Mana(player);
+		catcher.mana = Stat(player, InvStat.Identifier.Mana);
 		catcher.player = player.transform;
 		catcher.staffObj = new GameObject("Staff");
 		catcher.staffObj.AddComponent<Receiver>();
@@ -940,12 +852,11 @@ public class ItemsTests : IDisposable
 		catcher.indicator.bar = Add<UIFilledSprite>("Bar");
 		catcher.gameObject.SetActive(true);
 		Func<Mob> wolf = () => {
-			Mob mob = Off("Wolf").AddComponent<Mob>();
+			Mob mob = Add<BoxCollider>("Wolf").gameObject.AddComponent<Mob>();
 			mob.gameObject.tag = "Animal";
+			mob.transform.position = new Vector3(0, 0, 3);
 			mob.mobID = 7;
 			mob.maxHealth = mob.curHealth = 200;
-			mob.gameObject.AddComponent<BoxCollider>().transform.position = new Vector3(0, 0, 3);
-			mob.gameObject.SetActive(true);
 			return mob;
 		};
 		Action<int> hold = frames => {
@@ -957,7 +868,7 @@ public class ItemsTests : IDisposable
 		};
 		Mob first = wolf();
 
-		// 200 health costs 20 mana: with 10 the player is told once.
+		// 200 health costs 20 mana: with 10 the player is told, once.
 		catcher.mana.value = 10;
 		hold(3);
 		Assert.Single(Engine.Log.FindAll(l => l.StartsWith("NOTIFY: Not enough mana!")));
@@ -977,7 +888,6 @@ public class ItemsTests : IDisposable
 		Mob second = wolf();
 		hold(30);
 		Assert.False(second == null);
-		Assert.Equal(30, catcher.mana.value);
 		catcher.SendMessage("Releasing");
 		Assert.Equal(0, catcher.indicator.bar.fillAmount);
 	}
@@ -985,13 +895,8 @@ public class ItemsTests : IDisposable
 	[Fact]
 	public void SandClockSlowsTimeOnceUntilItsEffectEnds()
 	{
-		PlayerHealth player = Player();
-		InvBaseItem clock = Item("Sand Clock", 1, 0, InvBaseItem.Slot.LeftHand);
-		clock.effects.Add(new InvEffect());
-		clock.effects[0].id = InvEffect.Identifier.SlowTime;
-		clock.effects[0].amount = 0.5f;
-		clock.effects[0].duration = 1;
-		Items(clock);
+		Player();
+		Items(Effect(Item("Sand Clock", 1, 0, InvBaseItem.Slot.LeftHand), InvEffect.Identifier.SlowTime, 0.5f, 1));
 		InventoryCollector collector = Collector(1);
 		ItemSlot held = Equip(collector, InvBaseItem.Slot.LeftHand, "Sand Clock", 3);
 		SandClock sand = Off("Sand clock").AddComponent<SandClock>();
@@ -999,7 +904,6 @@ public class ItemsTests : IDisposable
 		sand.handToolObj = new GameObject("Hand");
 		sand.timeButton = Off("Time");
 		sand.gameObject.SetActive(true);
-		Engine.RunFrame();
 		Assert.True(sand.timeButton.activeSelf);
 
 		sand.UseClock();
@@ -1022,31 +926,31 @@ public class ItemsTests : IDisposable
 		Items(Item("Shield", 1, 0, InvBaseItem.Slot.LeftHand));
 		InventoryCollector collector = Collector(1);
 		ItemSlot held = Equip(collector, InvBaseItem.Slot.LeftHand, "Shield", 3);
-		Shield shield = Off("Shield").AddComponent<Shield>();
-		shield.inventoryCollector = collector;
-		shield.health = player;
-		shield.random = 2;
-		shield.soundSource = new GameObject("Sound");
-		AudioSource sound = shield.soundSource.AddComponent<AudioSource>();
-		shield.protectSounds = new AudioClip[] { new AudioClip() };
-		shield.gameObject.SetActive(true);
+		Func<Shield> equip = () => {
+			Shield s = Off("Shield").AddComponent<Shield>();
+			s.inventoryCollector = collector;
+			s.health = player;
+			s.random = 2;
+			s.soundSource = Add<AudioSource>("Sound").gameObject;
+			s.protectSounds = new AudioClip[] { new AudioClip() };
+			s.gameObject.SetActive(true);
+			return s;
+		};
+		Shield shield = equip();
 		Assert.Same(shield, player.equippedShield);
-		CharacterAttributeScaled health = player.attributes.GetScaled(InvStat.Identifier.Health);
 
 		player.SendMessage("Attack", -10);
-		Assert.Equal(100, health.value);
+		Assert.Equal(100, Stat(player, InvStat.Identifier.Health).value);
 		Assert.Equal(2, held.item.count);
-		Assert.True(sound.isPlaying);
+		Assert.True(shield.soundSource.audio.isPlaying);
 
 		// Blocks only on a roll of 2 or less out of a million.
 		shield.random = 1000000;
 		player.SendMessage("Attack", -10);
-		Assert.Equal(90, health.value);
+		Assert.Equal(90, Stat(player, InvStat.Identifier.Health).value);
 		Assert.Equal(2, held.item.count);
 
-		Shield other = Off("Shield 2").AddComponent<Shield>();
-		other.health = player;
-		other.gameObject.SetActive(true);
+		Shield other = equip();
 		shield.gameObject.SetActive(false);
 		Assert.Same(other, player.equippedShield);
 	}

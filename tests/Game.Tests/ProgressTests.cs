@@ -28,6 +28,8 @@ public class ProgressTests : IDisposable
 
 	public void Dispose()
 	{
+		string bad = string.Join("\n", Engine.Log.Where(l => l.Contains("Exception") || l.Contains("has no receiver")));
+		Assert.True(bad.Length == 0, bad);
 		Engine.Reset();
 		foreach (string dir in new[] { data, cloud })
 			if (Directory.Exists(dir))
