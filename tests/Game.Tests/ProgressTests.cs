@@ -75,7 +75,7 @@ public class ProgressTests : IDisposable
 		GameObject go = new GameObject("Settings");
 		go.SetActive(false);
 		Inventory inv = go.AddComponent<Inventory>();
-		foreach (FieldInfo f in typeof(Inventory).GetFields())
+		foreach (FieldInfo f in typeof(Inventory).GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (f.FieldType == typeof(GameObject))
 				f.SetValue(inv, new GameObject(f.Name));

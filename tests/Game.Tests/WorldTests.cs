@@ -41,6 +41,7 @@ public class WorldTests : IDisposable
 		TerrainLoader.GlobalPersistence = null;
 		GeneratorVersion.version = null;
 		WorldManager.loadedWorldName = null;
+		Placer.isUsing = false;
 		foreach (string name in worlds)
 			Directory.Delete(Path.Combine(Application.persistentDataPath, "worlds", name), true);
 	}

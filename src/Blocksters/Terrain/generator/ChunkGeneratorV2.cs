@@ -21,7 +21,7 @@ namespace Blocksters.Terrain.generator
 			salt = (uint)new Prng(seed).Next(int.MaxValue);
 		}
 
-		public Biome GetBiome(int x, int z)
+		Biome GetBiome(int x, int z)
 		{
 			float t = noise.Noise(x * 0.004f, 20.5f, z * 0.004f);
 			return t < -0.15f ? Biome.Desert : t > 0.15f ? Biome.Forest : Biome.Plains;
