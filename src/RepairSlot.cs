@@ -91,7 +91,7 @@ public class RepairSlot : UIStorageSlot
                     
                     // Capped by both the consumables held and the damage; zero when no consumable
                     // matches or the item is at a full stack.
-                    return Mathf.Min(item.count, repairItem.damage);
+                    return Mathf.Min(item.count * consume.repair, repairItem.damage);
                 }  
             }
             return 0;

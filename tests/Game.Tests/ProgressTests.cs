@@ -50,9 +50,22 @@ public class ProgressTests : IDisposable
 		return go;
 	}
 
-	static void SetPrivate(object target, string field, object value)
+	static T Inactive<T>(string name) where T : Component
 	{
-		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	// A radio button as UIRadios and AchievementCategories expect their prefab.
+	static GameObject Radio()
+	{
+		GameObject go = new GameObject("Radio");
+		go.AddComponent<UILabel>();
+		go.AddComponent<UICheckbox>();
+		go.AddComponent<UIRadioEvent>();
+		go.AddComponent<UIAutoButtonKey>();
+		return Prefab(go);
 	}
 
 	// Raises an event the way its owner does (a static one when owner is a Type).
@@ -72,9 +85,7 @@ public class ProgressTests : IDisposable
 	// An inactive Inventory, as the scene holds it, with every window and camera it switches.
 	static Inventory Settings()
 	{
-		GameObject go = new GameObject("Settings");
-		go.SetActive(false);
-		Inventory inv = go.AddComponent<Inventory>();
+		Inventory inv = Inactive<Inventory>("Settings");
 		foreach (FieldInfo f in typeof(Inventory).GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (f.FieldType == typeof(GameObject))
@@ -87,17 +98,6 @@ public class ProgressTests : IDisposable
 		return inv;
 	}
 
-	static InvBaseItem Item(string name, int id, int durability = 1)
-	{
-		InvBaseItem item = new InvBaseItem();
-		item.name = name;
-		item.id16 = id;
-		item.durability = durability;
-		return item;
-	}
-
-	// ---- Achievements ----
-
 	const string KillXml = "<achievements><achievement title='T1'><kill enemy='Spider' count='3'/><notify>Well done</notify>"
 		+ "<reward item='Stone' count='4'/><reward item='Diamond' count='5'/><reward recipe='Torch'/></achievement></achievements>";
 
@@ -107,7 +107,9 @@ public class ProgressTests : IDisposable
 	AchievementManager Achievements(params string[] xmls)
 	{
 		InvDatabase db = Add<InvDatabase>("Items");
-		db.items.AddRange(new[] { Item("Stone", 1, 2), Item("Diamond", 2), Item("Hand", 3), Item("Sword", 4), Item("Pick", 5) });
+		string[] names = { "Stone", "Diamond", "Hand", "Sword", "Pick" };
+		for (int i = 0; i < names.Length; i++)
+			db.items.Add(new InvBaseItem { name = names[i], id16 = i + 1, durability = i == 0 ? 2 : 1 });
 		InventoryStorage bag = Add<InventoryStorage>("Bag");
 		bag.storageName = "bag";
 		bag.size = 2;
@@ -136,7 +138,7 @@ public class ProgressTests : IDisposable
 		m.recipesList = new List<AchievementManager.RecipeData> { r };
 		m.attention = Add<Attention>("Badge");
 		m.attention.enabled = false;
-		SetPrivate(m, "countLabel", m.attention.gameObject.AddComponent<UILabel>());
+		typeof(AchievementManager).GetField("countLabel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, m.attention.gameObject.AddComponent<UILabel>());
 		m.equipment = collector.equipment;
 		m.collector = collector;
 		Engine.RunFrame();
@@ -253,12 +255,7 @@ public class ProgressTests : IDisposable
 	public void ThePanelListsACategoryAndClaimsItsReward()
 	{
 		AchievementManager m = Achievements("<achievements><achievement title='Other'><kill enemy='Spider' count='9'/></achievement></achievements>", KillXml);
-		GameObject cat = new GameObject("Category");
-		cat.AddComponent<UILabel>();
-		cat.AddComponent<UICheckbox>();
-		cat.AddComponent<UIRadioEvent>();
-		cat.AddComponent<UIAutoButtonKey>();
-		m.categoryPrefab = Prefab(cat);
+		m.categoryPrefab = Radio();
 		AchievementDisplay row = Add<AchievementDisplay>("Row");
 		row.title = Add<UILabel>("Title", row.gameObject);
 		row.desc = Add<UILabel>("Desc", row.gameObject);
@@ -275,9 +272,8 @@ public class ProgressTests : IDisposable
 		m.contents = Add<UITable>("Contents");
 		m.settings = Settings();
 
-		GameObject panel = new GameObject("Panel");
-		panel.SetActive(false);
-		AchievementCategories categories = panel.AddComponent<AchievementCategories>();
+		AchievementCategories categories = Inactive<AchievementCategories>("Panel");
+		GameObject panel = categories.gameObject;
 		categories.manager = m;
 		categories.dragPanel = Add<UIDraggablePanel>("Drag");
 		categories.dragPanel.verticalScrollBar = Add<UIScrollBar>("Scroll");
@@ -306,8 +302,6 @@ public class ProgressTests : IDisposable
 		Assert.False(m.attention.enabled);
 		Assert.True(m.settings.achieveGameObject.activeSelf);
 	}
-
-	// ---- Quests ----
 
 	const string QuestXmlText = "<quest title='Q'><step id='s1'><text>Hello</text><option text='Yes' to='s2'/></step>"
 		+ "<step id='s2'><text>Go</text><option><kill enemy='Spider' count='2' reset='true'/></option></step>"
@@ -387,8 +381,6 @@ public class ProgressTests : IDisposable
 		Assert.True(q.settings.motor.enabled);
 	}
 
-	// ---- Settings ----
-
 	[Fact]
 	public void AFloatSliderIsSavedAndSentToTheSettings()
 	{
@@ -449,13 +441,8 @@ public class ProgressTests : IDisposable
 		settings.touchControl = Add<TouchControl>("Touch");
 		settings.moveJoy = new GameObject("Joy");
 		settings.moveCross = new GameObject("Cross");
-		GameObject button = new GameObject("Radio");
-		button.AddComponent<UILabel>();
-		button.AddComponent<UICheckbox>();
-		button.AddComponent<UIRadioEvent>();
-		button.AddComponent<UIAutoButtonKey>();
 		UIRadios radios = Add<UIRadios>("Radios");
-		radios.prefab = Prefab(button);
+		radios.prefab = Radio();
 		foreach (string v in new[] { "Joy", "Cross" })
 		{
 			UIRadios.Option o = new UIRadios.Option();
@@ -491,11 +478,10 @@ public class ProgressTests : IDisposable
 		s.swordTools = new GameObject("Tools");
 		ButtonEnabler enabler = s.swordTools.AddComponent<ButtonEnabler>();
 		enabler.button = new GameObject("Hit");
-		GameObject sword = new GameObject("Sword");
-		sword.SetActive(false);
+		SwordAttack sword = Inactive<SwordAttack>("Sword");
 		sword.transform.parent = s.swordTools.transform;
-		sword.AddComponent<SwordAttack>().handTool = new GameObject("Hand");
-		sword.SetActive(true);
+		sword.handTool = new GameObject("Hand");
+		sword.gameObject.SetActive(true);
 		Assert.False(enabler.button.activeSelf);
 
 		GameObject go = s.gameObject;
@@ -515,8 +501,6 @@ public class ProgressTests : IDisposable
 		go.SendMessage("ScreenResolution", "Native");
 		Assert.Equal(1024, Screen.width);
 	}
-
-	// ---- Gates and buttons ----
 
 	[Fact]
 	public void ModeGatesKeepTheirObjectOnlyInTheirMode()
@@ -541,9 +525,8 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void IfControllerSwitchesOnlyItsBehaviourWhenItHasOne()
 	{
-		GameObject go = new GameObject("Pad hint");
-		go.SetActive(false);
-		IfController gate = go.AddComponent<IfController>();
+		IfController gate = Inactive<IfController>("Pad hint");
+		GameObject go = gate.gameObject;
 		gate.behaviour = go.AddComponent<ButtonEnabler>();
 		go.SetActive(true);
 		Assert.True(go.activeSelf);
@@ -568,9 +551,7 @@ public class ProgressTests : IDisposable
 	{
 		IfTouch hazard = Add<IfTouch>("Hazard");
 		hazard.target = new GameObject("Warning");
-		GameObject player = new GameObject("Player");
-		player.SetActive(false);
-		hazard.controller = player.AddComponent<TerrainCharacterController>();
+		hazard.controller = Inactive<TerrainCharacterController>("Player");
 		Engine.RunFrame();
 		Assert.False(hazard.target.activeSelf);
 
@@ -620,8 +601,6 @@ public class ProgressTests : IDisposable
 		Assert.Empty(UM_NotificationController.instance.scheduled);
 	}
 
-	// ---- Cloud ----
-
 	static void Drain(System.Collections.IEnumerator e)
 	{
 		while (e.MoveNext())
@@ -654,7 +633,7 @@ public class ProgressTests : IDisposable
 			if (f.FieldType == typeof(UILabel)) f.SetValue(list, template);
 			if (f.FieldType == typeof(UITable)) f.SetValue(list, go.GetComponent<UITable>());
 			if (f.Name == "myWindow") f.SetValue(list, window);
-			if (f.FieldType == typeof(DropboxLogin)) f.SetValue(list, Add<DropboxLogin>("Login"));
+			if (f.FieldType == typeof(DropboxLogin)) f.SetValue(list, Inactive<DropboxLogin>("Login"));
 		}
 		go.SetActive(true);
 		return list;
@@ -663,9 +642,8 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void DropboxLoginShowsTheAccountOnceLinked()
 	{
-		GameObject go = new GameObject("Login");
-		go.SetActive(false);
-		DropboxLogin login = go.AddComponent<DropboxLogin>();
+		DropboxLogin login = Inactive<DropboxLogin>("Login");
+		GameObject go = login.gameObject;
 		login.client = go.AddComponent<BoxitClient>();
 		login.label = Add<UILabel>("Name");
 		login.loginLogout = Add<UILabel>("Button");
@@ -738,9 +716,8 @@ public class ProgressTests : IDisposable
 		Write(Path.Combine(cloud, "worlds", "A", "x.dat"), "remote");
 		Write(Path.Combine(data, "worlds", "B", "y.dat"), "local");
 		File.CreateSymbolicLink(Path.Combine(data, "worlds", "B", "gone.dat"), Path.Combine(data, "nowhere"));
-		GameObject go = new GameObject("Sync");
-		go.SetActive(false);
-		Synchronize sync = go.AddComponent<Synchronize>();
+		Synchronize sync = Inactive<Synchronize>("Sync");
+		GameObject go = sync.gameObject;
 		sync.client = go.AddComponent<BoxitClient>();
 		sync.fillLevel = Add<UIFilledSprite>("Bar");
 		sync.indicator = new GameObject("Busy");
@@ -755,8 +732,6 @@ public class ProgressTests : IDisposable
 		Assert.False(sync.indicator.activeSelf);
 		Assert.Equal(5, Engine.Log.Count(l => l.Contains("gone.dat")));
 	}
-
-	// ---- Logging ----
 
 	[Fact]
 	public void LoggingGoesToTheUnityConsole()

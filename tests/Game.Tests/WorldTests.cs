@@ -678,4 +678,22 @@ public class WorldTests : IDisposable
 		Assert.Equal(0, mob.GetComponent<BehaviourController>().experienceGain);
 		Assert.Equal(90, mob.curHealth, 3);
 	}
+
+	[Fact]
+	public void SelectorMatFlipsItsWaveEachMinuteAndWaypointPaintsInItsColour()
+	{
+		Engine.Reset();
+		var sel = new GameObject("Selector").AddComponent<SelectorMat>();
+		sel.material = new Material();
+		Engine.RunFrame(1);
+		Assert.Equal(1, sel.nextValue);
+		Engine.RunFrames(60, 1);
+		Assert.Equal(-1, sel.nextValue);
+		Assert.Equal(1, sel.prevValue);
+		var point = new GameObject("Waypoint").AddComponent<Waypoint>();
+		point.color = Color.red;
+		point.delay = 1;
+		typeof(Waypoint).GetMethod("OnDrawGizmos", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(point, null);
+		Assert.Equal(Color.red, Gizmos.color);
+	}
 }
