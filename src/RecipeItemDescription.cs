@@ -12,7 +12,7 @@ public class RecipeItemDescription : MonoBehaviour
 			Notify.Notification(T.Items("Collect_Failed", new object[] { bought.stackCount.ToString(), bought.itemName }), Color.white, 2);
 			return false;
 		}
-		if (price <= 0 || !DiamondManager.Spend(0))
+		if (price <= 0 || !DiamondManager.Spend(price))
 		{
 			Notify.Notification(T.UI("Not enough Diamonds..."), Color.red, 2);
 			return false;

@@ -433,6 +433,9 @@ public class ItemsTests : IDisposable
 		Assert.Equal("", PlayerPrefs.GetString("WAnvil", ""));
 		panel.SetActive(false);
 		Assert.InRange((Notify.message.Keys[0] - end).TotalSeconds, -2, 2);
+		away(0);
+		Assert.Equal(34, anvil.repairItemSlot.observedItem.count);
+		panel.SetActive(false);
 
 		// Back after the end: the rest is repaired at once.
 		away(10);

@@ -36,9 +36,10 @@ public class ProgressTests : IDisposable
 				Directory.Delete(dir, true);
 	}
 
-	static T Add<T>(string name = "go", GameObject parent = null) where T : Component
+	static T Add<T>(string name, GameObject parent = null, bool active = true) where T : Component
 	{
 		GameObject go = new GameObject(name);
+		go.SetActive(active);
 		if (parent != null)
 			go.transform.parent = parent.transform;
 		return go.AddComponent<T>();
@@ -48,13 +49,6 @@ public class ProgressTests : IDisposable
 	{
 		Engine.RegisterAsset("prefabs/" + Guid.NewGuid(), go);
 		return go;
-	}
-
-	static T Inactive<T>(string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go.AddComponent<T>();
 	}
 
 	// A radio button as UIRadios and AchievementCategories expect their prefab.
@@ -76,6 +70,12 @@ public class ProgressTests : IDisposable
 		((Delegate) f.GetValue(owner is Type ? null : owner)).DynamicInvoke(arg);
 	}
 
+	static void Creative()
+	{
+		TerrainLoader.GlobalPersistence = new MemoryWorldPersistence("1");
+		TerrainLoader.GlobalPersistence.Save("mode", "creative");
+	}
+
 	static void Write(string path, string text)
 	{
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -85,7 +85,7 @@ public class ProgressTests : IDisposable
 	// An inactive Inventory, as the scene holds it, with every window and camera it switches.
 	static Inventory Settings()
 	{
-		Inventory inv = Inactive<Inventory>("Settings");
+		Inventory inv = Add<Inventory>("Settings", null, false);
 		foreach (FieldInfo f in typeof(Inventory).GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (f.FieldType == typeof(GameObject))
@@ -118,24 +118,11 @@ public class ProgressTests : IDisposable
 		collector.storage = new ItemStorage[] { bag };
 		collector.equipment = collector.gameObject.AddComponent<InvEquipment>();
 		RecipeManager recipes = Add<RecipeManager>("Recipes");
-		torch = new Recipe();
-		torch.name = "Torch";
-		torch.locked = true;
-		recipes.recipes = new List<Recipe> { torch };
+		recipes.recipes = new List<Recipe> { (torch = new Recipe { name = "Torch", locked = true }) };
 
 		AchievementManager m = Add<AchievementManager>("Achievements");
-		m.achievementsList = new List<AchievementManager.AchieveData>();
-		for (int i = 0; i < xmls.Length; i++)
-		{
-			AchievementManager.AchieveData d = new AchievementManager.AchieveData();
-			d.category = (Achievement.Category) i;
-			d.achievements = new TextAsset(xmls[i]);
-			m.achievementsList.Add(d);
-		}
-		AchievementManager.RecipeData r = new AchievementManager.RecipeData();
-		r.category = RecipeManager.Category.Table;
-		r.manager = recipes;
-		m.recipesList = new List<AchievementManager.RecipeData> { r };
+		m.achievementsList = xmls.Select((x, i) => new AchievementManager.AchieveData { category = (Achievement.Category) i, achievements = new TextAsset(x) }).ToList();
+		m.recipesList = new List<AchievementManager.RecipeData> { new AchievementManager.RecipeData { category = RecipeManager.Category.Table, manager = recipes } };
 		m.attention = Add<Attention>("Badge");
 		m.attention.enabled = false;
 		typeof(AchievementManager).GetField("countLabel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m, m.attention.gameObject.AddComponent<UILabel>());
@@ -169,9 +156,7 @@ public class ProgressTests : IDisposable
 		Assert.Null(m.achievementsList);
 		Assert.Null(m.recipesList);
 
-		MemoryWorldPersistence world = new MemoryWorldPersistence("1");
-		world.Save("mode", "creative");
-		TerrainLoader.GlobalPersistence = world;
+		Creative();
 		AchievementManager other = Add<AchievementManager>("Creative");
 		Engine.RunFrame();
 		Assert.True(other == null);
@@ -220,35 +205,28 @@ public class ProgressTests : IDisposable
 	}
 
 	[Fact]
-	public void RewardsArePaidOnceAndOnlyWhenComplete()
+	public void RewardsArePaidOnceAndOnlyWhenCompleteWithRoom()
 	{
 		Achievements(KillXml);
 		Achievement achieve = Loaded(Achievement.Category.General).Single();
-		int diamonds = DiamondManager.balance;
 
 		Assert.False(achieve.ActivateRewards());
 		Kill(spider, 3);
+		foreach (ItemSlot slot in collector.storage[0])
+			slot.item = InvDatabase.CreateItem("Pick", 0, 1);
+		Assert.False(achieve.ActivateRewards());
+		Assert.Contains("NOTIFY: Collect_Failed", Engine.Log);
+		Assert.Equal(0, DiamondManager.balance);
+
+		collector.storage[0].First().item = null;
 		Assert.True(achieve.ActivateRewards());
 		Assert.False(achieve.ActivateRewards());
 
 		Assert.Equal(8, collector.Count("Stone", 0));
-		Assert.Equal(diamonds + 5, DiamondManager.balance);
+		Assert.Equal(5, DiamondManager.balance);
 		Assert.False(torch.locked);
 		Assert.Contains("ACHIEVE REWARD: Recipe Torch", Engine.Log);
 		Assert.Equal(1, CharPrefs.Current().GetInt("Achieve: T1 claimed", 0));
-	}
-
-	[Fact]
-	public void AnItemRewardWithoutRoomIsNotPaid()
-	{
-		Achievements(KillXml.Replace("count='4'", "count='200'"));
-		Achievement achieve = Loaded(Achievement.Category.General).Single();
-		int diamonds = DiamondManager.balance;
-		Kill(spider, 3);
-
-		Assert.False(achieve.ActivateRewards());
-		Assert.Equal(diamonds, DiamondManager.balance);
-		Assert.Contains("NOTIFY: Collect_Failed", Engine.Log);
 	}
 
 	[Fact]
@@ -257,13 +235,14 @@ public class ProgressTests : IDisposable
 		AchievementManager m = Achievements("<achievements><achievement title='Other'><kill enemy='Spider' count='9'/></achievement></achievements>", KillXml);
 		m.categoryPrefab = Radio();
 		AchievementDisplay row = Add<AchievementDisplay>("Row");
-		row.title = Add<UILabel>("Title", row.gameObject);
-		row.desc = Add<UILabel>("Desc", row.gameObject);
-		row.rewardLabel = Add<UILabel>("RewardLabel", row.gameObject);
-		row.count = Add<UILabel>("Count", row.gameObject);
-		row.bar = Add<UIFilledSprite>("Bar", row.gameObject);
-		row.rewardTable = Add<UITable>("Rewards", row.gameObject);
-		m.achievePrefab = Prefab(row.gameObject);
+		GameObject r = row.gameObject;
+		row.title = Add<UILabel>("Title", r);
+		row.desc = Add<UILabel>("Desc", r);
+		row.rewardLabel = Add<UILabel>("RewardLabel", r);
+		row.count = Add<UILabel>("Count", r);
+		row.bar = Add<UIFilledSprite>("Bar", r);
+		row.rewardTable = Add<UITable>("Rewards", r);
+		m.achievePrefab = Prefab(r);
 		QuestItemDisplay reward = Add<QuestItemDisplay>("Reward");
 		reward.icon = reward.gameObject.AddComponent<UISprite>();
 		reward.countLabel = reward.gameObject.AddComponent<UILabel>();
@@ -272,7 +251,7 @@ public class ProgressTests : IDisposable
 		m.contents = Add<UITable>("Contents");
 		m.settings = Settings();
 
-		AchievementCategories categories = Inactive<AchievementCategories>("Panel");
+		AchievementCategories categories = Add<AchievementCategories>("Panel", null, false);
 		GameObject panel = categories.gameObject;
 		categories.manager = m;
 		categories.dragPanel = Add<UIDraggablePanel>("Drag");
@@ -307,12 +286,12 @@ public class ProgressTests : IDisposable
 		+ "<step id='s2'><text>Go</text><option><kill enemy='Spider' count='2' reset='true'/></option></step>"
 		+ "<step id='s3'><text>Done</text></step></quest>";
 
-	QuestManager Quests(string xml)
+	QuestManager Quests()
 	{
 		QuestManager q = Add<QuestManager>("Quests");
 		q.settings = Settings();
 		q.settings.motor = Add<CharacterMotor>("Player");
-		q.quests = new[] { new TextAsset(xml) };
+		q.quests = new[] { new TextAsset(QuestXmlText) };
 		q.text = Add<UILabel>("Text");
 		QuestOptionMessage button = Add<QuestOptionMessage>("Option");
 		button.label = button.gameObject.AddComponent<UILabel>();
@@ -325,7 +304,7 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void AQuestOptionButtonAdvancesTheQuest()
 	{
-		QuestManager q = Quests(QuestXmlText);
+		QuestManager q = Quests();
 		q.settings.questGameObject.SetActive(true);
 		Engine.RunFrame();
 
@@ -342,7 +321,7 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void AKillStepCountsKillsAndMovesOnWhenTheWindowShowsIt()
 	{
-		QuestManager q = Quests(QuestXmlText);
+		QuestManager q = Quests();
 		q.settings.questGameObject.SetActive(true);
 		Engine.RunFrame();
 		q.options[0].SendMessage("OnClick");
@@ -363,7 +342,7 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void DisableMovementHoldsThePlayerUntilTheQuestWindowOpens()
 	{
-		QuestManager q = Quests(QuestXmlText);
+		QuestManager q = Quests();
 		UICustomCursor.current.Locked = true;
 		new QuestDisableMovement().Activate();
 		Engine.RunFrames(3);
@@ -381,19 +360,23 @@ public class ProgressTests : IDisposable
 		Assert.True(q.settings.motor.enabled);
 	}
 
+	// A saved slider as a settings page holds it; its fields are named alike in both kinds.
+	static P Preference<P>(string key, string function, GameSettings receiver) where P : MonoBehaviour
+	{
+		P pref = Add<P>(key);
+		foreach (KeyValuePair<string, object> v in new Dictionary<string, object> { { "slider", pref.gameObject.AddComponent<UISlider>() },
+			{ "label", pref.gameObject.AddComponent<UILabel>() }, { "sliderlabel", key + " {0}" }, { "Key", key },
+			{ "eventReceiver", receiver.gameObject }, { "functionName", function } })
+			typeof(P).GetField(v.Key).SetValue(pref, v.Value);
+		return pref;
+	}
+
 	[Fact]
 	public void AFloatSliderIsSavedAndSentToTheSettings()
 	{
-		GameSettings settings = Add<GameSettings>("Game");
-		FloatPreference pref = Add<FloatPreference>("Fog");
-		pref.slider = pref.gameObject.AddComponent<UISlider>();
-		pref.label = pref.gameObject.AddComponent<UILabel>();
-		pref.sliderlabel = "Fog {0}";
+		FloatPreference pref = Preference<FloatPreference>("Fog", "SetFog", Add<GameSettings>("Game"));
 		pref.max = 0.1f;
-		pref.Key = "Fog";
 		pref.DefaultValue = 0.02f;
-		pref.eventReceiver = settings.gameObject;
-		pref.functionName = "SetFog";
 		Engine.RunFrames(4, 0.5f);
 		Assert.Equal(0.02f, RenderSettings.fogDensity, 4);
 		Assert.Equal(0.2f, pref.slider.sliderValue, 4);
@@ -410,20 +393,10 @@ public class ProgressTests : IDisposable
 	{
 		GameSettings settings = Add<GameSettings>("Game");
 		settings.FOV_Camera = new[] { Add<Camera>("Camera") };
-		IntPreference pref = Add<IntPreference>("FOV");
-		pref.slider = pref.gameObject.AddComponent<UISlider>();
-		pref.label = pref.gameObject.AddComponent<UILabel>();
-		pref.sliderlabel = "FOV {0}";
+		IntPreference pref = Preference<IntPreference>("FOV", "CameraFOV", settings);
 		pref.min = 60;
 		pref.step = 10;
-		pref.Key = "FOV";
-		IntPreference.PlatformDefault windows = new IntPreference.PlatformDefault();
-		windows.platform = RuntimePlatform.WindowsPlayer;
-		windows.defaultValue = 70;
-		windows.maxValue = 90;
-		pref.defaults = new[] { windows };
-		pref.eventReceiver = settings.gameObject;
-		pref.functionName = "CameraFOV";
+		pref.defaults = new[] { new IntPreference.PlatformDefault { platform = RuntimePlatform.WindowsPlayer, defaultValue = 70, maxValue = 90 } };
 		Engine.RunFrames(4, 0.5f);
 		Assert.Equal(4, pref.slider.numberOfSteps);
 		Assert.Equal(70f, settings.FOV_Camera[0].fieldOfView);
@@ -478,7 +451,7 @@ public class ProgressTests : IDisposable
 		s.swordTools = new GameObject("Tools");
 		ButtonEnabler enabler = s.swordTools.AddComponent<ButtonEnabler>();
 		enabler.button = new GameObject("Hit");
-		SwordAttack sword = Inactive<SwordAttack>("Sword");
+		SwordAttack sword = Add<SwordAttack>("Sword", null, false);
 		sword.transform.parent = s.swordTools.transform;
 		sword.handTool = new GameObject("Hand");
 		sword.gameObject.SetActive(true);
@@ -511,9 +484,7 @@ public class ProgressTests : IDisposable
 		Assert.True(creativeOnly == null);
 		Assert.False(storyOnly == null);
 
-		MemoryWorldPersistence world = new MemoryWorldPersistence("1");
-		world.Save("mode", "creative");
-		TerrainLoader.GlobalPersistence = world;
+		Creative();
 		creativeOnly = Add<IfCreative>("C").gameObject;
 		storyOnly.SetActive(false);
 		storyOnly.SetActive(true);
@@ -523,9 +494,9 @@ public class ProgressTests : IDisposable
 	}
 
 	[Fact]
-	public void IfControllerSwitchesOnlyItsBehaviourWhenItHasOne()
+	public void DeviceGatesShowTheirObjectOnlyWhenTheyApply()
 	{
-		IfController gate = Inactive<IfController>("Pad hint");
+		IfController gate = Add<IfController>("Pad hint", null, false);
 		GameObject go = gate.gameObject;
 		gate.behaviour = go.AddComponent<ButtonEnabler>();
 		go.SetActive(true);
@@ -535,24 +506,14 @@ public class ProgressTests : IDisposable
 		Raise(typeof(ControllerCheck), "OnController", true);
 		Assert.True(gate.behaviour.enabled);
 		Assert.False(Add<IfController>("No behaviour").gameObject.activeSelf);
-	}
 
-	[Fact]
-	public void DesktopEnablerHidesItsObjectOnTouchDevices()
-	{
 		Engine.SetPlatform(RuntimePlatform.Android);
-		GameObject go = Add<DesktopEnabler>("Desktop only").gameObject;
-		Engine.RunFrame();
-		Assert.False(go.activeSelf);
-	}
-
-	[Fact]
-	public void TouchingLavaShowsTheWarningForFiveSeconds()
-	{
+		go = Add<DesktopEnabler>("Desktop only").gameObject;
 		IfTouch hazard = Add<IfTouch>("Hazard");
 		hazard.target = new GameObject("Warning");
-		hazard.controller = Inactive<TerrainCharacterController>("Player");
+		hazard.controller = Add<TerrainCharacterController>("Player", null, false);
 		Engine.RunFrame();
+		Assert.False(go.activeSelf);
 		Assert.False(hazard.target.activeSelf);
 
 		Raise(hazard.controller, "OnTouching", new Block(BlockTypes.Lava));
@@ -569,24 +530,25 @@ public class ProgressTests : IDisposable
 		button.gameObject.AddComponent<GUITexture>();
 		button.transform.position = new Vector3(0.5f, 0.5f, 0);
 		button.transform.localScale = new Vector3(0.2f, 0.2f, 1);
-		button.recipient = Add<UICheckbox>("Toggle").gameObject;
+		UICheckbox box = Add<UICheckbox>("Toggle");
+		button.recipient = box.gameObject;
 		button.message = "OnClick";
 		UICustomCursor.current.Position = new Vector2(512, 384);
 		Engine.PressButton("Mouse0");
 		Engine.RunFrame();
-		Assert.True(button.recipient.GetComponent<UICheckbox>().isChecked);
+		Assert.True(box.isChecked);
 		Engine.RunFrame();
-		Assert.False(button.recipient.GetComponent<UICheckbox>().isChecked);
+		Assert.False(box.isChecked);
 
 		UICustomCursor.current.Position = new Vector2(10, 10);
 		Engine.RunFrame();
-		Assert.False(button.recipient.GetComponent<UICheckbox>().isChecked);
+		Assert.False(box.isChecked);
 	}
 
 	[Fact]
 	public void CraftingRemindersAreScheduledOnPauseAndCancelledOnResume()
 	{
-		Directory.CreateDirectory(Path.Combine(data, "worlds", "W"));
+		Directory.CreateDirectory(data + "/worlds/W");
 		PlayerPrefs.SetString("WFurnace", DateTime.Now.AddSeconds(90.5).ToString());
 		PlayerPrefs.SetString("WCauldron", DateTime.Now.AddSeconds(-5).ToString());
 		DeviceNotificationManager manager = Add<DeviceNotificationManager>("Notifications");
@@ -601,13 +563,6 @@ public class ProgressTests : IDisposable
 		Assert.Empty(UM_NotificationController.instance.scheduled);
 	}
 
-	static void Drain(System.Collections.IEnumerator e)
-	{
-		while (e.MoveNext())
-		{
-		}
-	}
-
 	BoxitClient client;
 	MenuActions menu;
 	GameObject window;
@@ -616,7 +571,9 @@ public class ProgressTests : IDisposable
 	T CloudList<T>(GameObject go) where T : MonoBehaviour
 	{
 		client = Add<BoxitClient>("Cloud");
-		Drain(client.Link(t => { }, e => { }));
+		for (System.Collections.IEnumerator link = client.Link(t => { }, e => { }); link.MoveNext(); )
+		{
+		}
 		menu = Add<MenuActions>("Menu");
 		menu.confirmWindow = new GameObject("Confirm");
 		menu.confirmLabel = Add<UILabel>("Message");
@@ -633,7 +590,7 @@ public class ProgressTests : IDisposable
 			if (f.FieldType == typeof(UILabel)) f.SetValue(list, template);
 			if (f.FieldType == typeof(UITable)) f.SetValue(list, go.GetComponent<UITable>());
 			if (f.Name == "myWindow") f.SetValue(list, window);
-			if (f.FieldType == typeof(DropboxLogin)) f.SetValue(list, Inactive<DropboxLogin>("Login"));
+			if (f.FieldType == typeof(DropboxLogin)) f.SetValue(list, Add<DropboxLogin>("Login", null, false));
 		}
 		go.SetActive(true);
 		return list;
@@ -642,7 +599,7 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void DropboxLoginShowsTheAccountOnceLinked()
 	{
-		DropboxLogin login = Inactive<DropboxLogin>("Login");
+		DropboxLogin login = Add<DropboxLogin>("Login", null, false);
 		GameObject go = login.gameObject;
 		login.client = go.AddComponent<BoxitClient>();
 		login.label = Add<UILabel>("Name");
@@ -668,17 +625,17 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void CloudCharactersAndWorldsAreListedAndDownloaded()
 	{
-		Write(Path.Combine(cloud, "characters", "Bob.chr"), "{}");
-		Write(Path.Combine(data, "zip", "region.dat"), "blocks");
-		Directory.CreateDirectory(Path.Combine(cloud, "worlds"));
-		ZipFile.CreateFromDirectory(Path.Combine(data, "zip"), Path.Combine(cloud, "worlds", "X.zip"));
-		Write(Path.Combine(data, "worlds", "X", "old.dat"), "old");
+		Write(cloud + "/characters/Bob.chr", "{}");
+		Write(data + "/zip/region.dat", "blocks");
+		Directory.CreateDirectory(cloud + "/worlds");
+		ZipFile.CreateFromDirectory(data + "/zip", cloud + "/worlds/X.zip");
+		Write(data + "/worlds/X/old.dat", "old");
 
 		ListAvailableChars chars = CloudList<ListAvailableChars>(new GameObject("Chars"));
 		Transform bob = chars.transform.GetChild(0);
 		Assert.Equal("Bob", bob.GetComponent<UILabel>().text);
 		chars.OnClickItem(bob.gameObject);
-		Assert.True(File.Exists(Path.Combine(data, "characters", "Bob.chr")));
+		Assert.True(File.Exists(data + "/characters/Bob.chr"));
 		Assert.Equal("Successfully downloaded character Bob", menu.confirmLabel.text);
 		Assert.False(window.activeSelf);
 		menu.SendMessage("CloseConfirm");
@@ -686,37 +643,37 @@ public class ProgressTests : IDisposable
 
 		ListAvailableWorlds worlds = CloudList<ListAvailableWorlds>(new GameObject("Worlds"));
 		worlds.OnClickItem(worlds.transform.GetChild(0).gameObject);
-		Assert.Equal("blocks", File.ReadAllText(Path.Combine(data, "worlds", "X", "region.dat")));
-		Assert.False(File.Exists(Path.Combine(data, "worlds", "X", "old.dat")));
-		Assert.False(File.Exists(Path.Combine(data, "tmp", "X.zip")));
+		Assert.Equal("blocks", File.ReadAllText(data + "/worlds/X/region.dat"));
+		Assert.False(File.Exists(data + "/worlds/X/old.dat"));
+		Assert.False(File.Exists(data + "/tmp/X.zip"));
 	}
 
 	[Fact]
 	public void LocalCharactersAndWorldsAreUploaded()
 	{
-		Write(Path.Combine(data, "characters", "Bob.chr"), "{}");
-		Write(Path.Combine(data, "worlds", "Castle", "region.dat"), "blocks");
+		Write(data + "/characters/Bob.chr", "{}");
+		Write(data + "/worlds/Castle/region.dat", "blocks");
 
 		ListMyChars chars = CloudList<ListMyChars>(new GameObject("Chars"));
 		chars.OnClickItem(chars.transform.GetChild(0).gameObject);
-		Assert.Equal("{}", File.ReadAllText(Path.Combine(cloud, "characters", "Bob.chr")));
+		Assert.Equal("{}", File.ReadAllText(cloud + "/characters/Bob.chr"));
 		Assert.Equal("Successfully uploaded character Bob", menu.confirmLabel.text);
 
 		ListMyWorlds worlds = CloudList<ListMyWorlds>(new GameObject("Worlds"));
 		Assert.Equal("Castle", worlds.transform.GetChild(0).GetComponent<UILabel>().text);
 		worlds.OnClickItem(worlds.transform.GetChild(0).gameObject);
-		using (ZipArchive zip = ZipFile.OpenRead(Path.Combine(cloud, "worlds", "Castle.zip")))
+		using (ZipArchive zip = ZipFile.OpenRead(cloud + "/worlds/Castle.zip"))
 			Assert.Equal("region.dat", zip.Entries.Single().FullName);
-		Assert.False(File.Exists(Path.Combine(data, "tmp", "Castle.zip")));
+		Assert.False(File.Exists(data + "/tmp/Castle.zip"));
 	}
 
 	[Fact]
 	public void SyncBringsBothSidesTogetherAndRetriesAFailedUpload()
 	{
-		Write(Path.Combine(cloud, "worlds", "A", "x.dat"), "remote");
-		Write(Path.Combine(data, "worlds", "B", "y.dat"), "local");
-		File.CreateSymbolicLink(Path.Combine(data, "worlds", "B", "gone.dat"), Path.Combine(data, "nowhere"));
-		Synchronize sync = Inactive<Synchronize>("Sync");
+		Write(cloud + "/worlds/A/x.dat", "remote");
+		Write(data + "/worlds/B/y.dat", "local");
+		File.CreateSymbolicLink(data + "/worlds/B/gone.dat", data + "/nowhere");
+		Synchronize sync = Add<Synchronize>("Sync", null, false);
 		GameObject go = sync.gameObject;
 		sync.client = go.AddComponent<BoxitClient>();
 		sync.fillLevel = Add<UIFilledSprite>("Bar");
@@ -726,8 +683,8 @@ public class ProgressTests : IDisposable
 
 		go.SendMessage("Sync");
 		Engine.RunFrames(40);
-		Assert.Equal("remote", File.ReadAllText(Path.Combine(data, "worlds", "A", "x.dat")));
-		Assert.Equal("local", File.ReadAllText(Path.Combine(cloud, "worlds", "B", "y.dat")));
+		Assert.Equal("remote", File.ReadAllText(data + "/worlds/A/x.dat"));
+		Assert.Equal("local", File.ReadAllText(cloud + "/worlds/B/y.dat"));
 		Assert.Equal(1f, sync.fillLevel.fillAmount);
 		Assert.False(sync.indicator.activeSelf);
 		Assert.Equal(5, Engine.Log.Count(l => l.Contains("gone.dat")));

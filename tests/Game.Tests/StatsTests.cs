@@ -507,9 +507,10 @@ public class StatsTests : IDisposable
 		Engine.RunFrame();
 
 		names.petInputLabel.text = "Rex";
+		PetNames.current = PetNames.Type.Dog;
 		names.OnChangePetName();
-		Assert.Equal("Rex", PetNames.GetPetName(PetNames.Type.Dragon));
-		Assert.Equal("Rex", CP.GetString("Dragon_Name", null));
+		Assert.Equal("Rex", PetNames.GetPetName(PetNames.Type.Dog));
+		Assert.Equal("Rex", CP.GetString("Dog_Name", null));
 		Assert.Equal("Cat_Pet", CP.GetString("Cat_Name", null));
 		Assert.Equal(new[] { "ReloadNames" }, Receiver.got);
 		Assert.True(inv.hud.activeSelf);
