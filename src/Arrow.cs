@@ -34,7 +34,7 @@ public class Arrow : MonoBehaviour
 			transform.position = hit.point;
 			GameObject go = hit.collider.gameObject;
 			if (go.CompareTag("Enemy") || go.CompareTag("NPC") || go.CompareTag("Animal") || go.CompareTag("Pet"))
-				StartHitGround(go, transform);
+				StartHitEnemy(go, transform);
 			else
 				StartHitGround(go, transform);
 			return;

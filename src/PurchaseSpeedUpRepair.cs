@@ -14,7 +14,7 @@ public class PurchaseSpeedUpRepair : MonoBehaviour
 
 	private bool active;
 
-	public int Price
+	private int Price
 	{
 		get
 		{
