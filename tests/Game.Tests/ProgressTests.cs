@@ -522,6 +522,16 @@ public class ProgressTests : IDisposable
 		Engine.RunFrame();
 		Assert.False(go.activeSelf);
 		Assert.False(hazard.target.activeSelf);
+		HUDController hud = Add<HUDController>("HUD");
+		hud.platforms = new[] { RuntimePlatform.WindowsPlayer };
+		hud.hudsTweener = new[] { Add<UIButtonTween>("Bar") };
+		hud.SendMessage("HideHud");
+		Assert.False(hud.hudsTweener[0].playedForward);
+		hud.platforms = new[] { RuntimePlatform.Android };
+		hud.SendMessage("HideHud");
+		Assert.True(hud.hudsTweener[0].playedForward);
+		hud.SendMessage("ShowHud");
+		Assert.False(hud.hudsTweener[0].playedForward);
 
 		Raise(hazard.controller, "OnTouching", new Block(BlockTypes.Lava));
 		Engine.RunFrames(4, 1f);
