@@ -88,22 +88,6 @@ namespace UnityEngine
 			Input.released.Add(name);
 		}
 
-		public static void SetTouchCount(int count)
-		{
-			Input.touches = count;
-		}
-
-		public static void SetAcceleration(Vector3 acceleration)
-		{
-			Input.tilt = acceleration;
-		}
-
-		public static void SetScreenSize(int width, int height)
-		{
-			Screen.m_Width = width;
-			Screen.m_Height = height;
-		}
-
 		public static void SetPlatform(RuntimePlatform platform)
 		{
 			Application.m_Platform = platform;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (engine, not rebuilt): buttons, touches and tilt as Engine sets them for the next frame.
+// Stand-in for Unity's Input (engine, not rebuilt): buttons as Engine presses them for the next frame; there is no touch screen and no tilt.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,8 +10,6 @@ namespace UnityEngine
 		static readonly HashSet<string> held = new HashSet<string>();
 		static readonly HashSet<string> down = new HashSet<string>();
 		static readonly HashSet<string> up = new HashSet<string>();
-		internal static int touches;
-		internal static Vector3 tilt;
 
 		internal static void NextFrame()
 		{
@@ -32,8 +30,6 @@ namespace UnityEngine
 			held.Clear();
 			down.Clear();
 			up.Clear();
-			touches = 0;
-			tilt = Vector3.zero;
 		}
 
 		public static bool GetButtonDown(string buttonName)
@@ -51,11 +47,11 @@ namespace UnityEngine
 			return held.Contains("Mouse" + button);
 		}
 
-		public static int touchCount { get { return touches; } }
+		public static int touchCount { get { return 0; } }
 
 		// Touch screens are what the Android build runs on.
 		public static bool multiTouchEnabled { get { return Application.platform == RuntimePlatform.Android; } }
 
-		public static Vector3 acceleration { get { return tilt; } }
+		public static Vector3 acceleration { get { return Vector3.zero; } }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Screen (engine, not rebuilt): a size Engine sets; SetResolution is recorded.
+// Stand-in for Unity's Screen (engine, not rebuilt): a size, 1024x768 until SetResolution changes it.
 namespace UnityEngine
 {
 	public static class Screen
