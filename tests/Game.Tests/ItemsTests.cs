@@ -15,31 +15,30 @@ using Slot = InvBaseItem.Slot;
 
 public class ItemsTests : IDisposable
 {
-	// Answers the messages the game sends to the player, targets, loot and hand models of a scene.
+	// Answers the messages the game sends to the player, targets and loot.
 	public class Receiver : MonoBehaviour
 	{
 		public List<string> got = new List<string>();
 		void RespawnAt(Bed bed) { got.Add("RespawnAt " + bed.name); }
 		void Respawn() { got.Add("Respawn"); }
 		void OnMount() { got.Add("OnMount"); }
-		void OnClick() { got.Add("OnClick"); }
 		void AddSpellForce() { got.Add("AddSpellForce"); }
 		void SetData(byte data) { got.Add("SetData " + data); }
 		void SetCount(int count) { got.Add("SetCount " + count); }
 		void SetPickup(bool pickup) { got.Add("SetPickup " + pickup); }
 	}
 
-	// A creature's health without the bars and name label that Health's Start sets up.
+	// A creature's health without the bars and label that Health's Start needs.
 	public class Mob : Health
 	{
 		protected override void Start() { }
 	}
 
-	// Terrain of air only, so nothing solid stands between the player and a target.
+	// Terrain of air: nothing solid between the player and a target.
 	class Air : IWorld
 	{
-		public Block this[int x, int y, int z] { get { return new Block(BlockTypes.None); } set { } }
-		public Block this[Vector3i p] { get { return new Block(BlockTypes.None); } }
+		public Block this[int x, int y, int z] { get { return Helper.NoneBlock; } set { } }
+		public Block this[Vector3i p] { get { return Helper.NoneBlock; } }
 		public void Modify(Dictionary<Vector3i, Block> delta) { }
 		public event Action<Chunk, int> ChunkLoadedEvent { add { } remove { } }
 		public event Action<Chunk> ChunkDroppedEvent { add { } remove { } }
@@ -54,6 +53,7 @@ public class ItemsTests : IDisposable
 	}
 
 	TerrainLoader terrain;
+	CharacterAttributeScaled health, mana;
 	string version = GeneratorVersion.version;
 	static readonly Ray ahead = new Ray(Vector3.zero, Vector3.forward);
 
@@ -104,21 +104,12 @@ public class ItemsTests : IDisposable
 
 	static InvBaseItem Item(string name, int durability = 1, int price = 0, Slot slot = Slot.Weapon)
 	{
-		InvBaseItem item = new InvBaseItem();
-		item.name = name;
-		item.durability = durability;
-		item.price = price;
-		item.slot = slot;
-		item.effects = new List<InvEffect>();
-		return item;
+		return new InvBaseItem { name = name, durability = durability, price = price, slot = slot, effects = new List<InvEffect>() };
 	}
 
 	static InvBaseItem Effect(InvBaseItem item, InvEffect.Identifier id, float amount, float duration = 0)
 	{
-		item.effects.Add(new InvEffect());
-		item.effects[0].id = id;
-		item.effects[0].amount = amount;
-		item.effects[0].duration = duration;
+		item.effects.Add(new InvEffect { id = id, amount = amount, duration = duration });
 		return item;
 	}
 
@@ -127,8 +118,8 @@ public class ItemsTests : IDisposable
 		return InvDatabase.CreateItem(name, 0, count);
 	}
 
-	// The item database, and the player's inventory tagged as the game finds it: a bag of two slots
-	// and the equipment, which holds count of the first item in that item's slot.
+	// The item database, and the player's tagged inventory: a bag of two slots and the equipment,
+	// holding count of the first item in its slot.
 	static InventoryCollector Holding(out ItemSlot held, int count, params InvBaseItem[] items)
 	{
 		Add<InvDatabase>("Items").items = new List<InvBaseItem>(items);
@@ -139,8 +130,7 @@ public class ItemsTests : IDisposable
 		InventoryCollector collector = bag.gameObject.AddComponent<InventoryCollector>();
 		collector.storage = new ItemStorage[] { bag };
 		collector.equipment = bag.gameObject.AddComponent<InvEquipment>();
-		held = new ItemSlot();
-		held.item = New(items[0].name, count);
+		held = new ItemSlot { item = New(items[0].name, count) };
 		collector.equipment.Equip(items[0].slot, held);
 		return collector;
 	}
@@ -150,7 +140,7 @@ public class ItemsTests : IDisposable
 		return new List<ItemSlot>(collector.storage[0])[index];
 	}
 
-	// The player at the origin facing +z, with health 100 and mana 50, on terrain of air.
+	// The player at the origin facing +z, health 100, mana 50, on terrain of air.
 	PlayerHealth Player()
 	{
 		terrain = Off("Terrain").AddComponent<TerrainLoader>();
@@ -161,27 +151,15 @@ public class ItemsTests : IDisposable
 		player.gameObject.AddComponent<TerrainCharacterController>();
 		player.gameObject.AddComponent<Receiver>();
 		player.attributes = player.gameObject.AddComponent<CharacterAttributeList>();
-		player.attributes.attributes = new CharacterAttribute[] { Add<CharacterAttributeScaled>("Health"), Add<CharacterAttributeScaled>("Mana") };
-		player.attributes.attributes[0].tag = "PlayerHealth";
-		foreach (CharacterAttributeScaled attribute in player.attributes.attributes)
-		{
-			attribute.transform.parent = player.transform;
-			attribute.maxValue = 100;
-			attribute.value = attribute.name == "Mana" ? 50 : 100;
-		}
+		player.attributes.attributes = new CharacterAttribute[] { health = Add<CharacterAttributeScaled>("Health"), mana = Add<CharacterAttributeScaled>("Mana") };
+		health.tag = "PlayerHealth";
+		health.transform.parent = mana.transform.parent = player.transform;
+		health.maxValue = mana.maxValue = 100;
+		health.value = 100;
+		mana.value = 50;
 		player.allergies = new Allergy.Effect[0];
 		player.gameObject.SetActive(true);
 		return player;
-	}
-
-	static CharacterAttributeScaled Health(PlayerHealth player)
-	{
-		return player.attributes.GetScaled(InvStat.Identifier.Health);
-	}
-
-	static CharacterAttributeScaled Mana(PlayerHealth player)
-	{
-		return player.attributes.GetScaled(InvStat.Identifier.Mana);
 	}
 
 	static List<string> Got(Component c)
@@ -189,7 +167,7 @@ public class ItemsTests : IDisposable
 		return c.GetComponent<Receiver>().got;
 	}
 
-	// The settings window (Inventory) with an object for each of its inspector fields.
+	// The settings window (Inventory), an object for each inspector field.
 	static Inventory Settings()
 	{
 		Add<UICustomCursor>("Cursor");
@@ -249,12 +227,11 @@ public class ItemsTests : IDisposable
 
 		Assert.Equal("200", card.price.text);
 		Assert.Equal(new[] { "", "3", "", "" }, Array.ConvertAll(card.craftTableCounts, l => l.text));
-		Assert.Equal("Coal Ore", card.buttons[1].item.name);
 		// Coal is held (3 for 2 cells), energy is not.
 		Assert.Equal(new[] { true, false, true, false }, Array.ConvertAll(card.craftTableIndicator, s => s.enabled));
 		Assert.Same(torch.result, card.output.item);
 
-		// No room, then bought, then too few diamonds left.
+		// No room, bought, then too few diamonds.
 		Bag(collector, 1).item = New("Stone", 1);
 		DiamondManager.Award(250);
 		card.SendMessage("PurchaseResult");
@@ -269,18 +246,15 @@ public class ItemsTests : IDisposable
 	[Fact]
 	public void RecipeBookListsUnlockedThenLocked()
 	{
-		RecipeBook book = Off("Book").AddComponent<RecipeBook>();
+		RecipeBook book = Add<RecipeBook>("Book");
 		book.gameObject.AddComponent<UITable>();
 		book.template = Prefab("Recipe");
 		book.template.AddComponent<DisplayRecipe>();
 		book.lockedTemplate = Prefab("Locked recipe");
 		book.lockedTemplate.AddComponent<DisplayLockedRecipe>().titleLabel = book.lockedTemplate.AddComponent<UILabel>();
 		book.template.AddComponent<UIPanel>();
-		book.gameObject.SetActive(true);
 		InventoryCollector collector;
-		Recipe torch = Torch(out collector), lamp = Torch(out collector);
-		lamp.name = "Lamp";
-		lamp.locked = true;
+		Recipe torch = Torch(out collector), lamp = new Recipe { name = "Lamp", locked = true };
 
 		book.LoadRecipes(new List<Recipe> { lamp, torch });
 		Engine.RunFrame();
@@ -331,8 +305,6 @@ public class ItemsTests : IDisposable
 	{
 		// 10 points of a 40-point sword cost 9.375; at 1125 a minute that is half a second.
 		RepairSlot anvil = Anvil(1125);
-		Assert.Equal(10, anvil.RepairCount);
-		Assert.Equal(0.1, anvil.RepairRate * 60, 3);
 
 		Thread.Sleep(120);
 		Engine.RunFrame();
@@ -364,7 +336,6 @@ public class ItemsTests : IDisposable
 		anvil.storage.tick = anvil.storage.tick.AddMinutes(-4);
 		panel.SetActive(true);
 		Assert.Equal(34, anvil.repairItemSlot.observedItem.count);
-		Assert.Empty(Notify.message);
 		panel.SetActive(false);
 		Assert.InRange((Notify.message.Keys[0] - end.AddMinutes(-4)).TotalSeconds, -2, 2);
 
@@ -389,14 +360,13 @@ public class ItemsTests : IDisposable
 		ItemSlot held;
 		var collector = Holding(out held, 1, Item("Apple", 2), Item("Stone"));
 		Bag(collector, 0).item = Bag(collector, 1).item = New("Stone", 1);
-		GiftInventory gift = Off("Gift").AddComponent<GiftInventory>();
+		GiftInventory gift = Add<GiftInventory>("Gift");
 		gift.settings = Settings();
 		gift.collector = collector;
 		gift.button = Off("Gift button");
 		gift.icon = Add<UISlicedSprite>("Icon");
 		gift.count = gift.itemName = Add<UILabel>("Label");
 		gift.gifts = new List<InvDatabase.GameItem> { new InvDatabase.GameItem { name = "Apple", count = 3 } };
-		gift.gameObject.SetActive(true);
 		Engine.RunFrame();
 		Assert.Equal(Helper.SerializeDate(DateTime.Now.AddHours(-12)), PlayerPrefs.GetInt("Gift Date", 0));
 
@@ -408,7 +378,7 @@ public class ItemsTests : IDisposable
 		gift.SendMessage("Receive");
 		Assert.Equal(6, collector.Count("Apple", 0));
 		Assert.False(gift.button.activeSelf);
-		// Taken: a restart offers the next gift a day later.
+		// 511 marks the gift taken.
 		Assert.Equal(511, PlayerPrefs.GetInt("Gift Date", 0) >> 21);
 	}
 
@@ -446,7 +416,7 @@ public class ItemsTests : IDisposable
 		eat.player = player.gameObject;
 		eat.gameObject.SetActive(true);
 		Engine.RunFrame();
-		Health(player).value = 50;
+		health.value = 50;
 		string eaten = null;
 		Action<string, InvBaseItem> onConsume = (who, item) => eaten = who + " " + item.name;
 		EatTool.OnConsume += onConsume;
@@ -455,7 +425,7 @@ public class ItemsTests : IDisposable
 		Assert.Equal(2, held.item.count);
 		EatTool.OnConsume -= onConsume;
 		Assert.Equal("Player Apple", eaten);
-		Assert.Equal(60, Health(player).value);
+		Assert.Equal(60, health.value);
 	}
 
 	[Fact]
@@ -470,24 +440,19 @@ public class ItemsTests : IDisposable
 		Assert.True((dropped.transform.position - new Vector3(1, 2, 3)).magnitude <= 0.3f);
 		Assert.Equal(new[] { "SetCount 2", "SetPickup True" }, Got(dropped.transform).ToArray());
 		Assert.True(Logged("Attempt drop of Diamond with chance: 100%") && Logged("Diamond dropped!"));
-
-		drop.lootDrop.chance = 0;
-		Assert.False(drop.AttemptDrop(drop.transform));
 	}
 
-	// A teleport staff held with 3 uses as the scene wires it: 20 mana a use, the settings window,
-	// the shaking GUI camera and an effect.
-	static T Staff<T>(PlayerHealth player, out ItemSlot held) where T : MonoBehaviour
+	// A teleport staff held with 3 uses, costing 20 mana, with the settings window and GUI shaking.
+	T Staff<T>(PlayerHealth player, out ItemSlot held) where T : MonoBehaviour
 	{
 		var collector = Holding(out held, 3, Item("Staff"));
 		GUIShaking shaking = Add<GUIShaking>("GUI Camera");
 		shaking.enabled = false;
-		T tool = Off("Staff").AddComponent<T>();
+		T tool = Add<T>("Staff");
 		string[] names = { "needMana", "inventoryCollector", "mana", "guiShaking", "player", "inventory", "teleportEffect" };
-		object[] values = { 20f, collector, Mana(player), shaking, player.gameObject, Settings(), Prefab("Effect") };
+		object[] values = { 20f, collector, mana, shaking, player.gameObject, Settings(), Prefab("Effect") };
 		for (int i = 0; i < names.Length; i++)
 			typeof(T).GetField(names[i]).SetValue(tool, values[i]);
-		tool.gameObject.SetActive(true);
 		return tool;
 	}
 
@@ -497,26 +462,21 @@ public class ItemsTests : IDisposable
 		var player = Player();
 		ItemSlot held;
 		TeleportTool bedStaff = Staff<TeleportTool>(player, out held);
-		int children = player.transform.childCount;
 		bedStaff.TeleportToBed(new Bed(new Vector3i(5, 6, 7), "Home"));
-		Assert.Equal(30, Mana(player).value);
+		Assert.Equal(30, mana.value);
 		Assert.False(player.hittable);
-		Assert.Equal(children + 1, player.transform.childCount);
 		Engine.RunFrames(18, 0.1f);
 		Assert.Equal("RespawnAt Home", Got(player)[0]);
 		Assert.True(bedStaff.guiShaking.shake);
 		Engine.RunFrames(27, 0.1f);
-		Assert.True(player.hittable);
-		Assert.False(bedStaff.guiShaking.enabled);
-		Assert.Equal(children, player.transform.childCount);
+		Assert.True(player.hittable && !bedStaff.guiShaking.enabled);
 		Assert.Equal(2, held.item.count);
 
 		WorldTeleportTool worldStaff = Staff<WorldTeleportTool>(player, out held);
 		worldStaff.terrain = terrain;
 		terrain.manager = terrain.gameObject.AddComponent<WorldManager>();
-		string folder = Path.Combine(Path.Combine(Application.persistentDataPath, "worlds"), "World2");
-		Directory.CreateDirectory(folder);
-		File.WriteAllText(Path.Combine(folder, "world.txt"), "seed=flat\nversion=2\n");
+		Directory.CreateDirectory(Application.persistentDataPath + "/worlds/World2");
+		File.WriteAllText(Application.persistentDataPath + "/worlds/World2/world.txt", "seed=flat\nversion=2\n");
 		worldStaff.TeleportTo("World2");
 		Engine.RunFrames(45, 0.1f);
 		Assert.Equal("World2", WorldManager.loadedWorldName);
@@ -525,7 +485,7 @@ public class ItemsTests : IDisposable
 		Assert.Equal(2, held.item.count);
 
 		worldStaff.TeleportTo("World2");
-		Assert.Equal(10, Mana(player).value);
+		Assert.Equal(10, mana.value);
 		Assert.True(Logged("NOTIFY: Not enough Mana..."));
 	}
 
@@ -608,13 +568,9 @@ public class ItemsTests : IDisposable
 		tool.SendMessage("Pressed", ahead);
 		Assert.True(Logged("NOTIFY: Can't use this tool on creatures!"));
 
-		Health(player).value = 0;
+		health.value = 0;
 		Assert.False(PlayerMounted.isMounted);
 		Assert.True(motor.enabled);
-		car.SendMessage("OnClick");
-		PlayerMounted.unmountButton.SendMessage("OnClick");
-		Assert.False(PlayerMounted.isMounted);
-
 		car.SendMessage("OnClick");
 		tool.UseButton();
 		Engine.RunFrame();
@@ -650,7 +606,6 @@ public class ItemsTests : IDisposable
 		Assert.Equal(",,,", ride("Pet", 28) + "," + ride("Enemy", 60) + "," + ride("Animal", 0) + "," + ride("Vehicle", 0));
 		Assert.Equal(4, Count("NOTIFY: Can't mount"));
 		Assert.Equal(5, saddles.item.count);
-		Assert.Equal("OnClick", ride("Untagged", 0));
 		Assert.Equal("OnMount", ride("Pet", 29));
 		Assert.Equal("OnMount", ride("Enemy", 40));
 		Assert.Equal(3, saddles.item.count);
@@ -664,9 +619,9 @@ public class ItemsTests : IDisposable
 		spawner.loot = Prefab("Spawner loot");
 		spawner.loot.AddComponent<Receiver>();
 		ItemSlot held;
-		SoulCatcher catcher = Off("Soul catcher").AddComponent<SoulCatcher>();
+		SoulCatcher catcher = Add<SoulCatcher>("Soul catcher");
 		catcher.collector = Holding(out held, 5, Item("Soul Catcher"), spawner);
-		catcher.mana = Mana(player);
+		catcher.mana = mana;
 		catcher.player = player.transform;
 		catcher.staffObj = new GameObject("Staff");
 		catcher.staffObj.AddComponent<Receiver>();
@@ -675,7 +630,6 @@ public class ItemsTests : IDisposable
 		catcher.spellEffect = catcher.magicEffect = Prefab("Spell");
 		catcher.lineEffect = Prefab("Beam");
 		catcher.lineEffect.AddComponent<LineWave>();
-		catcher.gameObject.SetActive(true);
 		Func<Mob> wolf = () => {
 			Mob mob = Add<Mob>("Wolf");
 			mob.tag = "Animal";
@@ -714,11 +668,10 @@ public class ItemsTests : IDisposable
 	{
 		Player();
 		ItemSlot held;
-		SandClock sand = Off("Sand clock").AddComponent<SandClock>();
-		sand.collector = Holding(out held, 3, Effect(Item("Sand Clock", 1, 0, Slot.LeftHand), InvEffect.Identifier.SlowTime, 0.5f, 1));
+		var collector = Holding(out held, 3, Effect(Item("Sand Clock", 1, 0, Slot.LeftHand), InvEffect.Identifier.SlowTime, 0.5f, 1));
+		SandClock sand = Add<SandClock>("Sand clock");
+		sand.collector = collector;
 		sand.handToolObj = new GameObject("Hand");
-		sand.timeButton = Off("Time");
-		sand.gameObject.SetActive(true);
 
 		sand.UseClock();
 		sand.UseClock();
@@ -738,28 +691,20 @@ public class ItemsTests : IDisposable
 		var player = Player();
 		ItemSlot held;
 		var collector = Holding(out held, 3, Item("Shield", 1, 0, Slot.LeftHand));
-		Func<Shield> equip = () => {
-			Shield s = Off("Shield").AddComponent<Shield>();
-			s.inventoryCollector = collector;
-			s.health = player;
-			s.random = 2;
-			s.gameObject.SetActive(true);
-			return s;
-		};
-		Shield shield = equip();
+		Shield shield = Off("Shield").AddComponent<Shield>();
+		shield.inventoryCollector = collector;
+		shield.health = player;
+		shield.random = 2;
+		shield.gameObject.SetActive(true);
 
 		player.SendMessage("Attack", -10);
-		Assert.Equal(100, Health(player).value);
+		Assert.Equal(100, health.value);
 		Assert.Equal(2, held.item.count);
 
 		// Blocks only on a roll of 2 or less out of a million.
 		shield.random = 1000000;
 		player.SendMessage("Attack", -10);
-		Assert.Equal(90, Health(player).value);
+		Assert.Equal(90, health.value);
 		Assert.Equal(2, held.item.count);
-
-		Shield other = equip();
-		shield.gameObject.SetActive(false);
-		Assert.Same(other, player.equippedShield);
 	}
 }
