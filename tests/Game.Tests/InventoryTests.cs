@@ -2,32 +2,47 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using Blocksters.MathLib;
+using Blocksters.Terrain.chunk;
+using Blocksters.Terrain.generator;
 using UnityEngine;
 using Xunit;
+using Id = InvEffect.Identifier;
+using Part = InvBaseItem.Slot;
 
-public class InventoryTests
+public class InventoryTests : IDisposable
 {
+	// The scene's buttons, player, chest and station storages.
 	public class Clicks : MonoBehaviour
 	{
 		public int count;
+		public Vector3i at;
 		void OnClick() { count++; }
 		void SaveCharacterData() { count++; }
+		void CloseChest() { count++; }
+		void LoadData(Vector3i p) { at = p; }
+	}
+
+	PriorityWorld world;
+
+	public void Dispose()
+	{
+		if (world != null)
+			world.Stop();
 	}
 
 	public class TestHealth : HealthBase
 	{
 		public List<float> hits = new List<float>();
-		public List<InvEffect.Identifier> types = new List<InvEffect.Identifier>();
 		protected override void Start() { }
 		public override float GetHealth() { return 100; }
 		public override float GetMaxHealth() { return 200; }
 		public override bool IsDead() { return false; }
 		public override void AddjustCurrentHealth(float adj) { }
-		public override void Attacked(float adj, bool player, InvEffect.Identifier type)
+		public override void Attacked(float adj, bool player, Id type)
 		{
 			hits.Add(adj);
-			types.Add(type);
 		}
 	}
 
@@ -36,7 +51,7 @@ public class InventoryTests
 		return new GameObject(name).AddComponent<T>();
 	}
 
-	static InvBaseItem Item(string name, int durability = 1, InvBaseItem.Slot slot = InvBaseItem.Slot.Weapon)
+	static InvBaseItem Item(string name, int durability = 1, Part slot = Part.Weapon)
 	{
 		InvBaseItem item = new InvBaseItem();
 		item.name = name;
@@ -77,13 +92,17 @@ public class InventoryTests
 		return slot;
 	}
 
+	static int Clicked(GameObject go)
+	{
+		return go.GetComponent<Clicks>().count;
+	}
+
 	static ItemSlot At(ItemStorage storage, int index)
 	{
 		return new List<ItemSlot>(storage)[index];
 	}
 
-	// The inventory's scene: every inspector field gets its own object, the quick-slot bar gets ten
-	// slots, and the objects the start-up looks for exist.
+	// The inventory's scene: an object per inspector field, ten quick slots, the start-up's tagged objects.
 	static Inventory Build()
 	{
 		Engine.Reset();
@@ -145,13 +164,12 @@ public class InventoryTests
 		Inventory inv = Build();
 		Assert.Same(inv, Inventory.Instance);
 		Assert.Same(GameObject.FindWithTag("DiamondMineDrop").GetComponent<ItemDropLoot>(), Digger.dropChance);
-		Assert.False(inv.inventoryGameObject.activeSelf);
-		Assert.True(inv.JumpButton.activeSelf);
+		Assert.True(inv.JumpButton.activeSelf && !inv.inventoryGameObject.activeSelf);
 		// Five slots of width 1 inside the 5 wide modifier at x = -37.5 * 4/3: floor(10 - 1.4) = 8.
 		Assert.Equal(8, inv.quickSlots.Count);
-		Assert.False(At(inv.quickSlotStorage, 7).Locked);
-		Assert.True(At(inv.quickSlotStorage, 8).Locked);
-		Assert.True(UICustomCursor.current.Locked);
+		Assert.True(!At(inv.quickSlotStorage, 7).Locked && At(inv.quickSlotStorage, 8).Locked && UICustomCursor.current.Locked);
+		inv.SendMessage("OnJump", true);
+		Assert.True((bool)typeof(CharacterMotor).GetField("inputJump", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(inv.motor));
 	}
 
 	[Fact]
@@ -159,20 +177,13 @@ public class InventoryTests
 	{
 		Inventory inv = Build();
 		inv.SendMessage("ShowStatsPanel");
-		Assert.True(inv.statsGameObject.activeSelf);
-		Assert.False(inv.hud.activeSelf);
-		Assert.False(inv.guiCamera.enabled);
-		Assert.False(inv.motor.enabled);
-		Assert.False(UICustomCursor.current.Locked);
-		Assert.True(inv.isWindowOpen());
+		Assert.True(inv.statsGameObject.activeSelf && inv.isWindowOpen());
+		Assert.False(inv.hud.activeSelf || inv.guiCamera.enabled || inv.motor.enabled || UICustomCursor.current.Locked);
 		Assert.Contains("Analytics event: Show Stats", Engine.Log);
 		Assert.Equal("0", inv.GetComponent<StatsCollector>().pointsLabel.text);
 		inv.GameMode();
-		Assert.False(inv.statsGameObject.activeSelf);
-		Assert.False(inv.isWindowOpen());
-		Assert.True(inv.hud.activeSelf && inv.motor.enabled && inv.guiCamera.enabled);
-		Assert.True(UICustomCursor.current.Locked);
-		Assert.False(UICustomCursor.current.Visible);
+		Assert.False(inv.statsGameObject.activeSelf || inv.isWindowOpen() || UICustomCursor.current.Visible);
+		Assert.True(inv.hud.activeSelf && inv.motor.enabled && inv.guiCamera.enabled && UICustomCursor.current.Locked);
 	}
 
 	[Fact]
@@ -193,6 +204,25 @@ public class InventoryTests
 		Assert.DoesNotContain("Analytics event: Show Furnace", Engine.Log);
 		inv.KillGUI();
 		Assert.False(inv.invCauldron.activeSelf || inv.invAnvil.activeSelf);
+		Clicks craft = inv.craftTableStorage.AddComponent<Clicks>(), coloring = inv.coloringStorage.AddComponent<Clicks>(), chest = Add<Clicks>("Chest");
+		UseBlock use = Add<UseBlock>("Use");
+		use.blockAction = new[] { new UseBlock.BlockAction { name = "Stone", target = inv.gameObject, message = "ShowCraft" } };
+		BlockHit hit = new BlockHit(new Block(BlockTypes.Stone), new Vector3i(7, 8, 9));
+		use.Use(hit);
+		Assert.Equal(hit.location, craft.at);
+		Assert.True(inv.invCraftTable.activeSelf && inv.invPlayerTabs.activeSelf);
+		use.blockAction[0].message = "ShowColoringBlock";
+		use.Use(hit);
+		Assert.Equal(hit.location, coloring.at);
+		Assert.True(inv.invColoringBlock.activeSelf && inv.coloringIndexIcon.activeSelf);
+		Assert.False(inv.invCraftTable.activeSelf || inv.motor.enabled);
+		inv.SendMessage("ShowChest", chest.gameObject);
+		Assert.True(inv.invChest.activeSelf && inv.inventoryGameObject.activeSelf);
+		Assert.False(inv.invColoringBlock.activeSelf || inv.hud.activeSelf);
+		Assert.Equal(0, chest.count);
+		inv.GameMode();
+		inv.GameMode();
+		Assert.Equal(1, chest.count);
 	}
 
 	[Fact]
@@ -200,16 +230,14 @@ public class InventoryTests
 	{
 		Inventory inv = Build();
 		Release("Inventory");
-		Assert.True(inv.inventoryGameObject.activeSelf && inv.invPlayerTool.activeSelf && inv.inventorySlotOpen.activeSelf);
-		Assert.False(inv.inventorySlotClosed.activeSelf);
+		Assert.True(inv.inventoryGameObject.activeSelf && inv.invPlayerTool.activeSelf && inv.inventorySlotOpen.activeSelf && !inv.inventorySlotClosed.activeSelf);
 		Assert.Contains("Analytics event: Show Inventory", Engine.Log);
 		Release("Quick Slot Prev");
-		Assert.Equal(1, inv.invTabs[2].GetComponent<Clicks>().count);
+		Assert.Equal(1, Clicked(inv.invTabs[2]));
 		Release("Quick Slot Next");
-		Assert.Equal(1, inv.invTabs[0].GetComponent<Clicks>().count);
+		Assert.Equal(1, Clicked(inv.invTabs[0]));
 		Release("Inventory");
-		Assert.False(inv.inventoryGameObject.activeSelf);
-		Assert.True(inv.hud.activeSelf);
+		Assert.True(inv.hud.activeSelf && !inv.inventoryGameObject.activeSelf);
 	}
 
 	[Fact]
@@ -221,14 +249,14 @@ public class InventoryTests
 		At(inv.quickSlotStorage, 1).item = InvDatabase.CreateItem("Sword", 0, 10);
 		InvEquipment equipment = inv.quickSlots[0].GetComponent<UIEquip>().equipment;
 		Release("Quick Slot Next");
-		Assert.Equal("Dirt", equipment.GetItem(InvBaseItem.Slot.Weapon).name);
+		Assert.Equal("Dirt", equipment.GetItem(Part.Weapon).name);
 		Release("Quick Slot Next");
-		Assert.Equal("Sword", equipment.GetItem(InvBaseItem.Slot.Weapon).name);
+		Assert.Equal("Sword", equipment.GetItem(Part.Weapon).name);
 		Assert.True(inv.quickSlots[1].GetComponent<UIEquip>().IsEquipped());
 		Release("Quick Slot Prev");
 		Release("Quick Slot Prev");
 		// From the first slot the pad wraps round to the last of the eight that fit.
-		Assert.Null(equipment.GetItem(InvBaseItem.Slot.Weapon));
+		Assert.Null(equipment.GetItem(Part.Weapon));
 		Assert.True(inv.quickSlots[7].GetComponent<UIEquip>().IsEquipped());
 	}
 
@@ -241,18 +269,15 @@ public class InventoryTests
 		Release("Use Radar");
 		Release("Use");
 		Release("Unmount");
-		Assert.Equal(1, inv.functionButtons[3].GetComponent<Clicks>().count);
-		Assert.Equal(1, inv.functionButtons[0].GetComponent<Clicks>().count);
-		Assert.Equal(1, inv.radar.GetComponent<Clicks>().count);
-		Assert.Equal(1, inv.UseButton.GetComponent<Clicks>().count);
-		Assert.Equal(1, inv.UnmountButton.GetComponent<Clicks>().count);
+		foreach (GameObject b in new[] { inv.functionButtons[3], inv.functionButtons[0], inv.radar, inv.UseButton, inv.UnmountButton })
+			Assert.Equal(1, Clicked(b));
 		Release("Settings");
-		Assert.Equal(1, inv.functionButtons[1].GetComponent<Clicks>().count);
+		Assert.Equal(1, Clicked(inv.functionButtons[1]));
 		inv.SendMessage("MainSettings");
 		Engine.RunFrame();
 		Release("Settings");
 		Assert.False(inv.settingsCamera.gameObject.activeSelf);
-		Assert.Equal(1, inv.functionButtons[1].GetComponent<Clicks>().count);
+		Assert.Equal(1, Clicked(inv.functionButtons[1]));
 	}
 
 	[Fact]
@@ -268,18 +293,13 @@ public class InventoryTests
 		GameObject furnace = new GameObject("Furnace Recipes");
 		furnace.SetActive(false);
 		inv.recipeBookManager.managers = new RecipeManager[] { null, furnace.AddComponent<RecipeManager>() };
-		Recipe recipe = new Recipe();
-		recipe.locked = true;
-		recipe.result = InvDatabase.CreateItem("Iron", 0, 1);
-		inv.recipeBookManager.managers[1].recipes = new List<Recipe> { recipe };
+		inv.recipeBookManager.managers[1].recipes = new List<Recipe> { new Recipe { locked = true, result = InvDatabase.CreateItem("Iron", 0, 1) } };
 		furnace.SetActive(true);
 		inv.SendMessage("ShowFurnace", new BlockHit { location = new Vector3i(0, 0, 0) });
 		inv.SendMessage("InitRecipeBook");
 		Engine.RunFrame();
-		Assert.True(inv.recipeBookFurnace.isChecked);
-		Assert.False(inv.recipeBookStandard.isChecked || inv.recipeBookAnvil.isChecked);
-		Assert.True(inv.recipeBookGo.activeSelf);
-		Assert.False(inv.invFurnace.activeSelf);
+		Assert.True(inv.recipeBookFurnace.isChecked && inv.recipeBookGo.activeSelf);
+		Assert.False(inv.recipeBookStandard.isChecked || inv.recipeBookAnvil.isChecked || inv.invFurnace.activeSelf);
 		Assert.Contains("Analytics event: Show Furnace Recipe Book", Engine.Log);
 		Assert.Equal("z_recipe", book.transform.GetChild(0).name);
 		inv.SendMessage("CloseRecipeBook");
@@ -292,13 +312,9 @@ public class InventoryTests
 		Inventory inv = Build();
 		Database(Item("Diamond"), Item("Sword", 10));
 		inv.ShowMoreDiamond();
-		Assert.True(inv.moreDiamondWindow.activeSelf);
-		Assert.False(inv.guiCamera.gameObject.activeSelf);
-		Assert.False(UICustomCursor.current.Locked);
+		Assert.True(inv.moreDiamondWindow.activeSelf && !inv.guiCamera.gameObject.activeSelf && !UICustomCursor.current.Locked);
 		inv.ShowMoreDiamond();
-		Assert.False(inv.moreDiamondWindow.activeSelf);
-		Assert.True(inv.guiCamera.gameObject.activeSelf);
-		Assert.True(UICustomCursor.current.Locked);
+		Assert.True(!inv.moreDiamondWindow.activeSelf && inv.guiCamera.gameObject.activeSelf && UICustomCursor.current.Locked);
 		inv.ShowPurchaseDiamond();
 		Assert.True(inv.purchaseDiamondWindow.activeSelf);
 		inv.ShowPurchaseDiamond();
@@ -307,8 +323,7 @@ public class InventoryTests
 		offer.offer.name = "Sword";
 		offer.ask.name = "Diamond";
 		inv.ShowVerifyPurchase(offer, "A sword for a diamond");
-		Assert.True(inv.verifyPurchaseWindow.gameObject.activeSelf);
-		Assert.Null(UIAutoButtonKey.currentDefault);
+		Assert.True(inv.verifyPurchaseWindow.gameObject.activeSelf && UIAutoButtonKey.currentDefault == null);
 		Assert.Equal(0, DiamondManager.balance);
 		Assert.Contains("VERIFY PURCHASE: A sword for a diamond (unpaid)", Engine.Log);
 		inv.CloseVerifyPurchase();
@@ -400,10 +415,8 @@ public class InventoryTests
 		Assert.Same(rex, view.storage);
 		Assert.Equal("Rex Inventory Row 4", experiment.variant[2].variantName);
 		Assert.Equal("Bone", slots[0].observedItem.name);
-		Assert.True(slots[0].CanAccept(null));
-		Assert.False(slots[8].CanAccept(null));
-		Assert.True(slots[8].LockedSprite.gameObject.activeSelf);
-		Assert.False(slots[8].collider.enabled);
+		Assert.True(slots[0].CanAccept(null) && slots[8].LockedSprite.gameObject.activeSelf);
+		Assert.False(slots[8].CanAccept(null) || slots[8].collider.enabled);
 	}
 
 	[Fact]
@@ -414,8 +427,7 @@ public class InventoryTests
 		Assert.True(inv.rightJoystick.activeSelf && inv.control.joyRotation);
 		Assert.False(inv.touchLook[0].enabled || inv.control.tiltRotation);
 		inv.Rotation("Drag");
-		Assert.True(inv.touchLook[0].enabled);
-		Assert.False(inv.rightJoystick.activeSelf);
+		Assert.True(inv.touchLook[0].enabled && !inv.rightJoystick.activeSelf);
 		UICustomCursor.current.Position = new Vector2(512, 576);
 		Engine.RunFrame();
 		// Cursor (512, 576) of 1024x768 reads as a tilt of (0.75, 0.5).
@@ -431,7 +443,7 @@ public class InventoryTests
 		Inventory inv = Build();
 		CharPrefs.Current().SetInt("Current Level", 7);
 		inv.SendMessage("ExitToMenu");
-		Assert.Equal(1, GameObject.FindWithTag("Player").GetComponent<Clicks>().count);
+		Assert.Equal(1, Clicked(GameObject.FindWithTag("Player")));
 		string[] files = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "characters"), "*.chr");
 		Assert.Contains(files, f => File.ReadAllText(f).Contains("\"Current Level\":7"));
 		Assert.False(inv.hud.activeSelf);
@@ -458,8 +470,8 @@ public class InventoryTests
 	{
 		InvBaseItem item = Item("Apple");
 		item.options = InvBaseItem.Option.Consumable | InvBaseItem.Option.TwoHanded;
-		InvEffect energy = new InvEffect { id = InvEffect.Identifier.Energy, amount = 2.9f };
-		InvEffect armor = new InvEffect { id = InvEffect.Identifier.Armor, modifier = InvEffect.Modifier.Percent };
+		InvEffect energy = new InvEffect { id = Id.Energy, amount = 2.9f };
+		InvEffect armor = new InvEffect { id = Id.Armor, modifier = InvEffect.Modifier.Percent };
 		item.effects.Add(energy);
 		item.effects.Add(armor);
 		Assert.True(item.consumable && item.twoHanded);
@@ -475,20 +487,40 @@ public class InventoryTests
 		Engine.Reset();
 		TestHealth user = Add<TestHealth>("User");
 		TestHealth target = Add<TestHealth>("Target");
-		InvEffect hit = new InvEffect { id = InvEffect.Identifier.NormalDamage, amount = 5 };
+		InvEffect hit = new InvEffect { id = Id.NormalDamage, amount = 5 };
 		hit.Apply(user.gameObject, target.gameObject);
 		Assert.Equal(new List<float> { -5 }, target.hits);
-		InvEffect poison = new InvEffect { id = InvEffect.Identifier.PoisonDamage, amount = 5, duration = 5 };
+		InvEffect poison = new InvEffect { id = Id.PoisonDamage, amount = 5, duration = 5 };
 		poison.Apply(user.gameObject, target.gameObject);
 		Engine.RunFrames(300, 0.05f);
 		Assert.Equal(6, target.hits.Count);
 		Assert.Equal(-1, target.hits[5]);
-		InvEffect blast = new InvEffect { id = InvEffect.Identifier.RadialDamage, amount = 8, duration = 4 };
-		target.transform.position = new Vector3(10, 10, 11.5f);
+		// A bomb underground: the blast hits what stands within 4, the explosion clears 57 cells.
+		GameObject terrain = new GameObject("Terrain");
+		terrain.SetActive(false);
+		world = new PriorityWorld(new ChunkGeneratorFlat("flat"), new Vector3i(16, 16, 16), new Vector3i(32, 32, 32), new MemoryWorldPersistence("flat"));
+		world.FollowPlayer(new Vector3i(0, 0, 0));
+		terrain.AddComponent<TerrainLoader>().world = world;
+		Add<MasterDatabase>("Master").terrain = terrain.GetComponent<TerrainLoader>();
+		for (DateTime end = DateTime.Now.AddSeconds(10); world[8, -8, 8].type == BlockTypes.Unknown && DateTime.Now < end; )
+			Thread.Sleep(5);
+		InvBaseItem bomb = Item("Bomb");
+		bomb.effects.Add(new InvEffect { id = Id.RadialDamage, amount = 8, duration = 4 });
+		bomb.effects.Add(new InvEffect { id = Id.Explode, duration = 2.5f });
+		target.transform.position = new Vector3(8, -8, 9.5f);
 		target.gameObject.AddComponent<BoxCollider>();
-		blast.Apply(user.gameObject, target.gameObject, new Vector3(10, 10, 10));
+		TestHealth far = Add<TestHealth>("Far");
+		far.transform.position = new Vector3(8, -8, 14);
+		far.gameObject.AddComponent<BoxCollider>();
+		bomb.ApplyEffects(user.gameObject, target.gameObject, new Vector3(8.5f, -7.5f, 8));
 		// The box's nearest point is 1 away of the 4 radius: 75% of -8.
 		Assert.Equal(-6, target.hits[6], 3);
+		Assert.Empty(far.hits);
+		int cleared = 0;
+		for (int i = 0; i < 343; i++)
+			if (world[5 + i % 7, -11 + i / 7 % 7, 5 + i / 49].type == BlockTypes.None)
+				cleared++;
+		Assert.Equal(57, cleared);
 	}
 
 	[Fact]
@@ -496,7 +528,7 @@ public class InventoryTests
 	{
 		Engine.Reset();
 		InvBaseItem clock = Item("Sand Clock");
-		clock.effects.Add(new InvEffect { id = InvEffect.Identifier.SlowTime, modifier = InvEffect.Modifier.Value, amount = 0.1f, duration = 3 });
+		clock.effects.Add(new InvEffect { id = Id.SlowTime, modifier = InvEffect.Modifier.Value, amount = 0.1f, duration = 3 });
 		Database(clock);
 		TestHealth player = Add<TestHealth>("Player");
 		player.gameObject.tag = "Player";
@@ -510,14 +542,14 @@ public class InventoryTests
 		Assert.Equal(0.5f, Time.timeScale, 3);
 		Engine.RunFrames(500);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Null(player.FindTimedEffect(InvEffect.Identifier.SlowTime, InvEffect.Modifier.Value));
+		Assert.Null(player.FindTimedEffect(Id.SlowTime, InvEffect.Modifier.Value));
 	}
 
 	[Fact]
 	public void CollectorStacksItemsAndTheHeldItemWearsOut()
 	{
 		Engine.Reset();
-		Database(Item("Dirt"), Item("Hat", 50, InvBaseItem.Slot.Hat));
+		Database(Item("Dirt"), Item("Hat", 50, Part.Hat));
 		InventoryCollector collector = Add<InventoryCollector>("Inventory");
 		collector.maxStack = 10;
 		collector.equipment = collector.gameObject.AddComponent<InvEquipment>();
@@ -527,13 +559,12 @@ public class InventoryTests
 		collector.Collect("Dirt", 0, 15);
 		Assert.Equal(15, collector.Count("Dirt", 0));
 		Assert.Equal(10, At(bag, 0).item.count);
-		Assert.False(collector.CanCollect("Hat", 0, 50));
-		Assert.False(collector.CanCollect("Stone", 0, 1));
-		collector.equipment.Equip(InvBaseItem.Slot.Weapon, At(bag, 1));
+		Assert.False(collector.CanCollect("Hat", 0, 50) || collector.CanCollect("Stone", 0, 1));
+		collector.equipment.Equip(Part.Weapon, At(bag, 1));
 		for (int i = 0; i < 5; i++)
 			collector.Consume();
 		Assert.Null(At(bag, 1).item);
-		Assert.Null(collector.equipment.GetItem(InvBaseItem.Slot.Weapon));
+		Assert.Null(collector.equipment.GetItem(Part.Weapon));
 		At(bag, 1).Locked = true;
 		Assert.False(collector.CanCollect("Dirt", 0, 1));
 		// The storage keeps its slots with the character.
@@ -544,17 +575,17 @@ public class InventoryTests
 	public void EquippedItemsHangTheirModelOnTheAttachmentPoint()
 	{
 		Engine.Reset();
-		InvBaseItem hat = Item("Hat", 50, InvBaseItem.Slot.Hat);
+		InvBaseItem hat = Item("Hat", 50, Part.Hat);
 		hat.attachment = new GameObject("HatModel");
-		InvBaseItem cap = Item("Cap", 50, InvBaseItem.Slot.Hat);
+		InvBaseItem cap = Item("Cap", 50, Part.Hat);
 		cap.attachment = new GameObject("CapModel");
 		InvEquipment equipment = Add<InvEquipment>("Equipment");
 		InvAttachmentPoint head = Add<InvAttachmentPoint>("Head");
-		head.slot = InvBaseItem.Slot.Hat;
+		head.slot = Part.Hat;
 		equipment.attachments = new InvAttachmentPoint[] { head };
 		ItemSlot slot = new ItemSlot();
 		slot.item = new InvGameItem(hat, 0, 50);
-		equipment.Equip(InvBaseItem.Slot.Hat, slot);
+		equipment.Equip(Part.Hat, slot);
 		Transform model = head.transform.GetChild(0);
 		Assert.Equal("HatModel(Clone)", model.name);
 		slot.item = slot.item;
