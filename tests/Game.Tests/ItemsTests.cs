@@ -567,6 +567,12 @@ public class ItemsTests : IDisposable
 		car.tag = "Animal";
 		tool.SendMessage("Pressed", ahead);
 		Assert.True(Logged("NOTIFY: Can't use this tool on creatures!"));
+		mounted.button.SendMessage("OnClick");
+		Assert.False(PlayerMounted.isMounted);
+		car.tag = "Vehicle";
+		tool.SendMessage("Releasing");
+		tool.SendMessage("Pressed", ahead);
+		Assert.Same(car, PlayerMounted.mounted);
 
 		health.value = 0;
 		Assert.False(PlayerMounted.isMounted);
