@@ -42,6 +42,8 @@ public class Achievement
 					rewards.Add(new AchieveRewardRecipe(reward));
 				else if (!string.IsNullOrEmpty(reward.item))
 					rewards.Add(new AchieveRewardItem(reward));
+				else if (reward.exp > 0)
+					rewards.Add(new AchieveRewardExp(reward));
 			}
 		}
 

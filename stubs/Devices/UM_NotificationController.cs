@@ -1,5 +1,5 @@
 // Stand-in for the phone's local notifications (device service, not rebuilt): nothing is shown; scheduled notifications are
-// kept in a list, with their ids, until cancelled. The instance lives on a scene object, so a scene reset starts it anew.
+// kept in a list until cancelled. The instance lives on a scene object, so a scene reset starts it anew.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,8 +7,6 @@ public class UM_NotificationController : MonoBehaviour
 {
 	public class Notification
 	{
-		public int id;
-		public string title;
 		public string message;
 		public int seconds;
 	}
@@ -31,12 +29,10 @@ public class UM_NotificationController : MonoBehaviour
 	public int ScheduleLocalNotification(string title, string message, int seconds)
 	{
 		Notification n = new Notification();
-		n.id = ++lastId;
-		n.title = title;
 		n.message = message;
 		n.seconds = seconds;
 		scheduled.Add(n);
-		return n.id;
+		return ++lastId;
 	}
 
 	public void CancelAllLocalNotifications()

@@ -8,21 +8,9 @@ public class UIFont : MonoBehaviour
 		Colored
 	}
 
-	// In units of the font size: every visible character counts half as wide as the font is high;
-	// with encoding, colour codes such as [ff0000] and [-] are not printed.
+	// In units of the font size, on one line: every character counts half as wide as the font is high.
 	public Vector2 CalculatePrintedSize(string text, bool encoding, SymbolStyle symbolStyle)
 	{
-		if (encoding)
-			text = System.Text.RegularExpressions.Regex.Replace(text, @"\[([0-9a-fA-F]{6}|-)\]", "");
-		int lines = 1, longest = 0, current = 0;
-		foreach (char c in text) {
-			if (c == '\n') {
-				lines++;
-				current = 0;
-			} else if (++current > longest) {
-				longest = current;
-			}
-		}
-		return new Vector2(longest * 0.5f, lines);
+		return new Vector2(text.Length * 0.5f, 1f);
 	}
 }

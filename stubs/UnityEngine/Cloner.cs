@@ -48,7 +48,7 @@ namespace UnityEngine
 			foreach (Component c in source.components) {
 				if (c is Transform)
 					continue;
-				Component copy = (Component)RuntimeHelpers.GetUninitializedObject(c.GetType());
+				Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
 				go.Attach(copy);
 				map[c] = copy;
 				components.Add(c);
@@ -69,13 +69,24 @@ namespace UnityEngine
 		static void CopyDeclaredFields(Type t, object source, object copy, Dictionary<object, object> map)
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				f.SetValue(copy, CopyValue(f.GetValue(source), map));
+				if (Saved(f.FieldType))
+					f.SetValue(copy, CopyValue(f.GetValue(source), map));
 		}
 
-		// Engine objects outside the tree stay shared; arrays, lists and the game's [Serializable] classes are copied; delegates are not kept.
+		// The field types Unity saves with an object; a field of another type (a dictionary, a set, a delegate) keeps the copy's own initial value.
+		static bool Saved(Type t)
+		{
+			if (t.IsArray)
+				return t.GetArrayRank() == 1 && Saved(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return Saved(t.GetGenericArguments()[0]);
+			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")));
+		}
+
+		// Engine objects outside the tree stay shared; arrays, lists and the game's [Serializable] classes are copied.
 		static object CopyValue(object value, Dictionary<object, object> map)
 		{
-			if (value == null || value is Delegate)
+			if (value == null)
 				return null;
 			object mapped;
 			if (map.TryGetValue(value, out mapped))
@@ -99,7 +110,7 @@ namespace UnityEngine
 				return copy;
 			}
 			if (t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"))) {
-				object copy = RuntimeHelpers.GetUninitializedObject(t);
+				object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 				map[value] = copy;
 				for (Type b = t; b != typeof(object); b = b.BaseType)
 					CopyDeclaredFields(b, value, copy, map);

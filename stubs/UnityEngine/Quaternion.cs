@@ -152,10 +152,5 @@ namespace UnityEngine
 				v.y + 2f * (q.w * cy + q.z * cx - q.x * cz),
 				v.z + 2f * (q.w * cz + q.x * cy - q.y * cx));
 		}
-
-		public override string ToString()
-		{
-			return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-		}
 	}
 }

@@ -16,10 +16,5 @@ namespace UnityEngine
 		{
 			return x * x + y * y;
 		}
-
-		public override string ToString()
-		{
-			return string.Format("({0:F1}, {1:F1})", x, y);
-		}
 	}
 }

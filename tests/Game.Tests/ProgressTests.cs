@@ -100,7 +100,7 @@ public class ProgressTests : IDisposable
 	}
 
 	const string KillXml = "<achievements><achievement title='T1'><kill enemy='Spider' count='3'/><notify>Well done</notify>"
-		+ "<reward item='Stone' count='4'/><reward item='Diamond' count='5'/><reward recipe='Torch'/></achievement></achievements>";
+		+ "<reward item='Stone' count='4'/><reward item='Diamond' count='5'/><reward recipe='Torch'/><reward exp='7'/></achievement></achievements>";
 
 	InventoryCollector collector;
 	Recipe torch;
@@ -132,6 +132,12 @@ public class ProgressTests : IDisposable
 		m.collector = collector;
 		Engine.RunFrame();
 		return m;
+	}
+
+	static void Gain(AchievementManager m)
+	{
+		m.playerExp.stats = Add<StatsCollector>("Stats");
+		m.playerExp.gameObject.SetActive(true);
 	}
 
 	List<Achievement> Loaded(Achievement.Category category)
@@ -217,7 +223,8 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void RewardsArePaidOnceAndOnlyWhenCompleteWithRoom()
 	{
-		Achievements(KillXml);
+		AchievementManager m = Achievements(KillXml);
+		Gain(m);
 		Achievement achieve = Loaded(Achievement.Category.General).Single();
 
 		Assert.False(achieve.ActivateRewards());
@@ -234,6 +241,7 @@ public class ProgressTests : IDisposable
 
 		Assert.Equal(8, collector.Count("Stone", 0));
 		Assert.Equal(5, DiamondManager.balance);
+		Assert.Equal(7, m.playerExp.curExp);
 		Assert.False(torch.locked);
 		Assert.Equal(1, CharPrefs.Current().GetInt("Achieve: T1 claimed", 0));
 	}
@@ -242,6 +250,7 @@ public class ProgressTests : IDisposable
 	public void ThePanelListsACategoryAndClaimsItsReward()
 	{
 		AchievementManager m = Achievements("<achievements><achievement title='Other'><kill enemy='Spider' count='9'/></achievement></achievements>", KillXml);
+		Gain(m);
 		m.categoryPrefab = Radio();
 		AchievementDisplay row = Add<AchievementDisplay>("Row");
 		GameObject r = row.gameObject;
@@ -257,6 +266,7 @@ public class ProgressTests : IDisposable
 		reward.countLabel = reward.gameObject.AddComponent<UILabel>();
 		m.rewardItemPrefab = Prefab(reward.gameObject);
 		m.rewardRecipePrefab = Prefab(new GameObject("RecipeReward"));
+		m.rewardExpPrefab = Prefab(Add<UILabel>("ExpReward").gameObject);
 		m.contents = Add<UITable>("Contents");
 		m.settings = Settings();
 
@@ -278,7 +288,8 @@ public class ProgressTests : IDisposable
 		Assert.Equal(1, m.contents.transform.childCount);
 		Assert.Equal("Kill 3 Spider.", shown.desc.text);
 		Assert.Equal("You will receive:", shown.rewardLabel.text);
-		Assert.Equal(3, shown.rewardTable.transform.childCount);
+		Assert.Equal(4, shown.rewardTable.transform.childCount);
+		Assert.Equal("7", shown.rewardTable.transform.GetChild(3).GetComponent<UILabel>().text);
 		Assert.Equal("0/3", shown.count.text);
 
 		Kill(spider, 3);

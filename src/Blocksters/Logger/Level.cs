@@ -6,13 +6,11 @@ namespace Blocksters.Logger
 		public static readonly Level Error = new Level(70000, "ERROR", "ERROR");
 
 		private readonly int value;
-		private readonly string name;
 		private readonly string displayName;
 
 		public Level(int value, string name, string displayName)
 		{
 			this.value = value;
-			this.name = name;
 			this.displayName = displayName;
 		}
 

@@ -2,8 +2,7 @@
 // GAME_CLOUD_PATH, or game-cloud in the temp folder. Listing, download, upload, sync and delta work on its files for real.
 // Sign-in: there is no sign-in service, so Link signs in at once as the local user and Unlink signs out; the link lasts
 // as long as this client object. Every other call fails with "Not linked" until then.
-// Delta: the cursor is the time of the previous delta; entries written after it are returned in one page (the game
-// always starts from the empty cursor, which returns everything); deletions are not tracked.
+// Delta: the game always starts from the empty cursor, so every entry is returned, in one page; deletions are not tracked.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -111,15 +110,11 @@ namespace Boxit
 		public IEnumerator GetDelta(string cursor, Action<Delta> success, Action<string> failure)
 		{
 			return Run(() => {
-				DateTime now = DateTime.UtcNow;
-				DateTime since = string.IsNullOrEmpty(cursor) ? DateTime.MinValue : new DateTime(long.Parse(cursor), DateTimeKind.Utc);
 				Delta delta = new Delta();
-				delta.Cursor = now.Ticks.ToString();
+				delta.Cursor = DateTime.UtcNow.Ticks.ToString();
 				delta.Entries = new List<DeltaEntry>();
 				foreach (string full in Directory.GetFileSystemEntries(CloudRoot(), "*", SearchOption.AllDirectories)) {
 					MetaData m = Describe(full);
-					if (m.UTCDateModified <= since)
-						continue;
 					DeltaEntry entry = new DeltaEntry();
 					entry.Path = m.Path;
 					entry.MetaData = m;

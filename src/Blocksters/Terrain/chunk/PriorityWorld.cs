@@ -204,9 +204,11 @@ namespace Blocksters.Terrain.chunk
 										missing.Add(new Vector3i(x * Chunk.Size, y * Chunk.Size, z * Chunk.Size));
 					}
 				}
+				// The handlers are copied first: the main thread may unsubscribe between test and call.
+				var dropHandler = ChunkDroppedEvent;
 				foreach (var chunk in dropped)
-					if (ChunkDroppedEvent != null)
-						ChunkDroppedEvent(chunk);
+					if (dropHandler != null)
+						dropHandler(chunk);
 				if (missing.Count == 0) {
 					wake.WaitOne();
 					continue;
@@ -237,8 +239,9 @@ namespace Blocksters.Terrain.chunk
 
 		void RaiseLoaded(Chunk chunk, int priority)
 		{
-			if (!stopped && ChunkLoadedEvent != null)
-				ChunkLoadedEvent(chunk, priority);
+			var handler = ChunkLoadedEvent;
+			if (!stopped && handler != null)
+				handler(chunk, priority);
 		}
 
 		// Called under the lock.

@@ -7,7 +7,7 @@ namespace Blocksters.Terrain.generator
 	// Rolling hills from the seed's noise: grass over three cells of dirt over stone, water up to sea level.
 	public class ChunkGenerator : IChunkGenerator
 	{
-		public const int SeaLevel = 0;
+		const int SeaLevel = 0;
 
 		protected readonly Noise3D noise;
 
