@@ -1,5 +1,5 @@
 // The engine's part of the game's start: builds in code what the scene holds for the world (the
-// terrain loader with its worker and structure loader, the player, the scene registry), runs frames
+// terrain loader with its worker and structure loader, the player and its touch input, the scene registry), runs frames
 // until the chunks around the player are in, and prints what the game did.
 using System;
 using System.Threading;
@@ -20,6 +20,7 @@ static class Program
 		player.tag = "Player";
 		player.SetActive(false);
 		var spawner = player.AddComponent<TerrainAwareSpawner>();
+		player.AddComponent<TouchControl>().equipment = player.AddComponent<InvEquipment>();
 
 		var chunkPrefab = new GameObject("Chunk");
 		chunkPrefab.SetActive(false);

@@ -1,11 +1,14 @@
 // Stand-in for NGUI's UICheckbox (UI kit, not rebuilt): a check state; boxes sharing a radioButtonRoot keep one of them checked;
-// startsChecked applies in Start; every change (and Start) sends "OnActivate"(state) to its own object, as NGUI does.
+// startsChecked applies in Start; every change (and Start) sends functionName (state) to eventReceiver, by default "OnActivate" to its
+// own object, as NGUI does.
 using UnityEngine;
 
 public class UICheckbox : MonoBehaviour
 {
 	public bool startsChecked;
 	public Transform radioButtonRoot;
+	public GameObject eventReceiver;
+	public string functionName = "OnActivate";
 
 	bool mChecked;
 	bool mStarted;
@@ -29,6 +32,8 @@ public class UICheckbox : MonoBehaviour
 	void Start()
 	{
 		mStarted = true;
+		if (eventReceiver == null)
+			eventReceiver = gameObject;
 		Set(startsChecked, true);
 	}
 
@@ -46,7 +51,8 @@ public class UICheckbox : MonoBehaviour
 		if (state)
 			UncheckOthers();
 		mChecked = state;
-		SendMessage("OnActivate", state, SendMessageOptions.DontRequireReceiver);
+		if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+			eventReceiver.SendMessage(functionName, state, SendMessageOptions.DontRequireReceiver);
 	}
 
 	void UncheckOthers()

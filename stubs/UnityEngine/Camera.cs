@@ -1,4 +1,5 @@
-// Stand-in for Unity's Camera (engine, not rebuilt): renders nothing; keeps its settings and finds the main camera by tag.
+// Stand-in for Unity's Camera (engine, not rebuilt): renders nothing; keeps its settings, finds the main camera by tag and casts rays
+// through screen points.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -19,5 +20,14 @@ namespace UnityEngine
 		}
 
 		public static Camera mainCamera { get { return main; } }
+
+		// The ray from the camera through a screen point (pixels from the bottom left) of a perspective view over the whole screen.
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			float up = (float)System.Math.Tan(fieldOfView * System.Math.PI / 360.0);
+			float right = up * Screen.width / Screen.height;
+			Vector3 dir = new Vector3((2 * position.x / Screen.width - 1) * right, (2 * position.y / Screen.height - 1) * up, 1);
+			return new Ray(transform.position, transform.rotation * dir);
+		}
 	}
 }

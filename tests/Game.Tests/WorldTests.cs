@@ -60,6 +60,11 @@ public class WorldTests : IDisposable
 		player = new GameObject("Player");
 		player.tag = "Player";
 		player.transform.position = new Vector3(0.5f, 1, 0.5f);
+		player.AddComponent<TouchControl>();
+		var eye = new GameObject("Camera");
+		eye.tag = "MainCamera";
+		eye.AddComponent<Camera>();
+		eye.transform.rotation = Quaternion.Euler(90, 0, 0);
 		var database = Inactive("MasterDatabase");
 		var master = database.AddComponent<MasterDatabase>();
 		var go = Inactive("Terrain");
@@ -129,6 +134,10 @@ public class WorldTests : IDisposable
 		var store = go.AddComponent<BasicStorage>();
 		store.size = 4;
 		equipment = go.AddComponent<InvEquipment>();
+		var hand = new GameObject("Hand").AddComponent<InvAttachmentPoint>();
+		hand.slot = InvBaseItem.Slot.Weapon;
+		equipment.attachments = new[] { hand };
+		player.GetComponent<TouchControl>().equipment = equipment;
 		collector = go.AddComponent<InventoryCollector>();
 		collector.storage = new ItemStorage[] { store };
 		collector.equipment = equipment;
@@ -156,11 +165,16 @@ public class WorldTests : IDisposable
 		return tool;
 	}
 
-	// A short tap straight down onto the ground cell (x, 0, 0), as the game's input sends it.
-	static void Tap(Component tool, int x = 3)
+	// A short tap from straight above the ground cell (x, 0, 0), held for a frame: NGUI hands it to the
+	// player's touch control, which passes it to the tool held in the hand.
+	void Tap(Component tool, int x = 3)
 	{
-		tool.gameObject.SendMessage("Pressed", new Ray(new Vector3(x + 0.5f, 3.5f, 0.5f), new Vector3(0, -1, 0)));
-		tool.gameObject.SendMessage("Releasing");
+		tool.transform.parent = equipment.attachments[0].transform;
+		Camera.main.transform.position = new Vector3(x + 0.5f, 3.5f, 0.5f);
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pos = new Vector2(512, 384) };
+		UICamera.fallThrough.SendMessage("OnPress", true);
+		Engine.RunFrame();
+		UICamera.fallThrough.SendMessage("OnPress", false);
 		Engine.RunFrame();
 	}
 
@@ -585,6 +599,21 @@ public class WorldTests : IDisposable
 		Tap(placer);
 		Engine.RunFrame();
 		Assert.Same(summoned, placer.summoner.prefab);
+	}
+
+	[Fact]
+	public void Digger_APressOnABlockDigsItIntoTheInventory()
+	{
+		Scene();
+		RunUntil(() => Loaded(3, 1, 0));
+		World[3, 1, 0] = new Block(BlockTypes.Stone);
+		Inventory("Pickaxe", 0, 1, "Stone");
+		var digger = Inactive("Pickaxe").AddComponent<Digger>();
+		digger.inventoryCollector = collector;
+		digger.gameObject.SetActive(true);
+		Tap(digger);
+		Assert.Equal(BlockTypes.None, World[3, 1, 0].type);
+		Assert.Equal(1, collector.Count("Stone", 0));
 	}
 
 	[Fact]
