@@ -1,6 +1,6 @@
 // The engine's part of the game's start: builds in code what the scene holds for the world (the
-// terrain loader with its worker and structure loader, the player and its touch input, the scene registry), runs frames
-// until the chunks around the player are in, and prints what the game did.
+// terrain loader with its worker and structure loader, the player and its touch input, the scene
+// registry), runs frames until the chunks around the player are in, and prints what the game did.
 using System;
 using System.Threading;
 using UnityEngine;

@@ -438,6 +438,38 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
+	public void TouchJoysticksMoveTheMotorAndTheJoystickOrADragTurnsTheView()
+	{
+		Engine.Reset();
+		TouchControl control = Add<TouchControl>("Player");
+		control.motor = control.gameObject.AddComponent<CharacterMotor>();
+		control.gameObject.AddComponent<TouchLook>();
+		control.cameraPivot = Add<InputLook>("Camera").transform;
+		control.moveJoystick = Add<UIJoystick>("Move");
+		control.rotationJoystick = Add<UIJoystick>("Turn");
+		control.joyRotation = true;
+		control.moveJoystick.SendMessage("OnPress", true);
+		control.moveJoystick.SendMessage("OnDrag", new Vector2(0, 80));
+		Engine.RunFrame(0.5f);
+		// A full push forward, at the motor's 10 a second.
+		Assert.Equal(new Vector3(0, 0, 5), control.transform.position);
+		control.moveJoystick.SendMessage("OnPress", false);
+		control.rotationJoystick.SendMessage("OnDrag", new Vector2(20, 0));
+		Engine.RunFrame(1);
+		// Half a push right turns the view 45 degrees a second.
+		Assert.Equal(45, control.cameraPivot.eulerAngles.y, 3);
+		Assert.True(control.joystickRotation.turning && InputLook.turning);
+		control.rotationJoystick.SendMessage("OnPress", false);
+		control.SendMessage("OnDrag", new Vector2(10, 0));
+		Engine.RunFrame();
+		Assert.Equal(55, control.cameraPivot.eulerAngles.y, 3);
+		Assert.False(control.joystickRotation.turning);
+		Engine.RunFrame();
+		Assert.Equal(new Vector3(0, 0, 5), control.transform.position);
+		Assert.False(InputLook.turning);
+	}
+
+	[Fact]
 	public void ExitSavesTheCharacterAndLoadsTheMenu()
 	{
 		Inventory inv = Build();

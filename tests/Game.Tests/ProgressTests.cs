@@ -463,6 +463,12 @@ public class ProgressTests : IDisposable
 	public void GameSettingsApplyWhatThePreferencesSend()
 	{
 		GameSettings s = Add<GameSettings>("Game");
+		// The sound checkbox sends its state to the handler it names, at start and on a click.
+		UICheckbox sound = Add<UICheckbox>("Sound");
+		sound.eventReceiver = s.gameObject;
+		sound.functionName = "Mute";
+		Engine.RunFrame();
+		Assert.True(NGUITools.mute);
 		s.mouse = new[] { Add<MouseLook>("Mouse") };
 		s.touchLook = new[] { Add<TouchLook>("Touch") };
 		s.mogaLook = new MOGALook[0];
@@ -480,7 +486,7 @@ public class ProgressTests : IDisposable
 		go.SendMessage("SwordHitButton", true);
 		go.SendMessage("AntiAliasing", 2);
 		go.SendMessage("ScreenResolution", "1280x720");
-		go.SendMessage("Mute", true);
+		sound.SendMessage("OnClick");
 		go.SendMessage("InvertY", true);
 
 		Assert.True(enabler.button.activeSelf);
