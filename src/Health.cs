@@ -26,6 +26,8 @@ public class Health : HealthBase
     float healthBarLength;
     bool killed;
     public bool angry;
+    // Whether the last hit was the player's, so a death knows who made the kill.
+    public bool hitByPlayer;
     UIWidget widget;
     public Color goodHealthLvl = new Color(0.6f, 1.0f, 0.2f, 1.0f);
     public Color normalHealthLvl = new Color(0.6f, 1.0f, 0.2f, 1.0f);
@@ -117,6 +119,7 @@ public class Health : HealthBase
 
     public override void Attacked(float adj, bool player, InvEffect.Identifier type = InvEffect.Identifier.NormalDamage)
     {
+        hitByPlayer = player;
         // Only the first hostile hit from the player hooks the handlers, since angry blocks
         // repeats; heals never anger the mob.
         if (player && !angry && adj < 0)

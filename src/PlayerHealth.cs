@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The player's health is the Health attribute of the character's attributes. Damage is ignored
 /// while the player is unhittable (teleporting) or immortal for a while (mounting); an enemy's hit
-/// goes to the equipped shield first.
+/// goes to the equipped shield first. Death shows the die panel, costs half the experience and
+/// resets a hardcore world; the die panel's button brings the player back.
 /// </summary>
 public class PlayerHealth : HealthBase
 {
@@ -14,6 +15,7 @@ public class PlayerHealth : HealthBase
 
 	float immortalUntil;
 	bool dead;
+	HardcoreMode hardcore;
 
 	CharacterAttributeScaled health
 	{
@@ -25,6 +27,7 @@ public class PlayerHealth : HealthBase
 		base.Start();
 		// Every change counts, also drowning and other direct changes of the attribute.
 		health.OnValueChanged += CheckDeath;
+		hardcore = gameObject.AddComponent<HardcoreMode>();
 	}
 
 	public override float GetHealth()
@@ -51,6 +54,8 @@ public class PlayerHealth : HealthBase
 	{
 		if (adj < 0 && (!hittable || Time.time < immortalUntil))
 			return;
+		if (adj < 0 && vibrateWhenHit)
+			Handheld.Vibrate();
 		health.value += adj;
 	}
 
@@ -82,7 +87,23 @@ public class PlayerHealth : HealthBase
 	{
 		bool wasDead = dead;
 		dead = health.value <= 0;
-		if (dead && !wasDead)
+		if (dead && !wasDead) {
 			ActivateOnDeath();
+			GameObject.FindWithTag("Settings").SendMessage("DiePanel", string.Empty);
+			GetComponent<Experience>().LostExp();
+			// HardcoreMode turns itself off outside hardcore worlds.
+			if (hardcore.enabled)
+				hardcore.HardcoreReset();
+		}
+	}
+
+	// Sent by the die panel's button.
+	void Revive()
+	{
+		health.value = health.maxValue;
+		SendMessage("Respawn");
+		GameObject.FindWithTag("Settings").GetComponent<Inventory>().GameMode();
+		foreach (FadeDie fade in FindObjectsOfType(typeof(FadeDie)))
+			fade.FadeBack(2);
 	}
 }

@@ -4,5 +4,11 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		public int layer { get; set; }
+		public float speed { get; set; }
+
+		public AnimationState()
+		{
+			speed = 1f;
+		}
 	}
 }

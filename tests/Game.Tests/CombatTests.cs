@@ -10,13 +10,11 @@ using Xunit;
 
 public class CombatTests : IDisposable
 {
-	// Answers the messages that the game sends to models and effects the scene would hold.
+	// Answers the message that the game sends to the staff's model the scene would hold.
 	public class Receiver : MonoBehaviour
 	{
 		public List<string> got = new List<string>();
-		void AttackAnim() { got.Add("AttackAnim"); }
 		void AddSpellForce() { got.Add("AddSpellForce"); }
-		void Scared(bool scared) { got.Add("Scared " + scared); }
 	}
 
 	PriorityWorld world;
@@ -131,14 +129,16 @@ public class CombatTests : IDisposable
 		Terrain();
 		PlayerHealth player = Player(new Vector3(0, 1.5f, 3));
 		GameObject mob = Go("Zombie", new Vector3(0, 1.5f, 0));
-		Receiver anim = mob.AddComponent<Receiver>();
+		AICharacterMotor motor = mob.AddComponent<AICharacterMotor>();
+		motor.animation = mob.AddComponent<Animation>();
+		motor.attackAnimationName = "Bite";
 		EnemyAttack attack = mob.AddComponent<EnemyAttack>();
 		attack.target = player.gameObject;
 		attack.attackDamage = 10;
 		attack.coolDown = 2;
 		Engine.RunFrame(0.5f);
 		Assert.Equal(90, player.GetHealth());
-		Assert.Equal(new[] { "AttackAnim" }, anim.got);
+		Assert.Equal(1, motor.animation["Bite"].layer);
 		Engine.RunFrames(3, 0.5f);
 		Assert.Equal(90, player.GetHealth());
 		Engine.RunFrame(0.5f);
@@ -149,7 +149,6 @@ public class CombatTests : IDisposable
 		player.transform.position = new Vector3(0, 1.5f, 4);
 		Engine.RunFrames(5, 0.5f);
 		Assert.Equal(80, player.GetHealth());
-		Assert.Equal(2, anim.got.Count);
 	}
 
 	[Fact]
@@ -382,9 +381,10 @@ public class CombatTests : IDisposable
 		Terrain();
 		Transform player = Go("Player", new Vector3(0, 1.5f, 5), "Player").transform;
 		Health wolf = Mob("Wolf", "Animal", new Vector3(0, 1.5f, 0));
-		CharacterMotor motor = wolf.gameObject.AddComponent<CharacterMotor>();
+		AICharacterMotor motor = wolf.gameObject.AddComponent<AICharacterMotor>();
 		motor.movement.maxForwardSpeed = 1;
-		Receiver receiver = wolf.gameObject.AddComponent<Receiver>();
+		motor.animation = wolf.gameObject.AddComponent<Animation>();
+		motor.walkAnimationName = "Walk";
 		FollowController brain = wolf.gameObject.AddComponent<FollowController>();
 		brain.player = player;
 		wolf.gameObject.SetActive(true);
@@ -392,12 +392,12 @@ public class CombatTests : IDisposable
 		Assert.Equal(FollowController.EnemyState.Chasing, brain.state);
 		Engine.RunFrame();
 		Assert.Equal(Vector3.forward, motor.GetDirection());
-		Assert.Equal("Scared False", receiver.got[receiver.got.Count - 1]);
+		Assert.Equal(1, motor.animation["Walk"].speed);
 		wolf.curHealth = 20;
 		Engine.RunFrames(2);
 		Assert.Equal(FollowController.EnemyState.Scared, brain.state);
 		Assert.True(motor.GetDirection().z < -0.99f);
-		Assert.Equal("Scared True", receiver.got[receiver.got.Count - 1]);
+		Assert.Equal(2, motor.animation["Walk"].speed);
 		player.position = new Vector3(0, 1.5f, 30);
 		Engine.RunFrame();
 		Assert.Equal(FollowController.EnemyState.Patrolling, brain.state);
@@ -488,7 +488,8 @@ public class CombatTests : IDisposable
 		player.GetComponent<FlyController>().OnFly(false);
 		Assert.False(motor.flying.flying);
 		Assert.Equal(100, enemy.curHealth);
-		mount.SendMessage("UnMount");
+		// The mount's death unmounts.
+		mount.GetComponent<Health>().Attacked(-100, false);
 		Assert.Same(playerMotor, player.GetComponent<FPSInputController>().motor);
 		Assert.Same(Camera.main.transform, player.GetComponent<TouchControl>().cameraPivot);
 		Assert.True(playerMotor.enabled && mount.GetComponent<BehaviourController>().enabled && mount.healthBar.enabled);

@@ -158,6 +158,7 @@ public class ItemsTests : IDisposable
 		health.value = 100;
 		mana.value = 50;
 		player.allergies = new Allergy.Effect[0];
+		player.gameObject.AddComponent<Experience>().stats = player.gameObject.AddComponent<StatsCollector>();
 		player.gameObject.SetActive(true);
 		return player;
 	}
@@ -574,6 +575,11 @@ public class ItemsTests : IDisposable
 		tool.SendMessage("Pressed", ahead);
 		Assert.Same(car, PlayerMounted.mounted);
 
+		// Dying shows the die panel of the settings window.
+		Inventory settings = Settings();
+		settings.tag = "Settings";
+		settings.enabled = false;
+		settings.gameObject.SetActive(true);
 		health.value = 0;
 		Assert.False(PlayerMounted.isMounted);
 		Assert.True(motor.enabled);

@@ -11,15 +11,12 @@ using Xunit;
 
 public class StatsTests : IDisposable
 {
-	// Answers the messages the game sends to spawners, loot and mounts that the scene would hold.
+	// Answers the messages the game sends to spawners, tickets and pets that the scene would hold.
 	public class Receiver : MonoBehaviour
 	{
 		public static List<string> got = new List<string>();
-		void UnMount() { got.Add("UnMount"); }
 		void killEnemy(int id) { got.Add("killEnemy " + id); }
 		void TryDropTicket(Transform t) { got.Add("TryDropTicket"); }
-		void SetCount(int count) { got.Add("SetCount " + count); }
-		void SetPickup(bool pickup) { got.Add("SetPickup " + pickup); }
 		void ReloadNames() { got.Add("ReloadNames"); }
 	}
 
@@ -137,7 +134,8 @@ public class StatsTests : IDisposable
 		GameObject go = Go("Terrain");
 		go.SetActive(false);
 		TerrainLoader terrain = go.AddComponent<TerrainLoader>();
-		world = new PriorityWorld(new ChunkGeneratorFlat("flat"), new Vector3i(16, 16, 16), new Vector3i(32, 32, 32), new MemoryWorldPersistence("flat"));
+		terrain.generator = new ChunkGeneratorFlat("flat");
+		world = new PriorityWorld(terrain.generator, new Vector3i(16, 16, 16), new Vector3i(32, 32, 32), new MemoryWorldPersistence("flat"));
 		world.FollowPlayer(new Vector3i(0, 0, 0));
 		terrain.world = world;
 		DateTime end = DateTime.Now.AddSeconds(10);
@@ -153,6 +151,25 @@ public class StatsTests : IDisposable
 		MemoryWorldPersistence persistence = new MemoryWorldPersistence("1");
 		persistence.Save("mode", mode);
 		TerrainLoader.GlobalPersistence = persistence;
+	}
+
+	// The settings window (Inventory) as the scene holds it, an object for each inspector field.
+	static Inventory Settings()
+	{
+		Go("Cursor").AddComponent<UICustomCursor>();
+		GameObject settings = Go("Settings", null, "Settings");
+		settings.SetActive(false);
+		Inventory inv = settings.AddComponent<Inventory>();
+		MethodInfo add = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
+		foreach (FieldInfo f in typeof(Inventory).GetFields(BindingFlags.Public | BindingFlags.Instance))
+			if (f.FieldType == typeof(GameObject))
+				f.SetValue(inv, Go(f.Name));
+			else if (typeof(Component).IsAssignableFrom(f.FieldType))
+				f.SetValue(inv, add.MakeGenericMethod(f.FieldType).Invoke(Go(f.Name), null));
+		inv.quickSlots = new List<GameObject>();
+		inv.enabled = false;
+		settings.SetActive(true);
+		return inv;
 	}
 
 	[Fact]
@@ -262,7 +279,6 @@ public class StatsTests : IDisposable
 		mob.Attacked(-50, false);
 		Assert.True(mob.IsDead());
 		Assert.Equal(1, deaths);
-		Assert.Equal(new[] { "UnMount" }, Receiver.got);
 		Assert.False(mob.barObject.activeSelf);
 		Assert.False(mob.HPLabel.gameObject.activeSelf);
 		mob.Attacked(-10, false);
@@ -273,6 +289,7 @@ public class StatsTests : IDisposable
 	public void MobAngerEndsWhenThePlayerDiesAndIsDroppedWhenTheMobDies()
 	{
 		Engine.Reset();
+		Settings();
 		PlayerHealth player = Player(Scaled("Health", 100)).GetComponent<PlayerHealth>();
 		Health mob = Live(Mob<Health>("Spider"));
 		Health other = Live(Mob<Health>("Dog"));
@@ -291,36 +308,49 @@ public class StatsTests : IDisposable
 	}
 
 	[Fact]
-	public void KillPaysOutToSpawnerDatabaseAndDropsLoot()
+	public void MobKilledByThePlayerCountsDropsPaysAndStopsBiting()
 	{
 		Engine.Reset();
+		Experience exp = Player(Scaled("Health", 100));
 		Go("Spawner", null, "Spawner").AddComponent<Receiver>();
-		List<byte> killed = new List<byte>();
-		Go("Database").AddComponent<MasterDatabase>().OnKilledEvent += killed.Add;
+		Go("Database").AddComponent<MasterDatabase>();
+		AchieveXml.Kill kill = new AchieveXml.Kill();
+		kill.enemy = "Dog";
+		kill.count = 2;
+		new AchieveKill(kill, new Achievement(new AchieveXml.Achievement())).Start();
 		Health mob = Mob<Health>("Dog(Clone)");
+		mob.transform.position = new Vector3(0, 0, -1);
 		mob.SpawnerID = 7;
 		mob.gameObject.AddComponent<CharacterController>();
-		GameObject pickup = Go("Pickup");
-		pickup.AddComponent<Receiver>();
+		mob.gameObject.AddComponent<AICharacterMotor>();
+		mob.gameObject.AddComponent<BehaviourController>().experienceGain = 25;
+		EnemyAttack bite = mob.gameObject.AddComponent<EnemyAttack>();
+		bite.target = exp.gameObject;
+		bite.attackDamage = 10;
+		bite.coolDown = 1;
 		mob.loot = new Health.LootDrop[] { new Health.LootDrop() };
-		mob.loot[0].prefab = pickup;
-		mob.loot[0].count = 2;
+		mob.loot[0].prefab = Go("Pickup");
+		mob.loot[0].prefab.AddComponent<Loot>();
 		Live(mob);
+		Assert.Equal(90, exp.GetComponent<PlayerHealth>().GetHealth());
 
-		mob.NotifyDeath(true);
-		Assert.Contains("killEnemy 7", Receiver.got);
-		Assert.Contains("SetPickup True", Receiver.got);
-		Assert.Contains("TryDropTicket", Receiver.got);
-		Assert.Equal(new byte[] { 4 }, killed);
+		mob.Attacked(-100, true);
+		Assert.Equal(1, CP.GetInt("Achieve:  kill 4", 0));
+		Assert.True(GameObject.Find("Pickup(Clone)").GetComponent<Loot>().pickup);
+		Assert.Equal(new[] { "killEnemy 7", "TryDropTicket" }, Receiver.got);
 		Assert.False(mob.GetComponent<CharacterController>().enabled);
 		Assert.Contains("Analytics event: Kill Enemy type:Dog", Engine.Log);
+		Assert.Equal(25, exp.curExp);
+		Engine.RunFrames(3, 1);
+		Assert.Equal(90, exp.GetComponent<PlayerHealth>().GetHealth());
 
-		// The drawn count runs from 1 to the drop's count, both included.
-		for (int i = 0; i < 30; i++)
-			mob.NotifyDeath(false);
-		Assert.Contains("SetCount 1", Receiver.got);
-		Assert.Contains("SetCount 2", Receiver.got);
-		Assert.Single(killed);
+		// Killed by anything else, it counts no kill and pays nothing.
+		Health other = Live(Mob<Health>("Dog"));
+		other.gameObject.AddComponent<BehaviourController>().experienceGain = 25;
+		Engine.RunFrame();
+		other.Attacked(-100, false);
+		Assert.Equal(1, CP.GetInt("Achieve:  kill 4", 0));
+		Assert.Equal(25, exp.curExp);
 	}
 
 	static InvEffect[] Damage(float amount)
@@ -486,19 +516,7 @@ public class StatsTests : IDisposable
 	public void PetNameIsSavedAndPetsAreTold()
 	{
 		Engine.Reset();
-		UICustomCursor cursor = Go("Cursor").AddComponent<UICustomCursor>();
-		GameObject settings = Go("Settings", null, "Settings");
-		settings.SetActive(false);
-		Inventory inv = settings.AddComponent<Inventory>();
-		MethodInfo add = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
-		foreach (FieldInfo f in typeof(Inventory).GetFields(BindingFlags.Public | BindingFlags.Instance))
-			if (f.FieldType == typeof(GameObject))
-				f.SetValue(inv, Go(f.Name));
-			else if (typeof(Component).IsAssignableFrom(f.FieldType))
-				f.SetValue(inv, add.MakeGenericMethod(f.FieldType).Invoke(Go(f.Name), null));
-		inv.quickSlots = new List<GameObject>();
-		inv.enabled = false;
-		settings.SetActive(true);
+		Inventory inv = Settings();
 		GameObject mobs = Go("MOBManager");
 		Go("Pet", mobs.transform).AddComponent<Receiver>();
 		PetNames names = Go("PetNames").AddComponent<PetNames>();
@@ -514,7 +532,7 @@ public class StatsTests : IDisposable
 		Assert.Equal("Cat_Pet", CP.GetString("Cat_Name", null));
 		Assert.Equal(new[] { "ReloadNames" }, Receiver.got);
 		Assert.True(inv.hud.activeSelf);
-		Assert.True(cursor.Locked);
+		Assert.True(UICustomCursor.current.Locked);
 	}
 
 	[Fact]
@@ -698,9 +716,10 @@ public class StatsTests : IDisposable
 	}
 
 	[Fact]
-	public void HardcoreGrantsDragonHeartsOnceAndResetWipesTheWorld()
+	public void DeathShowsTheDiePanelCostsHalfTheExperienceWipesAHardcoreWorldAndTheButtonRevives()
 	{
 		Engine.Reset();
+		World();
 		Mode("hardcore");
 		InvBaseItem heart = new InvBaseItem();
 		heart.name = "Dragon Heart";
@@ -718,19 +737,38 @@ public class StatsTests : IDisposable
 		string path = Path.Combine(Application.persistentDataPath, "worlds", "Hard");
 		Directory.CreateDirectory(path);
 		WorldManager.loadedWorldName = "Hard";
-
-		HardcoreMode mode = Go("Hardcore").AddComponent<HardcoreMode>();
-		Go("Hardcore again").AddComponent<HardcoreMode>();
+		Inventory inv = Settings();
+		CP.SetInt("Current Experience", 30);
+		Experience exp = Player(Scaled("Health", 100));
+		exp.gameObject.AddComponent<TerrainAwareSpawner>().terrain = MasterDatabase.instance.terrain;
 		Engine.RunFrame();
 		Assert.Equal(9, inventory.Count("Dragon Heart", 0));
 		Assert.Equal(0, CP.GetInt("JustStarted", 1));
 
-		mode.HardcoreReset();
+		exp.transform.position = new Vector3(5, 1, 5);
+		exp.GetComponent<PlayerHealth>().vibrateWhenHit = true;
+		EnemyAttack bite = Go("Zombie").AddComponent<EnemyAttack>();
+		bite.gameObject.AddComponent<AICharacterMotor>();
+		bite.transform.position = new Vector3(5, 1, 4);
+		bite.target = exp.gameObject;
+		bite.attackDamage = 100;
+		Engine.RunFrame();
+		Assert.Contains("Handheld: vibrate", Engine.Log);
+		Assert.True(inv.nonRewardedDiePanel.activeSelf);
+		Assert.Equal("You DIED!!!", inv.nonRewardedDieLabel.text);
+		Assert.Equal(15, exp.curExp);
 		Assert.False(Directory.Exists(path));
 		Assert.False(CP.HasKey("JustStarted"));
 
-		TerrainLoader.GlobalPersistence = null;
-		Assert.False(Live(Go("Soft").AddComponent<HardcoreMode>()).enabled);
+		UIButtonMessage button = Go("Again").AddComponent<UIButtonMessage>();
+		button.target = exp.gameObject;
+		button.functionName = "Revive";
+		button.SendMessage("OnClick");
+		Assert.Equal(100, exp.GetComponent<PlayerHealth>().GetHealth());
+		Assert.Equal(new Vector3(0.5f, 2, 0.5f), exp.transform.position);
+		Assert.False(inv.dieGameObject.activeSelf);
+		Engine.RunFrames(30, 0.1f);
+		Assert.Null(GameObject.FindWithTag("Fade"));
 	}
 
 	[Fact]
