@@ -10,6 +10,8 @@ using Vector3 = UnityEngine.Vector3;
 /// </summary>
 public class BlockPlacer : Placer
 {
+	// Given to the grower of a placed sapling: each this many seconds its tree grows a step.
+	public float growEvery;
 	
     protected override void ItemEquipped(ItemSlot obj)
     {
@@ -25,5 +27,27 @@ public class BlockPlacer : Placer
 				handTool.BroadcastMessage("SelectBlock", newBlock, SendMessageOptions.DontRequireReceiver);
 			}
         }
+    }
+
+    // A placed sapling gets its grower at its cell, as TntPlacer and AcidPlacer create theirs.
+    protected override void PlaceBlock(IWorld world, Vector3i placePos, GameObject player)
+    {
+        Block block = TakeEquippedBlock();
+        world[placePos.X, placePos.Y, placePos.Z] = block;
+        switch (block.type.name)
+        {
+            case "Pine Plant": Grower(placePos).AddComponent<PinePlant>().growEvery = growEvery; break;
+            case "Spruce Plant": Grower(placePos).AddComponent<SprucePlant>().growEvery = growEvery; break;
+            case "Poplar Plant": Grower(placePos).AddComponent<PoplarPlant>().growEvery = growEvery; break;
+            case "Palm Plant": Grower(placePos).AddComponent<PalmPlant>().growEvery = growEvery; break;
+        }
+    }
+
+    // Positioned at the cell's corner; the grower floors this to get back the same cell.
+    GameObject Grower(Vector3i placePos)
+    {
+        GameObject plant = new GameObject("Plant");
+        plant.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
+        return plant;
     }
 }

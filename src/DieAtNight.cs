@@ -98,14 +98,14 @@ public class DieAtNight : MonoBehaviour
 
         /// <summary>
         /// When min is greater than max the range wraps, so a value counts as in range if it is at
-        /// or below min or at or above max.
+        /// or above min or at or below max.
         /// </summary>
         bool InRange(float min, float max, float value)
         {
             if (min <= max)
                 return (min <= value && value <= max);
             else
-                return (value <= min || value >= max);
+                return (value >= min || value <= max);
         }
         /// <summary>
         /// Alpha is ignored; all three colour channels must be in range.

@@ -16,6 +16,8 @@ public class Digger : MonoBehaviour
 	public TerrainLoader terrain;
 	public InventoryCollector inventoryCollector;
 	public int reach = 5;
+	// Left at a dug block while GameSettings.enableDigParticles is on; a tool without one leaves none.
+	public BlockDestroyParticle destroyParticle;
 
 	float pressStart;
 	Ray lastRay;
@@ -50,6 +52,9 @@ public class Digger : MonoBehaviour
 			if (CanDig(block)) {
 				PlaySound(block);
 				DestroyBlock(world, new Vector3i(hit.x, hit.y, hit.z), block);
+				// At the cell's corner: the particle centres its pieces from there.
+				if (GameSettings.enableDigParticles && destroyParticle != null)
+					Instantiate(destroyParticle, new Vector3(hit.x, hit.y, hit.z), Quaternion.identity);
 				world[hit.x, hit.y, hit.z] = new Block(BlockTypes.None);
 				if (OnDestroyBlock != null)
 					OnDestroyBlock(block.id);

@@ -57,9 +57,10 @@ public class FGWorker : MonoBehaviour {
 
 	public void submit(Vector3i chunkId, Job job)
 	{
-		// On the main thread the job runs at once. mainThread is set only in Start, so earlier
-		// calls are queued.
+		// On the main thread the job runs at once, and the older queued job of its chunk goes.
+		// mainThread is set only in Start, so earlier calls are queued.
 		if (Thread.CurrentThread == mainThread) {
+			drop(chunkId);
 			job();
 			return;
 		}
@@ -82,6 +83,7 @@ public class FGWorker : MonoBehaviour {
 	public void submitHi(Vector3i chunkId, Job job)
 	{
 		if (Thread.CurrentThread == mainThread) {
+			drop(chunkId);
 			job();
 			return;
 		}
@@ -99,6 +101,26 @@ public class FGWorker : MonoBehaviour {
 				jobs.AddFirst( node );
 				chunkJobs[chunkId] = node;
 			}
+		}
+	}
+
+	void drop(Vector3i chunkId)
+	{
+		lock (lockObj) {
+			LinkedListNode<JobEntry> node;
+			if (chunkJobs.TryGetValue(chunkId, out node)) {
+				jobs.Remove(node);
+				chunkJobs.Remove(chunkId);
+			}
+		}
+	}
+
+	// Sent by TerrainLoader.LoadWorld once the old world has stopped: its jobs still queued go.
+	void OnReloadWorld()
+	{
+		lock (lockObj) {
+			jobs.Clear();
+			chunkJobs.Clear();
 		}
 	}
 

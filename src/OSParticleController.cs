@@ -40,10 +40,10 @@ public class OSParticleController : MonoBehaviour {
 
 	void Update ()
 	{
-		_transform.Translate(particleDir * Time.deltaTime, emitter);
 		myAngular += angularVelocity * Time.deltaTime;
 		
-		CollisionFlags cols = controller.Move(particleDir * Time.deltaTime);
+		// Moves once, through the controller, in the emitter's axes.
+		CollisionFlags cols = controller.Move(emitter.rotation * particleDir * Time.deltaTime);
 		// Touching ground below ends the particle early.
 		if((cols & CollisionFlags.Below) != 0)
 		{

@@ -23,6 +23,7 @@ public class PlantsTests : IDisposable
 		if (Directory.Exists(data + "/Themes"))
 			Directory.Delete(data + "/Themes", true);
 		File.Delete(Path.Combine(data, "no_herobrine"));
+		GameSettings.enableDigParticles = true;
 	}
 
 	static object Field(object o, string name)
@@ -125,6 +126,78 @@ public class PlantsTests : IDisposable
 			Assert.True((int)trees[i][6] < 0 ? leaves >= 10 : leaves == (int)trees[i][6], i + " leaves " + leaves);
 		}
 		Assert.Equal(4, Count(36, BlockTypes.CocoBean));
+	}
+
+	// A short tap straight down onto the ground cell (x, 0, 0), as the game's input sends it.
+	static void Tap(GameObject tool, int x)
+	{
+		tool.SendMessage("Pressed", new Ray(new Vector3(x + 0.5f, 3.5f, 0.5f), new Vector3(0, -1, 0)));
+		tool.SendMessage("Releasing");
+		Engine.RunFrame();
+	}
+
+	[Fact]
+	public void APlacedPineSaplingGrowsIntoAPineAtTheToolsPace()
+	{
+		Engine.Reset();
+		World();
+		GameObject player = Go("Player", Vector3.zero);
+		player.tag = "Player";
+		ItemSlot slot = new ItemSlot();
+		slot.item = new InvGameItem(new InvBaseItem { name = "Pine Plant" }, 0, 1);
+		GameObject tool = Go("Placer", Vector3.zero);
+		tool.SetActive(false);
+		BlockPlacer placer = tool.AddComponent<BlockPlacer>();
+		placer.equipment = player.AddComponent<InvEquipment>();
+		placer.equipment.Equip(InvBaseItem.Slot.Weapon, slot);
+		placer.collector = player.AddComponent<InventoryCollector>();
+		placer.collector.equipment = placer.equipment;
+		placer.growEvery = 0.5f;
+		tool.SetActive(true);
+		Tap(tool, 0);
+		PinePlant grower = GameObject.Find("Plant").GetComponent<PinePlant>();
+		Assert.Equal(0.5f, grower.growEvery);
+		Assert.Null(slot.item);
+		Engine.RunFrames(80, 0.25f);
+		Assert.True(grower == null);
+		Assert.Equal(BlockTypes.Bark, world[0, 1, 0].type);
+		Assert.Equal(122, Count(0, BlockTypes.PineLeaves));
+	}
+
+	[Fact]
+	public void ADigLeavesItsParticleOnlyWhileTheSettingIsOnAndItsPiecesFlyOutAndGo()
+	{
+		Engine.Reset();
+		World();
+		GameObject piece = Go("Piece", Vector3.zero);
+		piece.SetActive(false);
+		piece.AddComponent<ItemMotor>();
+		// The particle's prefab lies under an inactive object, so only its copies wake.
+		GameObject prefab = Go("Dust", Vector3.zero), prefabs = Go("Prefabs", Vector3.zero);
+		prefabs.SetActive(false);
+		prefab.transform.parent = prefabs.transform;
+		BlockDestroyParticle dust = prefab.AddComponent<BlockDestroyParticle>();
+		dust.effectObject = piece;
+		dust.detail = 0.5f;
+		dust.startingRadius = 1;
+		dust.velocity = new Vector3(2, 2, 2);
+		GameObject tool = Go("Shovel", Vector3.zero);
+		tool.SetActive(false);
+		Digger digger = tool.AddComponent<Digger>();
+		digger.inventoryCollector = tool.AddComponent<InventoryCollector>();
+		digger.destroyParticle = dust;
+		tool.SetActive(true);
+		Tap(tool, 3);
+		GameObject left = GameObject.Find("Dust(Clone)");
+		Assert.Equal(new Vector3(3, 0, 0), left.transform.position);
+		Assert.Equal(5, left.transform.childCount);
+		Assert.NotEqual(Vector3.zero, left.transform.GetChild(0).GetComponent<ItemMotor>().velocity);
+		Engine.RunFrames(11, 0.1f);
+		Assert.True(left == null);
+		GameSettings.enableDigParticles = false;
+		Tap(tool, 4);
+		Assert.Equal(BlockTypes.None, world[4, 0, 0].type);
+		Assert.Null(GameObject.Find("Dust(Clone)"));
 	}
 
 	[Fact]
@@ -239,8 +312,8 @@ public class PlantsTests : IDisposable
 		Assert.Equal(0.5f, own.color.r, 2);
 		Assert.Equal(0.5f, ((Color)Prop(own, "_TintColor")).g, 2);
 		Assert.Equal(2f, flying.transform.localScale.x);
-		Assert.True(flying.transform.position.y > 5.2f);
 		Engine.RunFrames(14, 0.05f);
+		Assert.Equal(6f, flying.transform.position.y, 3);
 		Assert.True(falling == null);
 		Engine.RunFrames(18, 0.05f);
 		Assert.True(flying != null);

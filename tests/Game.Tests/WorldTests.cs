@@ -18,8 +18,6 @@ public class WorldTests : IDisposable
 	{
 		public List<object> got = new List<object>();
 		public int sleep;
-		void OnChunkDropped(Chunk chunk) { got.Add(chunk); }
-		void OnReloadWorld() { got.Add("reload"); }
 		void ShowFurnace(BlockHit hit) { got.Add(hit); }
 		void OnClick() { got.Add("click"); }
 		void PlaceAnim() { got.Add("anim"); }
@@ -28,7 +26,7 @@ public class WorldTests : IDisposable
 
 	TerrainLoader terrain;
 	GameObject player;
-	Recorder mobs;
+	Transform mobs;
 	InventoryCollector collector;
 	InvEquipment equipment;
 	readonly List<string> worlds = new List<string>();
@@ -56,7 +54,7 @@ public class WorldTests : IDisposable
 		UICamera.currentTouch = null;
 		var mobManager = new GameObject("MOBManager");
 		mobManager.tag = "MOBManager";
-		mobs = mobManager.AddComponent<Recorder>();
+		mobs = mobManager.AddComponent<MOBManagement>().transform;
 		player = new GameObject("Player");
 		player.tag = "Player";
 		player.transform.position = new Vector3(0.5f, 1, 0.5f);
@@ -181,6 +179,14 @@ public class WorldTests : IDisposable
 		return health;
 	}
 
+	GameObject MobAt(Vector3 at)
+	{
+		var mob = new GameObject("Mob");
+		mob.transform.parent = mobs;
+		mob.transform.position = at;
+		return mob;
+	}
+
 	static IQueue<int> NewBlockingQueue()
 	{
 		return (IQueue<int>)Activator.CreateInstance(typeof(IQueue<>).Assembly.GetType("BlockingQueue`1").MakeGenericType(typeof(int)));
@@ -199,9 +205,26 @@ public class WorldTests : IDisposable
 		RunUntil(() => Shown().Count > 0);
 		ChunkLoader shown = Shown()[0];
 		Assert.Equal("Chunk " + shown.chunk.Origin, shown.gameObject.name);
+		Vector3i o = shown.chunk.Origin;
+		GameObject dropped = MobAt(new Vector3(o.X + 15.5f, o.Y, o.Z)), kept = MobAt(new Vector3(500, 1, 0));
 		player.transform.position = new Vector3(500, 1, 0);
-		RunUntil(() => mobs.got.Count > 0 && (shown == null || !shown.gameObject.activeSelf));
+		RunUntil(() => dropped == null && (shown == null || !shown.gameObject.activeSelf));
 		Assert.True(shown == null || shown.gameObject.name == "Chunk");
+		Assert.True(kept != null);
+	}
+
+	[Fact]
+	public void Streaming_ALoadQueuedBeforeADropOfTheSameChunkDoesNotBringItBack()
+	{
+		Scene();
+		RunUntil(() => Shown().Count > 0);
+		Chunk chunk = Shown()[0].chunk;
+		var thread = new Thread(() => terrain.OnChunkLoaded(chunk, 10));
+		thread.Start();
+		thread.Join();
+		terrain.OnChunkDropped(chunk);
+		Engine.RunFrame();
+		Assert.DoesNotContain(Shown(), shown => shown.chunk == chunk);
 	}
 
 	[Fact]
@@ -253,7 +276,14 @@ public class WorldTests : IDisposable
 	public void WorldSwitch_TakesSeedModeAndGeneratorVersionFromTheWorldsFolder()
 	{
 		Scene(null);
-		var other = new GameObject("Other").AddComponent<Recorder>();
+		GameObject mob = MobAt(new Vector3(0, 1000, 0));
+		RunUntil(() => Shown().Count > 0);
+		Chunk old = Shown()[0].chunk;
+		var thread = new Thread(() => terrain.OnChunkLoaded(old, 10));
+		thread.Start();
+		thread.Join();
+		// The new world loads around (500, 1, 0), never at the old chunk.
+		player.transform.position = new Vector3(500, 1, 0);
 		string name = NewWorld("seed=flat", "version=2", "mode=creative");
 		terrain.LoadWorld(name);
 		Assert.Contains("Loading world " + name, Engine.Log);
@@ -262,8 +292,9 @@ public class WorldTests : IDisposable
 		Assert.Equal("flat", terrain.Seed);
 		Assert.IsType<ChunkGeneratorFlat>(terrain.generator);
 		Assert.Equal(WorldMode.creative, TerrainLoader.Mode);
-		Assert.Equal(new object[] { "reload" }, other.got);
-		RunUntil(() => World[5, 0, 5].type == BlockTypes.Grass);
+		RunUntil(() => World[505, 0, 5].type == BlockTypes.Grass);
+		Assert.DoesNotContain(Shown(), shown => shown.chunk == old);
+		Assert.True(mob == null);
 		terrain.LoadWorld(NewWorld("seed=hills"));
 		Assert.IsType<ChunkGenerator>(terrain.generator);
 	}
@@ -629,25 +660,6 @@ public class WorldTests : IDisposable
 	}
 
 	[Fact]
-	public void BlockDestroyParticle_FliesPiecesOutAndGoes()
-	{
-		Engine.Reset();
-		var piece = Inactive("Piece");
-		piece.AddComponent<ItemMotor>();
-		var go = Inactive("Dust");
-		var dust = go.AddComponent<BlockDestroyParticle>();
-		dust.effectObject = piece;
-		dust.detail = 0.5f;
-		dust.startingRadius = 1;
-		dust.velocity = new Vector3(2, 2, 2);
-		go.SetActive(true);
-		Assert.Equal(5, go.transform.childCount);
-		Assert.NotEqual(Vector3.zero, go.transform.GetChild(0).GetComponent<ItemMotor>().velocity);
-		Engine.RunFrames(11, 0.1f);
-		Assert.True(go == null);
-	}
-
-	[Fact]
 	public void SphereSky_FollowsThePlayer()
 	{
 		Engine.Reset();
@@ -677,6 +689,29 @@ public class WorldTests : IDisposable
 		Assert.Equal(8, World[8, 1, 8].light.R);
 		Assert.Equal(0, mob.GetComponent<BehaviourController>().experienceGain);
 		Assert.Equal(90, mob.curHealth, 3);
+	}
+
+	[Fact]
+	public void DieAtNight_AWrappedRangeBurnsTheMobOnlyInItsGap()
+	{
+		Scene();
+		RunUntil(() => Loaded(8, 1, 8));
+		var clock = Inactive("DaynightCycleMobile");
+		clock.AddComponent<DayTimeManager>().dayStart = 0.5f;
+		clock.SetActive(true);
+		// At noon the blue light is 240: outside the range from 250 round to 200, inside the one from 230.
+		var mobs = new List<Health>();
+		foreach (byte min in new byte[] { 250, 230 }) {
+			Health mob = Mob(new Vector3(8.5f, 1, 8.5f));
+			var burn = mob.gameObject.AddComponent<DieAtNight>();
+			burn.fireEffect = Inactive("Fire");
+			burn.MinLight = new Color32(0, 0, min, 255);
+			burn.MaxLight = new Color32(255, 255, 200, 255);
+			mobs.Add(mob);
+		}
+		Engine.RunFrames(15, 0.1f);
+		Assert.True(mobs[0].curHealth < 100);
+		Assert.Equal(100, mobs[1].curHealth, 3);
 	}
 
 	[Fact]
