@@ -1,13 +1,27 @@
 using UnityEngine;
 using Blocksters.Terrain;
 
-// Shows the name of a bed, as one is placed.
+// Names a bed as it is placed: keeps the bed and opens the name window, whose OK (the Inventory's
+// bedNameMessage, pointed here) names it from the typed text.
 public class BedLocator : MonoBehaviour
 {
 	public UILabel bedName;
+	public Inventory inventory;
+
+	private Bed bed;
 
 	public void ShowBedName(Bed bed)
 	{
+		this.bed = bed;
+		inventory.ShowBedNamePanel();
 		bedName.text = bed.name;
+	}
+
+	void OnChangeBedName()
+	{
+		bed.name = bedName.text;
+		// The world's list holds this bed; adding it again marks the list for the world's next save.
+		MasterDatabase.instance.terrain.world.AddBed(bed);
+		inventory.GameMode();
 	}
 }

@@ -96,7 +96,7 @@ public class InvBaseItem
 	public int energy { get {
 			// Returns the first Energy effect's amount, truncated toward zero (2.9 gives 2, -1.5
 			// gives -1), or 0 when there is none.
-			if (this.effects.Count == 0) { return 0; }
+			if (this.effects == null || this.effects.Count == 0) { return 0; }
 
 			foreach (InvEffect e in effects)
 			{

@@ -344,14 +344,7 @@ public class Inventory : MonoBehaviour
 			}
 			if (Input.GetButtonUp("Settings") || Input.GetButtonUp("Exit") || XboxController.GetButtonUp(XboxController.Button.Start) || XboxController.GetButtonUp(XboxController.Button.Back) || moga.GetButtonUp(108) || moga.GetButtonUp(97))
 			{
-				if (this.inventoryGameObject.activeInHierarchy || this.settingsCamera.gameObject.activeInHierarchy || 
-				    this.questGameObject.activeInHierarchy || this.statsGameObject.activeInHierarchy || 
-				    this.petNameWindow.activeInHierarchy || this.bedList.activeInHierarchy || 
-				    this.teleportList.activeInHierarchy || this.creativeBookGo.activeInHierarchy || 
-				    this.recipeBookGo.activeInHierarchy || this.mogaWindow.activeInHierarchy || 
-				    this.pictureWindow.activeInHierarchy || this.purchaseDiamondWindow.activeInHierarchy ||
-				    this.purchaseItemWindow.activeInHierarchy || this.moreDiamondWindow.activeInHierarchy || 
-				    this.playerStatisticGameObject.activeInHierarchy || this.fortunaWheelPanel.activeInHierarchy || this.giftWindow.activeInHierarchy)
+				if (this.isWindowOpen())
 				{
 					if (this.inventoryGameObject.activeInHierarchy)
 					{
@@ -379,10 +372,6 @@ public class Inventory : MonoBehaviour
 				{
 					this.clickButton(1);
 				}
-			}
-			else if (this.inventoryGameObject.activeInHierarchy == false && isWindowOpen() && Input.GetButtonUp("Exit"))
-			{
-				GameMode();
 			}
 			else if (Input.GetButtonUp("Inventory") || XboxController.GetButtonUp(XboxController.Button.A) || XboxController.GetButtonUp(XboxController.Button.X) || XboxController.GetButtonUp(XboxController.Button.Y) ||
 				this.moga.GetButtonUp(109) || this.moga.GetButtonUp(106))
@@ -1237,7 +1226,7 @@ public class Inventory : MonoBehaviour
 	
 	public void GameMode()
 	{
-		if (this.invFurnace.activeSelf || this.invCauldron.activeSelf)
+		if (this.invFurnace.activeSelf || this.invCauldron.activeSelf || this.invAnvil.activeSelf || this.invColoringBlock.activeSelf)
 		{
 			this.invItemStore.SetActive(storeOpened);
 		} else {
@@ -1267,6 +1256,7 @@ public class Inventory : MonoBehaviour
 		pictureWindow.SetActive(false);
 		purchaseDiamondWindow.SetActive(false);
 		moreDiamondWindow.SetActive(false);
+		purchaseItemWindow.SetActive(false);
 		verifyPurchaseWindow.gameObject.SetActive(false);
 		invFurnace.SetActive(false);
 		invCauldron.SetActive(false);
@@ -1288,6 +1278,7 @@ public class Inventory : MonoBehaviour
 		this.didClose = true;
 		
 		ActivatePlayerController();
+		guiCamera.gameObject.SetActive(true);
 		guiCamera.enabled = true;
 		guiCameraScript.enabled = true;
 		hud.SetActive(true);
@@ -1310,7 +1301,7 @@ public class Inventory : MonoBehaviour
 	
 	public void KillGUI()
 	{
-		if (this.invFurnace.activeSelf || this.invCauldron.activeSelf)
+		if (this.invFurnace.activeSelf || this.invCauldron.activeSelf || this.invAnvil.activeSelf || this.invColoringBlock.activeSelf)
 		{
 			this.invItemStore.SetActive(storeOpened);
 		} else {
@@ -1345,6 +1336,7 @@ public class Inventory : MonoBehaviour
 		this.pictureWindow.SetActive(false);
 		this.purchaseDiamondWindow.SetActive(false);
 		this.moreDiamondWindow.SetActive(false);
+		this.purchaseItemWindow.SetActive(false);
 		this.verifyPurchaseWindow.gameObject.SetActive(false);
 		this.invFurnace.SetActive(false);
 		this.invCauldron.SetActive(false);
@@ -1488,7 +1480,7 @@ public class Inventory : MonoBehaviour
 	
 	private void ByFullApple()
 	{
-		Debug.Log("Sending to Amazon for buy", this);
+		Debug.Log("Sending to Apple for buy", this);
 		Application.OpenURL( "itms-apps://itunes.com/apps/YOUR_FULL_APP_ID" );
 	}
 	

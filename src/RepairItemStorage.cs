@@ -4,12 +4,10 @@ using Blocksters.MathLib;
 // The anvil's two slots (slot 0 the material, bound to the repair slot; slot 1 the item being
 // repaired) with the repair's start and next tick, kept with the character for each anvil of the
 // world.
-public class RepairItemStorage : InventoryStorage
+public class RepairItemStorage : BlockStorage
 {
 	public RepairSlot repairSlot;
 	public RepairItemSlot repairItemSlot;
-
-	private bool loading;
 
 	public DateTime start
 	{
@@ -30,23 +28,11 @@ public class RepairItemStorage : InventoryStorage
 		}
 	}
 
-	public void LoadData(Vector3i location)
+	public override void LoadData(Vector3i location)
 	{
-		storageName = "Anvil " + WorldManager.loadedWorldName + " " + location;
 		repairSlot.Bind(slots[0]);
 		repairItemSlot.Bind(slots[1]);
-		// The slots are emptied and refilled from this anvil's values without saving them back.
-		loading = true;
-		foreach (ItemSlot slot in slots)
-			slot.item = null;
-		Load();
-		loading = false;
-	}
-
-	protected override void ItemChanged(ItemSlot slot)
-	{
-		if (!loading)
-			base.ItemChanged(slot);
+		base.LoadData(location);
 	}
 
 	private DateTime GetTime(string name)

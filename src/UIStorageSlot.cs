@@ -76,7 +76,7 @@ public class UIStorageSlot : UIItemSlot
 	/// </summary>
 	public override bool CanTake(InvGameItem item)
 	{
-		if(slot.Locked == true)
+		if(slot == null || slot.Locked == true)
 			return false;
 		
 		return base.CanTake(item);
@@ -86,7 +86,7 @@ public class UIStorageSlot : UIItemSlot
 	/// </summary>
 	public override bool CanAccept(InvGameItem item)
 	{
-		if(slot.Locked == true)
+		if(slot == null || slot.Locked == true)
 			return false;
 		
 		return base.CanAccept(item);
@@ -96,6 +96,12 @@ public class UIStorageSlot : UIItemSlot
 	/// </summary>
 	public override void UpdateItem ()
 	{
+		// An unbound slot shows as empty.
+		if(slot == null)
+		{
+			base.UpdateItem();
+			return;
+		}
 		if(LockedSprite != null)
 			LockedSprite.gameObject.SetActive(slot.Locked);
 		

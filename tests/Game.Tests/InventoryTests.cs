@@ -13,15 +13,12 @@ using Part = InvBaseItem.Slot;
 
 public class InventoryTests : IDisposable
 {
-	// The scene's buttons, player, chest and station storages.
+	// The scene's buttons and player.
 	public class Clicks : MonoBehaviour
 	{
 		public int count;
-		public Vector3i at;
 		void OnClick() { count++; }
 		void SaveCharacterData() { count++; }
-		void CloseChest() { count++; }
-		void LoadData(Vector3i p) { at = p; }
 	}
 
 	PriorityWorld world;
@@ -44,6 +41,19 @@ public class InventoryTests : IDisposable
 		{
 			hits.Add(adj);
 		}
+	}
+
+	// A flat world in the master database, loaded around the start.
+	void World()
+	{
+		GameObject terrain = new GameObject("Terrain");
+		terrain.SetActive(false);
+		world = new PriorityWorld(new ChunkGeneratorFlat("flat"), new Vector3i(16, 16, 16), new Vector3i(32, 32, 32), new MemoryWorldPersistence("flat"));
+		world.FollowPlayer(new Vector3i(0, 0, 0));
+		terrain.AddComponent<TerrainLoader>().world = world;
+		Add<MasterDatabase>("Master").terrain = terrain.GetComponent<TerrainLoader>();
+		for (DateTime end = DateTime.Now.AddSeconds(10); (world[8, -8, 8].type == BlockTypes.Unknown || world[3, 0, 0].type == BlockTypes.Unknown) && DateTime.Now < end; )
+			Thread.Sleep(5);
 	}
 
 	static T Add<T>(string name) where T : Component
@@ -143,7 +153,6 @@ public class InventoryTests : IDisposable
 		inv.quickSlotBar.AddComponent<UIItemStorage>().storage = inv.quickSlotStorage;
 		inv.quickSlotModifier.AddComponent<BoxCollider>().size = new Vector3(5, 1, 1);
 		go.AddComponent<StatsCollector>().pointsLabel = Add<UILabel>("Points");
-		inv.purchaseItemWindow.SetActive(false);
 		go.SetActive(true);
 		Engine.RunFrames(3);
 		inv.GameMode();
@@ -190,13 +199,16 @@ public class InventoryTests : IDisposable
 	public void StationsShowTheirPanelAndGameModeHidesTheAnvil()
 	{
 		Inventory inv = Build();
+		// The player's item store, left open, comes back after the anvil.
+		inv.invItemStore.SetActive(true);
+		inv.GameMode();
 		inv.SendMessage("ShowAnvil", new BlockHit { location = new Vector3i(1, 2, 3) });
 		Assert.Equal(new Vector3i(1, 2, 3), RepairSlot.location);
 		Assert.Equal(new Vector3i(1, 2, 3), Notify.location);
 		Assert.True(inv.invAnvil.activeSelf && inv.inventoryGameObject.activeSelf && inv.invCrafting.activeSelf);
 		Assert.False(inv.invItemStore.activeSelf || inv.invPlayerSlots.activeSelf);
 		inv.GameMode();
-		Assert.False(inv.invAnvil.activeSelf);
+		Assert.True(inv.invItemStore.activeSelf && !inv.invAnvil.activeSelf);
 		inv.SendMessage("ShowCauldron", new BlockHit { location = new Vector3i(4, 5, 6) });
 		Assert.Equal(new Vector3i(4, 5, 6), CraftingOutputSlotSpeedUp.location);
 		Assert.True(inv.invCauldron.activeSelf);
@@ -204,25 +216,51 @@ public class InventoryTests : IDisposable
 		Assert.DoesNotContain("Analytics event: Show Furnace", Engine.Log);
 		inv.KillGUI();
 		Assert.False(inv.invCauldron.activeSelf || inv.invAnvil.activeSelf);
-		Clicks craft = inv.craftTableStorage.AddComponent<Clicks>(), coloring = inv.coloringStorage.AddComponent<Clicks>(), chest = Add<Clicks>("Chest");
+	}
+
+	// Opens a block of one kind at (7,8,9), then one at (1,1,1), then the first again: it alone keeps its item.
+	static void KeepsItsOwn(Inventory inv, BlockStorage storage, Action<Vector3i> open)
+	{
+		Database(Item("Dirt"));
+		open(new Vector3i(7, 8, 9));
+		At(storage, 0).item = InvDatabase.CreateItem("Dirt", 0, 3);
+		inv.GameMode();
+		open(new Vector3i(1, 1, 1));
+		Assert.Null(At(storage, 0).item);
+		inv.GameMode();
+		open(new Vector3i(7, 8, 9));
+		Assert.Equal(3, At(storage, 0).item.count);
+	}
+
+	[Fact]
+	public void EachCraftTableAndColouringBlockKeepsItsOwnItems()
+	{
+		Inventory inv = Build();
+		BlockStorage craft = Storage<BlockStorage>("Craft", 9), coloring = Storage<BlockStorage>("Coloring", 2);
+		inv.craftTableStorage = craft.gameObject;
+		inv.coloringStorage = coloring.gameObject;
 		UseBlock use = Add<UseBlock>("Use");
 		use.blockAction = new[] { new UseBlock.BlockAction { name = "Stone", target = inv.gameObject, message = "ShowCraft" } };
-		BlockHit hit = new BlockHit(new Block(BlockTypes.Stone), new Vector3i(7, 8, 9));
-		use.Use(hit);
-		Assert.Equal(hit.location, craft.at);
+		KeepsItsOwn(inv, craft, p => use.Use(new BlockHit(new Block(BlockTypes.Stone), p)));
 		Assert.True(inv.invCraftTable.activeSelf && inv.invPlayerTabs.activeSelf);
 		use.blockAction[0].message = "ShowColoringBlock";
-		use.Use(hit);
-		Assert.Equal(hit.location, coloring.at);
+		KeepsItsOwn(inv, coloring, p => use.Use(new BlockHit(new Block(BlockTypes.Stone), p)));
 		Assert.True(inv.invColoringBlock.activeSelf && inv.coloringIndexIcon.activeSelf);
 		Assert.False(inv.invCraftTable.activeSelf || inv.motor.enabled);
-		inv.SendMessage("ShowChest", chest.gameObject);
-		Assert.True(inv.invChest.activeSelf && inv.inventoryGameObject.activeSelf);
-		Assert.False(inv.invColoringBlock.activeSelf || inv.hud.activeSelf);
-		Assert.Equal(0, chest.count);
+	}
+
+	[Fact]
+	public void AChestOpensWithItsOwnItems()
+	{
+		Inventory inv = Build();
+		Chest chest = Add<Chest>("Chest"), other = Add<Chest>("Other");
+		chest.storage = other.storage = Storage<BlockStorage>("Chests", 4);
+		chest.transform.position = new Vector3(7.5f, 8, 9);
+		other.transform.position = Vector3.one;
+		KeepsItsOwn(inv, chest.storage, p => (p.X == 7 ? chest : other).SendMessage("OnClick"));
+		Assert.True(inv.invChest.activeSelf && inv.inventoryGameObject.activeSelf && !inv.hud.activeSelf);
 		inv.GameMode();
-		inv.GameMode();
-		Assert.Equal(1, chest.count);
+		Assert.Empty(Engine.Log.FindAll(l => l.Contains("CloseChest")));
 	}
 
 	[Fact]
@@ -391,6 +429,96 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
+	public void ANewBedTakesTheTypedNameAndItsListTeleports()
+	{
+		Inventory inv = Build();
+		World();
+		Database(Item("Bed"));
+		InventoryCollector hand = Add<InventoryCollector>("Hand");
+		hand.equipment = hand.gameObject.AddComponent<InvEquipment>();
+		hand.storage = new ItemStorage[] { Storage<InventoryStorage>("Beds", 1) };
+		At(hand.storage[0], 0).item = InvDatabase.CreateItem("Bed", 0, 1);
+		hand.equipment.Equip(Part.Weapon, At(hand.storage[0], 0));
+		GameObject tool = new GameObject("Placer");
+		tool.SetActive(false);
+		BedPlacer placer = tool.AddComponent<BedPlacer>();
+		placer.equipment = hand.equipment;
+		placer.collector = hand;
+		placer.bedLocator = Add<BedLocator>("Locator");
+		placer.bedLocator.inventory = inv;
+		placer.bedLocator.bedName = inv.petNameWindowLabel;
+		inv.bedNameMessage.target = placer.bedLocator.gameObject;
+		inv.bedNameMessage.functionName = "OnChangeBedName";
+		tool.SetActive(true);
+		tool.SendMessage("Pressed", new Ray(new Vector3(3.5f, 3.5f, 0.5f), new Vector3(0, -1, 0)));
+		tool.SendMessage("Releasing");
+		Engine.RunFrame();
+		Assert.Equal(BlockTypes.Bed, world[3, 1, 0].type);
+		Assert.True(inv.petNameWindow.activeSelf && inv.bedNameMessage.enabled);
+		inv.petNameWindowLabel.text = "Home";
+		inv.bedNameMessage.SendMessage("OnClick");
+		Assert.Equal("Home", world.GetBeds()[0].name);
+		Assert.False(inv.petNameWindow.activeSelf);
+		// The staff opens the bed list; the entry's button calls back into the list.
+		TeleportTool staff = Add<TeleportTool>("Staff");
+		staff.inventory = inv;
+		staff.mana = Add<CharacterAttributeScaled>("Mana");
+		staff.teleportEffect = new GameObject("Effect");
+		staff.soundSource = Add<AudioSource>("Sound").gameObject;
+		staff.teleportSounds = new AudioClip[1];
+		staff.player = new GameObject("Body");
+		staff.player.SetActive(false);
+		staff.player.AddComponent<PlayerHealth>();
+		TeleportList list = inv.bedList.AddComponent<TeleportList>();
+		list.bedStaff = staff;
+		list.template = Add<UILabel>("Entry");
+		UIButtonMessage button = list.template.gameObject.AddComponent<UIButtonMessage>();
+		button.target = inv.bedList;
+		button.functionName = "OnClickItem";
+		staff.UseButton();
+		GameObject entry = inv.bedList.transform.GetChild(0).gameObject;
+		Assert.Equal("Home", entry.GetComponent<UILabel>().text);
+		entry.SendMessage("OnClick");
+		Assert.Contains("Teleporting to bed Home", Engine.Log);
+		Assert.False(inv.bedList.activeSelf || staff.player.GetComponent<PlayerHealth>().hittable);
+		// The world list shows the world folders.
+		string folder = Path.Combine(Application.persistentDataPath, "worlds", "Far");
+		Directory.CreateDirectory(folder);
+		list = inv.worldList.AddComponent<TeleportList>();
+		list.template = button.GetComponent<UILabel>();
+		inv.ShowWorldList();
+		Directory.Delete(folder);
+		bool listed = false;
+		foreach (Transform t in inv.worldList.transform)
+			listed |= t.GetComponent<UILabel>().text == "Far";
+		Assert.True(listed);
+	}
+
+	[Fact]
+	public void ExitClosesEveryWindowAndOtherWindowSlips()
+	{
+		Inventory inv = Build();
+		// Exit closes the NPC quest, achievements, message and NPC store windows (D5).
+		foreach (GameObject window in new[] { inv.questNPCGameObject, inv.achieveGameObject, inv.messageWindow.gameObject, inv.storeNPC })
+		{
+			window.SetActive(true);
+			Release("Exit");
+			Assert.False(window.activeSelf);
+			Engine.RunFrame();
+		}
+		Assert.Equal(0, Clicked(inv.functionButtons[1]));
+		// More-Diamond closed by Exit gives the GUI camera back (D7).
+		inv.ShowMoreDiamond();
+		Release("Exit");
+		Assert.True(inv.guiCamera.gameObject.activeSelf);
+		inv.ShowPurchaseItem("sku");
+		inv.GameMode();
+		Assert.False(inv.purchaseItemWindow.activeSelf);
+		inv.SendMessage("ByFullApple");
+		Assert.Contains("Sending to Apple for buy", Engine.Log);
+	}
+
+	[Fact]
 	public void PetInventoryShowsThePetsStorageWithItsPaidRowsLocked()
 	{
 		Inventory inv = Build();
@@ -479,6 +607,7 @@ public class InventoryTests : IDisposable
 		Assert.Equal(2, item.energy);
 		Assert.Same(armor, item.FindEffect(160));
 		Assert.Null(item.FindEffect(32));
+		Assert.Equal(0, new InvBaseItem().energy);
 	}
 
 	[Fact]
@@ -496,14 +625,7 @@ public class InventoryTests : IDisposable
 		Assert.Equal(6, target.hits.Count);
 		Assert.Equal(-1, target.hits[5]);
 		// A bomb underground: the blast hits what stands within 4, the explosion clears 57 cells.
-		GameObject terrain = new GameObject("Terrain");
-		terrain.SetActive(false);
-		world = new PriorityWorld(new ChunkGeneratorFlat("flat"), new Vector3i(16, 16, 16), new Vector3i(32, 32, 32), new MemoryWorldPersistence("flat"));
-		world.FollowPlayer(new Vector3i(0, 0, 0));
-		terrain.AddComponent<TerrainLoader>().world = world;
-		Add<MasterDatabase>("Master").terrain = terrain.GetComponent<TerrainLoader>();
-		for (DateTime end = DateTime.Now.AddSeconds(10); world[8, -8, 8].type == BlockTypes.Unknown && DateTime.Now < end; )
-			Thread.Sleep(5);
+		World();
 		InvBaseItem bomb = Item("Bomb");
 		bomb.effects.Add(new InvEffect { id = Id.RadialDamage, amount = 8, duration = 4 });
 		bomb.effects.Add(new InvEffect { id = Id.Explode, duration = 2.5f });
@@ -623,5 +745,8 @@ public class InventoryTests : IDisposable
 		Assert.Equal(10, b.observedItem.damage);
 		Assert.Null(a.Replace(InvDatabase.CreateItem("Sword", 0, 0)));
 		Assert.Null(a.slot.item);
+		// An unbound slot shows empty and neither gives nor takes.
+		a.Bind(null);
+		Assert.False(a.icon.enabled || a.CanTake(null) || a.CanAccept(null));
 	}
 }

@@ -466,20 +466,6 @@ public class WorldTests : IDisposable
 	}
 
 	[Fact]
-	public void BedPlacer_AddsThePlacedBedToTheWorld()
-	{
-		Scene();
-		RunUntil(() => Loaded(3, 1, 0));
-		Inventory("Bed", 0, 2);
-		var locator = new GameObject("Beds").AddComponent<BedLocator>();
-		locator.bedName = new GameObject("Label").AddComponent<UILabel>();
-		Tap(Tool<BedPlacer>(p => p.bedLocator = locator));
-		Assert.Equal(BlockTypes.Bed, World[3, 1, 0].type);
-		Assert.Equal(new Vector3i(3, 1, 0), World.GetBeds().Last().coord);
-		Assert.Equal("Bed", locator.bedName.text);
-	}
-
-	[Fact]
 	public void BucketPlacers_PourTheBlockAndGiveTheEmptyBucketBack()
 	{
 		Scene();

@@ -131,10 +131,12 @@ namespace Blocksters.Terrain.chunk
 			return beds;
 		}
 
+		// A bed already listed (one renamed) is only marked for saving.
 		public void AddBed(Bed bed)
 		{
 			lock (sync) {
-				beds.Add(bed);
+				if (!beds.Contains(bed))
+					beds.Add(bed);
 				bedsUnsaved = true;
 			}
 		}
