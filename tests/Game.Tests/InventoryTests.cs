@@ -216,6 +216,10 @@ public class InventoryTests : IDisposable
 		Assert.DoesNotContain("Analytics event: Show Furnace", Engine.Log);
 		inv.KillGUI();
 		Assert.False(inv.invCauldron.activeSelf || inv.invAnvil.activeSelf);
+		inv.SendMessage("ShowAnvil", new BlockHit());
+		inv.KillGUI();
+		inv.GameMode();
+		Assert.True(inv.invItemStore.activeSelf);
 	}
 
 	// Opens a block of one kind at (7,8,9), then one at (1,1,1), then the first again: it alone keeps its item.
@@ -513,6 +517,9 @@ public class InventoryTests : IDisposable
 		Assert.True(inv.guiCamera.gameObject.activeSelf);
 		inv.ShowPurchaseItem("sku");
 		inv.GameMode();
+		Assert.False(inv.purchaseItemWindow.activeSelf);
+		inv.ShowPurchaseItem("sku");
+		inv.KillGUI();
 		Assert.False(inv.purchaseItemWindow.activeSelf);
 		inv.SendMessage("ByFullApple");
 		Assert.Contains("Sending to Apple for buy", Engine.Log);
