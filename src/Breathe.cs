@@ -16,6 +16,7 @@ public class Breathe : ModifyAttributeRegenBasis
 
     public TerrainNavigator motor;
     Block lastEntered;
+    float rate;
 
     public override void Activate()
     {
@@ -27,6 +28,9 @@ public class Breathe : ModifyAttributeRegenBasis
 
     public void UpdateRate()
     {
+        // The block's rate replaces the last one in basis.maxValue, so timed effects keep their
+        // share; a negative rate drains breath while the head is in liquid.
+        basis.maxValue -= rate;
         // Only these four block types count as liquid; any other solid block gives the solid rate,
         // and everything else gives the air rate.
         if (lastEntered.type == BlockTypes.Water ||
@@ -34,18 +38,17 @@ public class Breathe : ModifyAttributeRegenBasis
             lastEntered.type == BlockTypes.Swamp ||
             lastEntered.type == BlockTypes.Acid)
         {
-            // The rate is stored in basis.maxValue, so a negative value drains breath while the
-            // head is in liquid.
-            basis.maxValue = liquidBreathAdj;
+            rate = liquidBreathAdj;
         }
         else if (lastEntered.IsSolid)
         {
-            basis.maxValue = solidBreathAdj;
+            rate = solidBreathAdj;
         }
         else
         {
-            basis.maxValue = airBreathAdj;
+            rate = airBreathAdj;
         }
+        basis.maxValue += rate;
     }
 
     void HeadEnterBlock(Block block)

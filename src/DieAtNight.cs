@@ -82,9 +82,11 @@ public class DieAtNight : MonoBehaviour
         {
             Destroy(burnEffect);
 
-        // The reward is restored only while the mob is alive, so one killed while burning keeps a
-        // reward of zero.
-        if (!eh.IsDead())
+        // The reward is kept while it stands (MobLvl may scale it after Start) and restored only
+        // while the mob is alive, so one killed while burning keeps a reward of zero.
+        if (controller.experienceGain > 0)
+            exp = controller.experienceGain;
+        else if (!eh.IsDead())
             controller.experienceGain = exp;
         }
 

@@ -106,7 +106,7 @@ public class FollowController : MonoBehaviour
 
         Vector3 randomWalk = new Vector3(Random.Range(-0.05f, 0.05f),
                                  0,
-                                 Random.Range(-0.05f, 0.05f)) + motor.GetDirection();
+                                 Random.Range(-0.05f, 0.05f));
         // Runs directly away with a small jitter; targetDir is not normalised, so the jitter
         // matters less the farther away the player is.
         moveTowards(-(targetDir + randomWalk).normalized);    

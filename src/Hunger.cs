@@ -122,11 +122,11 @@ public class Hunger : MonoBehaviour {
 	        hungerDamage = curHunger/maxHunger;
 	        hungerBarLength = barObjectSize*hungerDamage;
 	        if (hungerBarLength>0) {
+	            hungerBarObject.SetActiveRecursively( true );
 	            var size = hungerBarObject.transform.localScale;
 	            size.x = hungerBarLength;
 	            hungerBarObject.transform.localScale = size;
 	        } else {
-	            // Once hidden at zero the bar is never reactivated here, even after feeding.
 	            hungerBarObject.SetActiveRecursively( false );
 	        }
 

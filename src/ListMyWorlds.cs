@@ -28,10 +28,9 @@ public class ListMyWorlds : MonoBehaviour {
 		
 		Clear();
 		
-		var worldsFolder = Path.Combine(Application.persistentDataPath, "worlds");
+		var worldsFolder = WorldManager.WorldsFolder();
 		
-		// The worlds folder must already exist, because GetDirectories throws otherwise. Each
-		// subfolder name is one world.
+		// Each subfolder name is one world.
 		foreach( var worldPath in Directory.GetDirectories(worldsFolder) ) {
 			UILabel new_Label = (UILabel)Instantiate(template); 
 			new_Label.transform.parent = table.transform;

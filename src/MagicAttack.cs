@@ -68,7 +68,12 @@ public class MagicAttack:MonoBehaviour{
                         castSoundSource.audio.Play();
                     }
                     spellCastTimeNow+=Time.deltaTime;//we increase the amount of time the spell has been cast for
-                    if(spellCastTimeNow>=spellCastTime){//cast the spell when spell cast time reaches the spell cast time
+                    if(spellCastTimeNow>=spellCastTime&&attackTimer==0){//cast the spell when spell cast time reaches the spell cast time and the cooldown is over
+                        // The first hit on an NPC is only a warning: the cast is dropped instead.
+                        if(!NPCHitWarning.WarnPlayer(enemy)){
+                            Releasing();
+                            return;
+                        }
                         // An item is consumed each time the spell goes off.
                         collector.Consume();
                         Attack(staffObj,enemy);
@@ -85,9 +90,8 @@ public class MagicAttack:MonoBehaviour{
         }
 
         if(indicator!=null){//update our cooldown bar
-            // With spellCastTime at 0 the division gives NaN or infinity; Clamp01 keeps the bar
-            // shown inside 0..1.
-            indicator.UpdatableIndicator(Mathf.Clamp01(spellCastTimeNow/spellCastTime),item.iconName);
+            // With spellCastTime at 0 the spell goes off at once, so the bar stays empty.
+            indicator.UpdatableIndicator(spellCastTime>0?Mathf.Clamp01(spellCastTimeNow/spellCastTime):0,item.iconName);
         }
     }
 

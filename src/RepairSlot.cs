@@ -381,6 +381,12 @@ public class RepairSlot : UIStorageSlot
     void OnComplete()
     {
         Debug.Log("REPAIR: Complete");
+        // The fill completes at the last tick's time, so the ticks due by now are applied first.
+        while (RepairCount > 0 && repairTick <= System.DateTime.Now)
+        {
+            repairTick = repairTick.AddMinutes(RepairRate);
+            Repair(1);
+        }
         StopRepair();
     }
     void OnPurchase()

@@ -13,6 +13,7 @@ public class Summoner : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 		prefab = (GameObject)Instantiate(summon, position, rotation);
+		PetNames.current = prefab.GetComponent<Hunger>().type;
 		isDead = false;
 	}
 

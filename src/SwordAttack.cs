@@ -68,7 +68,7 @@ public class SwordAttack:Use {
 
     private IEnumerator _UseSwordButton(){
         while(isUsingButton){
-            Firing(Helper.GetCameraRay());
+            Pressed(Helper.GetCameraRay());
             // Repeats the attack each frame while the on-screen button is held.
             yield return new WaitForEndOfFrame();
         }
@@ -159,8 +159,8 @@ public class SwordAttack:Use {
     protected void AttackTarget(GameObject target,HashSet<GameObject> affected){
         HealthBase health=target.GetComponent<HealthBase>();
         // Skips dead targets and ones already hit this swing, so one swing damages each target
-        // only once.
-        if(health!=null && !health.IsDead() && !affected.Contains(target)){
+        // only once; the first hit on an NPC is only a warning.
+        if(health!=null && !health.IsDead() && !affected.Contains(target) && NPCHitWarning.WarnPlayer(target)){
             affected.Add(target);
             Transform soad=target.transform;
             Instantiate(attackEffect,soad.position,soad.rotation);

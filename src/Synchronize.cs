@@ -247,15 +247,13 @@ public class Synchronize : MonoBehaviour
 	
 	DirectoryInfo[] GetLocalDirs()
 	{
-		var path = Path.Combine(Application.persistentDataPath, "worlds");
-		var dirInfo = new DirectoryInfo(path);
+		var dirInfo = new DirectoryInfo(WorldManager.WorldsFolder());
 		return dirInfo.GetDirectories("*", SearchOption.AllDirectories);
 	}
 
 	FileInfo[] GetLocalFiles()
 	{
-		var path = Path.Combine(Application.persistentDataPath, "worlds");
-		var dirInfo = new DirectoryInfo(path);
+		var dirInfo = new DirectoryInfo(WorldManager.WorldsFolder());
 		return dirInfo.GetFiles("*", SearchOption.AllDirectories);
 	}
 }

@@ -41,7 +41,7 @@ public class Vehicle : MonoBehaviour
 	
     protected virtual void OnMount()
     {
-        if(mounted)
+        if(PlayerMounted.isMounted)
 			return;
         fpsController.motor = vehicleMotor;
         touchControl.motor = vehicleMotor;

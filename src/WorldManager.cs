@@ -23,6 +23,12 @@ public class WorldManager : MonoBehaviour
 			Directory.Delete(path, true);
 	}
 
+	// The worlds folder, made if missing, since a fresh install has none yet.
+	public static string WorldsFolder()
+	{
+		return Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "worlds")).FullName;
+	}
+
 	static string WorldPath(string name)
 	{
 		return Path.Combine(Path.Combine(Application.persistentDataPath, "worlds"), name);

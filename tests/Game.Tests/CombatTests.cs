@@ -171,6 +171,7 @@ public class CombatTests : IDisposable
 		magic.needMana = 10;
 		magic.attackDistance = 10;
 		magic.spellCastTime = 1;
+		magic.coolDown = 5;
 		magic.staffObj = new GameObject("Staff model");
 		Receiver model = magic.staffObj.AddComponent<Receiver>();
 		magic.magicEffect = new GameObject("Flames");
@@ -205,14 +206,32 @@ public class CombatTests : IDisposable
 		Engine.RunFrame(0.4f);
 		staff.SendMessage("Pressed", new Ray(new Vector3(0, 1.5f, 0), Vector3.right));
 		Assert.Equal(0f, magic.indicator.bar.fillAmount);
-		mana.value = 5;
+		// The cool-down holds the next spell; then the first one on an NPC is only a warning.
 		for (int i = 0; i < 4; i++) {
 			Engine.RunFrame(0.4f);
 			staff.SendMessage("Pressed", atEnemy);
 		}
 		Assert.Equal(85, enemy.curHealth);
+		enemy.tag = "NPC";
+		Engine.RunFrame(3);
+		staff.SendMessage("Pressed", atEnemy);
+		Assert.Equal(85, enemy.curHealth);
+		Assert.Contains("NOTIFY: You are trying to attack an NPC!!!", Engine.Log);
+		Engine.RunFrame(1);
+		staff.SendMessage("Pressed", atEnemy);
+		Assert.Equal(70, enemy.curHealth);
+		mana.value = 5;
+		for (int i = 0; i < 4; i++) {
+			Engine.RunFrame(0.4f);
+			staff.SendMessage("Pressed", atEnemy);
+		}
+		Assert.Equal(70, enemy.curHealth);
 		Assert.Equal(5, mana.value);
 		Assert.Contains("NOTIFY: Not enough Mana...", Engine.Log);
+		// With no cast time the bar stays empty.
+		magic.spellCastTime = 0;
+		staff.SendMessage("Pressed", atEnemy);
+		Assert.Equal(0f, magic.indicator.bar.fillAmount);
 	}
 
 	// The player holding a sword whose model loads from Resources, with the on-screen hit button.
@@ -255,24 +274,28 @@ public class CombatTests : IDisposable
 		SwordAttack sword = Sword(player, out button);
 		Assert.True(button.activeSelf);
 		Health wolf = Mob("Wolf", "Animal", new Vector3(0, 1.5f, 1.5f));
-		Health bear = Mob("Bear", "Animal", new Vector3(1, 1.5f, 1.5f));
+		Health bear = Mob("Bear", "NPC", new Vector3(1, 1.5f, 1.5f));
 		wolf.gameObject.SetActive(true);
 		bear.gameObject.SetActive(true);
 		Engine.RunFrame();
 		GameObject blade = sword.handTool.GetComponent<AutoLoadResource>().child;
 		Assert.Same(sword.handTool.transform, blade.transform.parent);
 		WeaponAnimation weapon = blade.GetComponent<WeaponAnimation>();
-		sword.SendMessage("Pressed", new Ray(new Vector3(0, 1.5f, 0), Vector3.forward));
+		// The on-screen button swings before any press.
+		sword.UseSwordButton();
+		sword.StopSwordButton();
 		Assert.True(weapon.isAttacking);
 		Assert.True(sword.soundSource.audio.isPlaying);
 		Collider wolfBody = wolf.GetComponent<Collider>();
 		blade.SendMessage("OnTriggerEnter", wolfBody);
 		blade.SendMessage("OnTriggerEnter", wolfBody);
 		blade.SendMessage("OnTriggerEnter", bear.GetComponent<Collider>());
-		// Sword damage is its amount plus the player's sword damage: 10 + 5, once each.
+		// Sword damage is its amount plus the player's sword damage: 10 + 5, once each; the first
+		// hit on an NPC is only a warning.
 		Assert.Equal(85, wolf.curHealth);
-		Assert.Equal(85, bear.curHealth);
-		Assert.Equal(3, player.GetComponent<InvEquipment>().GetItem(InvBaseItem.Slot.Weapon).count);
+		Assert.Equal(100, bear.curHealth);
+		Assert.Contains("NOTIFY: You are trying to attack an NPC!!!", Engine.Log);
+		Assert.Equal(4, player.GetComponent<InvEquipment>().GetItem(InvBaseItem.Slot.Weapon).count);
 		// No new swing while this one lasts; once it ends, a contact hurts nothing.
 		sword.SendMessage("Pressed", new Ray(new Vector3(0, 1.5f, 0), Vector3.forward));
 		blade.SendMessage("OnTriggerEnter", wolfBody);
@@ -281,12 +304,12 @@ public class CombatTests : IDisposable
 		Assert.False(weapon.isAttacking);
 		blade.SendMessage("OnTriggerEnter", wolfBody);
 		Assert.Equal(85, wolf.curHealth);
-		// The on-screen button swings again, and this swing may hit the wolf again.
-		sword.UseSwordButton();
-		Assert.True(weapon.isAttacking);
-		sword.StopSwordButton();
+		// A press swings again, and this swing may hit the wolf again, and the NPC.
+		sword.SendMessage("Pressed", new Ray(new Vector3(0, 1.5f, 0), Vector3.forward));
 		blade.SendMessage("OnTriggerEnter", wolfBody);
+		blade.SendMessage("OnTriggerEnter", bear.GetComponent<Collider>());
 		Assert.Equal(70, wolf.curHealth);
+		Assert.Equal(85, bear.curHealth);
 		sword.gameObject.SetActive(false);
 		Assert.False(button.activeSelf);
 	}
@@ -398,6 +421,10 @@ public class CombatTests : IDisposable
 		Assert.Equal(FollowController.EnemyState.Scared, brain.state);
 		Assert.True(motor.GetDirection().z < -0.99f);
 		Assert.Equal("Scared True", receiver.got[receiver.got.Count - 1]);
+		// Right beside the player it still steps away.
+		player.position = wolf.transform.position + new Vector3(0, 0, 0.5f);
+		Engine.RunFrame();
+		Assert.True(motor.GetDirection().z < -0.9f);
 		player.position = new Vector3(0, 1.5f, 30);
 		Engine.RunFrame();
 		Assert.Equal(FollowController.EnemyState.Patrolling, brain.state);
@@ -584,7 +611,8 @@ public class CombatTests : IDisposable
 	public void MobLevelGrowsWithDistanceFromTheOrigin()
 	{
 		Engine.Reset();
-		Terrain();
+		Terrain().tag = "Terrain";
+		new GameObject("DaynightCycleMobile").AddComponent<DayTimeManager>();
 		CharPrefs.Current().SetInt("Current Level", 25);
 		GameObject player = Go("Player", Vector3.zero, "Player");
 		player.SetActive(false);
@@ -595,6 +623,7 @@ public class CombatTests : IDisposable
 		ai.attackDamage = 10;
 		ai.experienceGain = 50;
 		dragon.gameObject.AddComponent<MobLvl>();
+		dragon.gameObject.AddComponent<DieAtNight>();
 		dragon.gameObject.SetActive(true);
 		Engine.RunFrame();
 		Assert.Equal(25, dragon.GetComponent<MobLvl>().lvl);
@@ -606,5 +635,8 @@ public class CombatTests : IDisposable
 		Assert.Equal((float)Math.Sqrt(20), ai.attackDamage, 3);
 		Assert.InRange(ai.experienceGain, 9, 10);
 		Assert.Equal(1, dragon.transform.localScale.y, 3);
+		// Out of the light's harm, it keeps its levelled reward.
+		Engine.RunFrames(2, 1);
+		Assert.InRange(ai.experienceGain, 9, 10);
 	}
 }

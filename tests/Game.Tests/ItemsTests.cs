@@ -318,6 +318,12 @@ public class ItemsTests : IDisposable
 		anvil.slot.item = New("Stone", 3);
 		Assert.Equal(0, anvil.RepairCount);
 		Assert.False(anvil.timedFill.enabled);
+
+		// Five iron mend the rest in 0.4 s: when the fill completes, every tick due is applied.
+		anvil.slot.item = New("Iron", 5);
+		Thread.Sleep(500);
+		Engine.RunFrame();
+		Assert.Equal(40, anvil.repairItemSlot.observedItem.count);
 	}
 
 	[Fact]
@@ -569,6 +575,11 @@ public class ItemsTests : IDisposable
 		Assert.True(Logged("NOTIFY: Can't use this tool on creatures!"));
 		mounted.button.SendMessage("OnClick");
 		Assert.False(PlayerMounted.isMounted);
+		// Riding a creature, the player cannot board the car.
+		PlayerMounted.mounted = new GameObject("Dragon");
+		car.SendMessage("OnClick");
+		Assert.Equal("Dragon", PlayerMounted.mounted.name);
+		PlayerMounted.mounted = null;
 		car.tag = "Vehicle";
 		tool.SendMessage("Releasing");
 		tool.SendMessage("Pressed", ahead);

@@ -678,6 +678,9 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void LocalCharactersAndWorldsAreUploaded()
 	{
+		// A fresh install: the upload list makes the worlds folder.
+		CloudList<ListMyWorlds>(new GameObject("None"));
+		Assert.True(Directory.Exists(data + "/worlds"));
 		Write(data + "/characters/Bob.chr", "{}");
 		Write(data + "/worlds/Castle/region.dat", "blocks");
 
@@ -697,9 +700,6 @@ public class ProgressTests : IDisposable
 	[Fact]
 	public void SyncBringsBothSidesTogetherAndRetriesAFailedUpload()
 	{
-		Write(cloud + "/worlds/A/x.dat", "remote");
-		Write(data + "/worlds/B/y.dat", "local");
-		File.CreateSymbolicLink(data + "/worlds/B/gone.dat", data + "/nowhere");
 		Synchronize sync = Add<Synchronize>("Sync", null, false);
 		GameObject go = sync.gameObject;
 		sync.client = go.AddComponent<BoxitClient>();
@@ -707,7 +707,14 @@ public class ProgressTests : IDisposable
 		sync.indicator = new GameObject("Busy");
 		go.SetActive(true);
 		Engine.RunFrame();
+		// A fresh install, with no worlds folder yet, syncs nothing and ends.
+		go.SendMessage("Sync");
+		Engine.RunFrames(40);
+		Assert.False(sync.indicator.activeSelf);
 
+		Write(cloud + "/worlds/A/x.dat", "remote");
+		Write(data + "/worlds/B/y.dat", "local");
+		File.CreateSymbolicLink(data + "/worlds/B/gone.dat", data + "/nowhere");
 		go.SendMessage("Sync");
 		Engine.RunFrames(40);
 		Assert.Equal("remote", File.ReadAllText(data + "/worlds/A/x.dat"));

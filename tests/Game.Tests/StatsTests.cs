@@ -437,10 +437,12 @@ public class StatsTests : IDisposable
 		Assert.Equal(hunger.curHunger, CP.GetFloat("Dragon Hunger"));
 		Assert.False(hunger.hungerBarIcon.activeSelf);
 
-		hunger.AddjustCurrentHunger(-60);
+		hunger.AddjustCurrentHunger(-200);
 		Assert.True(hunger.hungerBarIcon.activeSelf);
+		Assert.False(hunger.hungerBarObject.activeSelf);
 		hunger.AddjustCurrentHunger(10);
 		Assert.Equal("+10.0", LastLable(hunger.transform).text);
+		Assert.True(hunger.hungerBarObject.activeSelf);
 	}
 
 	[Fact]
@@ -504,10 +506,15 @@ public class StatsTests : IDisposable
 		PetNames names = Go("PetNames").AddComponent<PetNames>();
 		names.mobManager = mobs;
 		names.petInputLabel = Label("Input");
+		// The name window names the pet called out last.
+		Summoner summoner = Go("Egg").AddComponent<Summoner>();
+		summoner.summon = Go("Dog");
+		summoner.summon.SetActive(false);
+		summoner.summon.AddComponent<Hunger>().type = PetNames.Type.Dog;
+		summoner.StartCoroutine(summoner.Spawn(Vector3.zero, Quaternion.identity));
 		Engine.RunFrame();
 
 		names.petInputLabel.text = "Rex";
-		PetNames.current = PetNames.Type.Dog;
 		names.OnChangePetName();
 		Assert.Equal("Rex", PetNames.GetPetName(PetNames.Type.Dog));
 		Assert.Equal("Rex", CP.GetString("Dog_Name", null));
@@ -641,10 +648,15 @@ public class StatsTests : IDisposable
 		Assert.Equal(0, breath.value);
 		Assert.Equal(70, health.value);
 		Assert.False(overlay.gameObject.activeSelf);
+		// A timed rise of the rate keeps its share in air, and its end leaves the air rate.
+		ModifyAttributeAdd timed = Mod<ModifyAttributeAdd>(breathRegen, 2);
+		timed.Activate();
 		head.position += Vector3.right;
 		Engine.RunFrames(4, 0.25f);
-		Assert.Equal(3, breath.value);
+		Assert.Equal(5, breath.value);
 		Assert.Equal(70, health.value);
+		timed.Deactivate();
+		Assert.Equal(3, breathRegen.maxValue);
 	}
 
 	[Fact]
