@@ -611,7 +611,12 @@ public class CombatTests : IDisposable
 	public void MobLevelGrowsWithDistanceFromTheOrigin()
 	{
 		Engine.Reset();
-		Terrain().tag = "Terrain";
+		Terrain();
+		// The scene's terrain, found by its tag, and the day's clock, for the mob's burning.
+		TerrainLoader.GlobalPersistence = new MemoryWorldPersistence("flat");
+		TerrainLoader found = Go("Terrain", Vector3.zero, "Terrain").AddComponent<TerrainLoader>();
+		found.enabled = false;
+		found.world.Stop();
 		new GameObject("DaynightCycleMobile").AddComponent<DayTimeManager>();
 		CharPrefs.Current().SetInt("Current Level", 25);
 		GameObject player = Go("Player", Vector3.zero, "Player");
