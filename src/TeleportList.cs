@@ -28,7 +28,7 @@ public class TeleportList : MonoBehaviour
 		}
 		else
 		{
-			foreach (DirectoryInfo world in Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "worlds")).GetDirectories())
+			foreach (DirectoryInfo world in new DirectoryInfo(WorldManager.WorldsFolder()).GetDirectories())
 				Add(world.Name);
 		}
 		SendMessage("Reposition", SendMessageOptions.DontRequireReceiver);

@@ -608,6 +608,7 @@ public class WorldTests : IDisposable
 		player.AddComponent<AABBCharacterController>();
 		Inventory("Dragon Egg", 0, 1);
 		var pet = Inactive("Pet");
+		pet.AddComponent<Hunger>();
 		var placer = Tool<SpawnPlacer>(p => p.gameObject.AddComponent<Summoner>().summon = pet);
 		Tap(placer);
 		Engine.RunFrame();
