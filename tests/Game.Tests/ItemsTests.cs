@@ -15,17 +15,11 @@ using Slot = InvBaseItem.Slot;
 
 public class ItemsTests : IDisposable
 {
-	// Answers the messages the game sends to the player, targets and loot.
+	// Answers the message the game sends to the soul catcher's staff.
 	public class Receiver : MonoBehaviour
 	{
 		public List<string> got = new List<string>();
-		void RespawnAt(Bed bed) { got.Add("RespawnAt " + bed.name); }
-		void Respawn() { got.Add("Respawn"); }
-		void OnMount() { got.Add("OnMount"); }
 		void AddSpellForce() { got.Add("AddSpellForce"); }
-		void SetData(byte data) { got.Add("SetData " + data); }
-		void SetCount(int count) { got.Add("SetCount " + count); }
-		void SetPickup(bool pickup) { got.Add("SetPickup " + pickup); }
 	}
 
 	// A creature's health without the bars and label that Health's Start needs.
@@ -149,7 +143,6 @@ public class ItemsTests : IDisposable
 		PlayerHealth player = Off("Player").AddComponent<PlayerHealth>();
 		player.tag = "Player";
 		player.gameObject.AddComponent<TerrainCharacterController>();
-		player.gameObject.AddComponent<Receiver>();
 		player.attributes = player.gameObject.AddComponent<CharacterAttributeList>();
 		player.attributes.attributes = new CharacterAttribute[] { health = Add<CharacterAttributeScaled>("Health"), mana = Add<CharacterAttributeScaled>("Mana") };
 		health.tag = "PlayerHealth";
@@ -163,13 +156,30 @@ public class ItemsTests : IDisposable
 		return player;
 	}
 
+	// What riding swaps on the player: its motor and controls, the unmount button, the tools pivot, the camera.
+	static PlayerMounted Rider(PlayerHealth player)
+	{
+		player.gameObject.AddComponent<CharacterMotor>();
+		player.gameObject.AddComponent<FPSInputController>();
+		player.gameObject.AddComponent<TouchControl>();
+		player.gameObject.AddComponent<MOGAInput>();
+		PlayerMounted mounted = player.gameObject.AddComponent<PlayerMounted>();
+		mounted.button = new GameObject("Unmount");
+		mounted.button.AddComponent<UnmountButton>();
+		mounted.tools = new PlayerMounted.HandTools[0];
+		new GameObject("Tools").tag = "Tools";
+		new GameObject("Mobs").tag = "MOBManager";
+		Add<Camera>("Camera").tag = "MainCamera";
+		return mounted;
+	}
+
 	static List<string> Got(Component c)
 	{
 		return c.GetComponent<Receiver>().got;
 	}
 
 	// The settings window (Inventory), an object for each inspector field.
-	static Inventory Settings()
+	internal static Inventory Settings()
 	{
 		Add<UICustomCursor>("Cursor");
 		Inventory inv = Off("Settings").AddComponent<Inventory>();
@@ -440,12 +450,12 @@ public class ItemsTests : IDisposable
 	{
 		ItemDropLoot drop = Add<ItemDropLoot>("Mine");
 		drop.lootDrop = new LootDrop { prefab = Prefab("Diamond"), chance = 1, count = 2 };
-		drop.lootDrop.prefab.AddComponent<Receiver>();
+		drop.lootDrop.prefab.AddComponent<Loot>();
 
 		Assert.True(drop.AttemptDrop(new Vector3(1, 2, 3), Quaternion.identity));
 		GameObject dropped = GameObject.Find("Diamond(Clone)");
 		Assert.True((dropped.transform.position - new Vector3(1, 2, 3)).magnitude <= 0.3f);
-		Assert.Equal(new[] { "SetCount 2", "SetPickup True" }, Got(dropped.transform).ToArray());
+		Assert.True(dropped.GetComponent<Loot>().count == 2 && dropped.GetComponent<Loot>().pickup);
 		Assert.True(Logged("Attempt drop of Diamond with chance: 100%") && Logged("Diamond dropped!"));
 	}
 
@@ -467,13 +477,17 @@ public class ItemsTests : IDisposable
 	public void StaffsTeleportToBedOrWorldForMana()
 	{
 		var player = Player();
+		// Disabled: its Start (a spawn on the generated ground) finds none on the terrain of air; messages still reach it.
+		TerrainAwareSpawner spawner = player.gameObject.AddComponent<TerrainAwareSpawner>();
+		spawner.terrain = terrain;
+		spawner.enabled = false;
 		ItemSlot held;
 		TeleportTool bedStaff = Staff<TeleportTool>(player, out held);
 		bedStaff.TeleportToBed(new Bed(new Vector3i(5, 6, 7), "Home"));
 		Assert.Equal(30, mana.value);
 		Assert.False(player.hittable);
 		Engine.RunFrames(18, 0.1f);
-		Assert.Equal("RespawnAt Home", Got(player)[0]);
+		Assert.Equal(new Vector3(5.5f, 8, 7.5f), player.transform.position);
 		Assert.True(bedStaff.guiShaking.shake);
 		Engine.RunFrames(27, 0.1f);
 		Assert.True(player.hittable && !bedStaff.guiShaking.enabled);
@@ -482,13 +496,15 @@ public class ItemsTests : IDisposable
 		WorldTeleportTool worldStaff = Staff<WorldTeleportTool>(player, out held);
 		worldStaff.terrain = terrain;
 		terrain.manager = terrain.gameObject.AddComponent<WorldManager>();
+		// The worker that the terrain's Awake takes, for the chunks of the world the player respawns in.
+		typeof(TerrainLoader).GetField("fgworker", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(terrain, terrain.gameObject.AddComponent<FGWorker>());
 		Directory.CreateDirectory(Application.persistentDataPath + "/worlds/World2");
 		File.WriteAllText(Application.persistentDataPath + "/worlds/World2/world.txt", "seed=flat\nversion=2\n");
 		worldStaff.TeleportTo("World2");
 		Engine.RunFrames(45, 0.1f);
 		Assert.Equal("World2", WorldManager.loadedWorldName);
 		Assert.IsType<PriorityWorld>(terrain.world);
-		Assert.Equal("Respawn", Got(player)[1]);
+		Assert.Equal(new Vector3(0.5f, 2, 0.5f), player.transform.position);
 		Assert.Equal(2, held.item.count);
 
 		worldStaff.TeleportTo("World2");
@@ -528,17 +544,8 @@ public class ItemsTests : IDisposable
 	public void VehicleSummonedBoardedAndDismissed()
 	{
 		var player = Player();
-		CharacterMotor motor = player.gameObject.AddComponent<CharacterMotor>();
-		player.gameObject.AddComponent<FPSInputController>();
-		player.gameObject.AddComponent<TouchControl>();
-		player.gameObject.AddComponent<MOGAInput>();
-		PlayerMounted mounted = player.gameObject.AddComponent<PlayerMounted>();
-		mounted.button = new GameObject("Unmount");
-		mounted.button.AddComponent<UnmountButton>();
-		mounted.tools = new PlayerMounted.HandTools[0];
-		new GameObject("Tools").tag = "Tools";
-		new GameObject("Mobs").tag = "MOBManager";
-		Add<Camera>("Camera").tag = "MainCamera";
+		PlayerMounted mounted = Rider(player);
+		CharacterMotor motor = player.GetComponent<CharacterMotor>();
 		Car prefab = new GameObject("Car").AddComponent<Car>();
 		prefab.tag = "Vehicle";
 		prefab.gameObject.AddComponent<CharacterMotor>();
@@ -604,33 +611,45 @@ public class ItemsTests : IDisposable
 	[Fact]
 	public void SaddleMountsOnlyWhatMayBeRidden()
 	{
-		Player();
+		GameObject unmount = Rider(Player()).button;
 		ItemSlot saddles;
 		var collector = Holding(out saddles, 5, Item("Saddle"));
 		Saddle saddle = Off("Saddle").AddComponent<Saddle>();
 		saddle.collector = collector;
 		saddle.handTool = new GameObject("Hand");
 		saddle.gameObject.SetActive(true);
-		Func<string, float, string> ride = (tag, level) => {
+		Func<string, float, bool> ride = (tag, level) => {
 			Mob target = Add<Mob>(tag);
 			target.tag = tag;
 			target.gameObject.layer = 20;
 			target.gameObject.AddComponent<BoxCollider>().transform.position = new Vector3(0, 0, 3);
+			// An animal without a Mount may not be ridden.
+			if (tag != "Animal")
+			{
+				target.gameObject.AddComponent<AICharacterMotor>();
+				target.gameObject.AddComponent<BehaviourController>();
+				Mount mount = target.gameObject.AddComponent<Mount>();
+				mount.healthBar = target.gameObject.AddComponent<UIPanel>();
+				mount.animation = target.gameObject.AddComponent<Animation>();
+				mount.walkAnimationName = mount.flyAnimationName = mount.idleAnimationName = mount.idleFlyAnimationName = "";
+				mount.attackAnimationsName = mount.flyAttackAnimationsName = new string[0];
+			}
+			Engine.RunFrame();
 			target.gameObject.AddComponent<PetExperience>().curLvl = (int)level;
 			target.maxHealth = 100;
 			target.curHealth = level;
-			List<string> got = target.gameObject.AddComponent<Receiver>().got;
 			saddle.SendMessage("Pressed", ahead);
 			saddle.SendMessage("Releasing");
+			bool rode = PlayerMounted.mounted == target.gameObject;
+			unmount.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			Object.DestroyImmediate(target.gameObject);
-			return string.Join(",", got.ToArray());
+			return rode;
 		};
 
-		Assert.Equal(",,,", ride("Pet", 28) + "," + ride("Enemy", 60) + "," + ride("Animal", 0) + "," + ride("Vehicle", 0));
+		Assert.False(ride("Pet", 28) | ride("Enemy", 60) | ride("Animal", 0) | ride("Vehicle", 0));
 		Assert.Equal(4, Count("NOTIFY: Can't mount"));
 		Assert.Equal(5, saddles.item.count);
-		Assert.Equal("OnMount", ride("Pet", 29));
-		Assert.Equal("OnMount", ride("Enemy", 40));
+		Assert.True(ride("Pet", 29) && ride("Enemy", 40));
 		Assert.Equal(3, saddles.item.count);
 	}
 
@@ -640,7 +659,7 @@ public class ItemsTests : IDisposable
 		var player = Player();
 		InvBaseItem spawner = Item("Antique Spawner");
 		spawner.loot = Prefab("Spawner loot");
-		spawner.loot.AddComponent<Receiver>();
+		spawner.loot.AddComponent<Loot>();
 		ItemSlot held;
 		SoulCatcher catcher = Add<SoulCatcher>("Soul catcher");
 		catcher.collector = Holding(out held, 5, Item("Soul Catcher"), spawner);
@@ -678,7 +697,7 @@ public class ItemsTests : IDisposable
 		Assert.Contains("AddSpellForce", Got(catcher.staffObj.transform));
 		GameObject loot = GameObject.Find("Spawner loot(Clone)");
 		Assert.Equal(new Vector3(-0.5f, 0, 2.5f), loot.transform.position);
-		Assert.Contains("SetData 7", Got(loot.transform));
+		Assert.Equal(7, loot.GetComponent<Loot>().data);
 
 		// Within the 5 s cooldown a second creature is not caught.
 		Mob second = wolf();

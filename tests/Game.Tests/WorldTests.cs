@@ -18,8 +18,6 @@ public class WorldTests : IDisposable
 	{
 		public List<object> got = new List<object>();
 		public int sleep;
-		void ShowFurnace(BlockHit hit) { got.Add(hit); }
-		void OnClick() { got.Add("click"); }
 		void PlaceAnim() { got.Add("anim"); }
 		void M(int value) { got.Add(value); Thread.Sleep(sleep); }
 	}
@@ -470,7 +468,9 @@ public class WorldTests : IDisposable
 		Scene();
 		RunUntil(() => Loaded(3, 1, 0));
 		World[3, 1, 0] = new Block(BlockTypes.Stone);
-		var inventory = new GameObject("Inventory").AddComponent<Recorder>();
+		var inventory = ItemsTests.Settings();
+		inventory.tag = "Settings";
+		inventory.gameObject.SetActive(true);
 		var actions = Inactive("UseBlock").AddComponent<UseBlock>();
 		actions.blockAction = new[] { new UseBlock.BlockAction { name = "Stone", target = inventory.gameObject, message = "ShowFurnace" } };
 		actions.gameObject.SetActive(true);
@@ -478,17 +478,18 @@ public class WorldTests : IDisposable
 		var ray = new Ray(new Vector3(0.5f, 1.5f, 0.5f), new Vector3(1, 0, 0));
 		player.SendMessage("Pressed", ray);
 		player.SendMessage("Releasing");
-		Assert.Equal(new Vector3i(3, 1, 0), ((BlockHit)inventory.got.Single()).location);
+		Assert.True(inventory.invFurnace.activeSelf);
+		Assert.Equal(new Vector3i(3, 1, 0), Notify.location);
 		Assert.True(Placer.isUsing);
 		Assert.Contains("Using block Stone", Engine.Log);
 		var chest = new GameObject("Chest");
 		chest.layer = 20;
 		chest.transform.position = new Vector3(2.5f, 1.5f, 0.5f);
 		chest.AddComponent<BoxCollider>();
-		var clicks = chest.AddComponent<Recorder>();
+		chest.AddComponent<Chest>().storage = chest.AddComponent<BlockStorage>();
 		player.SendMessage("Pressed", ray);
 		player.SendMessage("Releasing");
-		Assert.Equal("click", clicks.got.Single());
+		Assert.True(inventory.invChest.activeSelf && !inventory.invFurnace.activeSelf);
 	}
 
 	[Fact]
