@@ -35,6 +35,7 @@ public class TouchControl : MonoBehaviour
 	public JoystickRotation joystickRotation = new JoystickRotation();
 
 	UICamera.MouseOrTouch press;
+	CharacterMotor moved;
 
 	void Start()
 	{
@@ -54,8 +55,13 @@ public class TouchControl : MonoBehaviour
 	{
 		if (press != null)
 			SendToTool("Pressed", Camera.main.ScreenPointToRay(press.pos));
-		if (joyMove && moveJoystick != null)
+		if (joyMove && moveJoystick != null) {
+			// A motor handed back (by a mount or vehicle) is left at rest.
+			if (moved != null && moved != motor)
+				moved.SetInputMoveDirection(1, Vector3.zero);
+			moved = motor;
 			motor.SetInputMoveDirection(1, Quaternion.Euler(0, cameraPivot.eulerAngles.y, 0) * new Vector3(moveJoystick.position.x, 0, moveJoystick.position.y));
+		}
 		joystickRotation.turning = joyRotation && rotationJoystick != null && rotationJoystick.position.SqrMagnitude() > 0;
 		float step = turnSpeed * Time.deltaTime;
 		if (joystickRotation.turning)
@@ -70,10 +76,11 @@ public class TouchControl : MonoBehaviour
 		}
 	}
 
-	// Turns the view right and up by these degrees.
+	// Turns the view right and up by these degrees, up no farther than straight up or down.
 	public void Turn(float right, float up)
 	{
-		cameraPivot.Rotate(-up, 0, 0);
+		float elevation = Mathf.Asin(Mathf.Clamp(cameraPivot.forward.y, -1, 1)) * Mathf.Rad2Deg;
+		cameraPivot.Rotate(-Mathf.Clamp(up, -90 - elevation, 90 - elevation), 0, 0);
 		cameraPivot.rotation = Quaternion.AngleAxis(right, Vector3.up) * cameraPivot.rotation;
 	}
 

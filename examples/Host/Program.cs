@@ -1,6 +1,7 @@
 // The engine's part of the game's start: builds in code what the scene holds for the world (the
-// terrain loader with its worker and structure loader, the player and its touch input, the scene
-// registry), runs frames until the chunks around the player are in, and prints what the game did.
+// terrain loader with its worker and structure loader, the player with its touch input and view,
+// the scene registry), runs frames until the chunks around the player are in, and prints what the
+// game did.
 using System;
 using System.Threading;
 using UnityEngine;
@@ -21,6 +22,10 @@ static class Program
 		player.SetActive(false);
 		var spawner = player.AddComponent<TerrainAwareSpawner>();
 		player.AddComponent<TouchControl>().equipment = player.AddComponent<InvEquipment>();
+		// The view that the presses on the world are cast through.
+		var view = new GameObject("Main Camera");
+		view.tag = "MainCamera";
+		view.AddComponent<Camera>().transform.parent = player.transform;
 
 		var chunkPrefab = new GameObject("Chunk");
 		chunkPrefab.SetActive(false);

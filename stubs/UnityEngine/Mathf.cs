@@ -5,6 +5,8 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
+		public const float Rad2Deg = (float)(180 / Math.PI);
+
 		public static int FloorToInt(float f)
 		{
 			return (int)Math.Floor(f);
@@ -24,6 +26,11 @@ namespace UnityEngine
 		public static float Floor(float f)
 		{
 			return (float)Math.Floor(f);
+		}
+
+		public static float Asin(float f)
+		{
+			return (float)Math.Asin(f);
 		}
 
 		public static float Pow(float f, float p)

@@ -586,8 +586,12 @@ public class InventoryTests : IDisposable
 		control.moveJoystick.SendMessage("OnPress", true);
 		control.moveJoystick.SendMessage("OnDrag", new Vector2(0, 80));
 		Engine.RunFrame(0.5f);
-		// A full push forward, at the motor's 10 a second.
+		// A full push forward, at the motor's 10 a second; a motor handed back stops.
 		Assert.Equal(new Vector3(0, 0, 5), control.transform.position);
+		control.motor = Add<CharacterMotor>("Vehicle");
+		Engine.RunFrames(2, 0.5f);
+		Assert.Equal(new Vector3(0, 0, 5), control.transform.position);
+		control.motor = control.GetComponent<CharacterMotor>();
 		control.moveJoystick.SendMessage("OnPress", false);
 		control.rotationJoystick.SendMessage("OnDrag", new Vector2(20, 0));
 		Engine.RunFrame(1);
@@ -602,6 +606,10 @@ public class InventoryTests : IDisposable
 		Engine.RunFrame();
 		Assert.Equal(new Vector3(0, 0, 5), control.transform.position);
 		Assert.False(InputLook.turning);
+		// The view turns up no farther than straight up.
+		control.SendMessage("OnDrag", new Vector2(0, 200));
+		Engine.RunFrame();
+		Assert.Equal(1, control.cameraPivot.forward.y, 3);
 	}
 
 	[Fact]
