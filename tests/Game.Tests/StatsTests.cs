@@ -344,11 +344,12 @@ public class StatsTests : IDisposable
 		Engine.RunFrames(3, 1);
 		Assert.Equal(90, exp.GetComponent<PlayerHealth>().GetHealth());
 
-		// Killed by anything else, it counts no kill and pays nothing.
+		// Killed by anything else, its spawner is told, but it counts no kill and pays nothing.
 		Health other = Live(Mob<Health>("Dog"));
 		other.gameObject.AddComponent<BehaviourController>().experienceGain = 25;
 		Engine.RunFrame();
 		other.Attacked(-100, false);
+		Assert.Equal("killEnemy 0", Receiver.got[2]);
 		Assert.Equal(1, CP.GetInt("Achieve:  kill 4", 0));
 		Assert.Equal(25, exp.curExp);
 	}
