@@ -13,12 +13,11 @@ using Part = InvBaseItem.Slot;
 
 public class InventoryTests : IDisposable
 {
-	// The scene's buttons and player.
+	// The scene's buttons.
 	public class Clicks : MonoBehaviour
 	{
 		public int count;
 		void OnClick() { count++; }
-		void SaveCharacterData() { count++; }
 	}
 
 	PriorityWorld world;
@@ -118,7 +117,7 @@ public class InventoryTests : IDisposable
 		Engine.Reset();
 		Add<UICustomCursor>("Cursor");
 		Add<ItemDropLoot>("Drop").gameObject.tag = "DiamondMineDrop";
-		Add<Clicks>("Player").gameObject.tag = "Player";
+		Add<PlayerStateSave>("Player").gameObject.tag = "Player";
 		GameObject go = new GameObject("Settings");
 		go.tag = "Settings";
 		go.SetActive(false);
@@ -618,7 +617,6 @@ public class InventoryTests : IDisposable
 		Inventory inv = Build();
 		CharPrefs.Current().SetInt("Current Level", 7);
 		inv.SendMessage("ExitToMenu");
-		Assert.Equal(1, Clicked(GameObject.FindWithTag("Player")));
 		string[] files = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "characters"), "*.chr");
 		Assert.Contains(files, f => File.ReadAllText(f).Contains("\"Current Level\":7"));
 		Assert.False(inv.hud.activeSelf);
