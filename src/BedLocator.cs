@@ -19,7 +19,8 @@ public class BedLocator : MonoBehaviour
 
 	void OnChangeBedName()
 	{
-		bed.name = bedName.text;
+		// The world keeps its beds in one text, split at ';'.
+		bed.name = bedName.text.Replace(";", string.Empty);
 		// The world's list holds this bed; adding it again marks the list for the world's next save.
 		MasterDatabase.instance.terrain.world.AddBed(bed);
 		inventory.GameMode();

@@ -458,9 +458,14 @@ public class InventoryTests : IDisposable
 		Engine.RunFrame();
 		Assert.Equal(BlockTypes.Bed, world[3, 1, 0].type);
 		Assert.True(inv.petNameWindow.activeSelf && inv.bedNameMessage.enabled);
-		inv.petNameWindowLabel.text = "Home";
+		// The world keeps its beds in one text, split at ';'.
+		inv.petNameWindowLabel.text = "Ho;me";
 		inv.bedNameMessage.SendMessage("OnClick");
-		Assert.Equal("Home", world.GetBeds()[0].name);
+		Assert.Equal("Home", Assert.Single(world.GetBeds()).name);
+		world.Save();
+		PriorityWorld reloaded = new PriorityWorld(new ChunkGeneratorFlat("flat"), new Vector3i(16, 16, 16), new Vector3i(32, 32, 32), world.persistence);
+		reloaded.Stop();
+		Assert.Equal("Home", Assert.Single(reloaded.GetBeds()).name);
 		Assert.False(inv.petNameWindow.activeSelf);
 		// The staff opens the bed list; the entry's button calls back into the list.
 		TeleportTool staff = Add<TeleportTool>("Staff");
@@ -484,17 +489,21 @@ public class InventoryTests : IDisposable
 		entry.SendMessage("OnClick");
 		Assert.Contains("Teleporting to bed Home", Engine.Log);
 		Assert.False(inv.bedList.activeSelf || staff.player.GetComponent<PlayerHealth>().hittable);
-		// The world list shows the world folders.
+		// The world list shows the world folders; a click teleports there.
 		string folder = Path.Combine(Application.persistentDataPath, "worlds", "Far");
 		Directory.CreateDirectory(folder);
 		list = inv.worldList.AddComponent<TeleportList>();
 		list.template = button.GetComponent<UILabel>();
+		list.worldStaff = Add<WorldTeleportTool>("World staff");
+		list.worldStaff.inventory = inv;
+		list.worldStaff.mana = staff.mana;
+		button.target = inv.worldList;
 		inv.ShowWorldList();
 		Directory.Delete(folder);
-		bool listed = false;
 		foreach (Transform t in inv.worldList.transform)
-			listed |= t.GetComponent<UILabel>().text == "Far";
-		Assert.True(listed);
+			if (t.GetComponent<UILabel>().text == "Far")
+				t.SendMessage("OnClick");
+		Assert.Contains("Teleporting to world Far", Engine.Log);
 	}
 
 	[Fact]

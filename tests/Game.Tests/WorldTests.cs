@@ -260,6 +260,13 @@ public class WorldTests : IDisposable
 		Assert.Equal(new[] { 4, 3, 2 }, ran);
 		worker.submit(a, () => ran.Add(5));
 		Assert.Equal(5, ran.Last());
+		// A main-thread job drops the older queued job of its chunk.
+		thread = new Thread(() => worker.submit(b, () => ran.Add(6)));
+		thread.Start();
+		thread.Join();
+		worker.submitHi(b, () => ran.Add(7));
+		Engine.RunFrame();
+		Assert.Equal(7, ran.Last());
 	}
 
 	[Fact]
