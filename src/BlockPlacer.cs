@@ -32,9 +32,8 @@ public class BlockPlacer : Placer
     // A placed sapling gets its grower at its cell, as TntPlacer and AcidPlacer create theirs.
     protected override void PlaceBlock(IWorld world, Vector3i placePos, GameObject player)
     {
-        Block block = TakeEquippedBlock();
-        world[placePos.X, placePos.Y, placePos.Z] = block;
-        switch (block.type.name)
+        base.PlaceBlock(world, placePos, player);
+        switch (world[placePos.X, placePos.Y, placePos.Z].type.name)
         {
             case "Pine Plant": Grower(placePos).AddComponent<PinePlant>().growEvery = growEvery; break;
             case "Spruce Plant": Grower(placePos).AddComponent<SprucePlant>().growEvery = growEvery; break;
