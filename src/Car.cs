@@ -13,7 +13,7 @@ public class Car : Vehicle
 	protected override void OnMount()
 	{
 		base.OnMount();
-		if (coalCount != null)
+		if (mounted && coalCount != null)
 			coalCount.SetActive(true);
 	}
 

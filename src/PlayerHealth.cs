@@ -4,7 +4,8 @@ using UnityEngine;
 /// The player's health is the Health attribute of the character's attributes. Damage is ignored
 /// while the player is unhittable (teleporting) or immortal for a while (mounting); an enemy's hit
 /// goes to the equipped shield first. Death shows the die panel, costs half the experience and
-/// resets a hardcore world; the die panel's button brings the player back.
+/// resets a hardcore world; the die panel's button brings the player back, or leaves a hardcore
+/// world for the menu.
 /// </summary>
 public class PlayerHealth : HealthBase
 {
@@ -91,15 +92,23 @@ public class PlayerHealth : HealthBase
 			ActivateOnDeath();
 			GameObject.FindWithTag("Settings").SendMessage("DiePanel", string.Empty);
 			GetComponent<Experience>().LostExp();
-			// HardcoreMode turns itself off outside hardcore worlds.
-			if (hardcore.enabled)
+			// HardcoreMode turns itself off outside hardcore worlds. The world stops and the autosave
+			// ends first, so nothing writes the deleted world back.
+			if (hardcore.enabled) {
+				GetComponent<PlayerStateSave>().autoSave = false;
+				MasterDatabase.instance.terrain.world.Stop();
 				hardcore.HardcoreReset();
+			}
 		}
 	}
 
-	// Sent by the die panel's button.
+	// Sent by the die panel's button; a hardcore world is gone, so it leaves for the menu unsaved.
 	void Revive()
 	{
+		if (hardcore.enabled) {
+			GameObject.FindWithTag("Settings").SendMessage("ExitToMenuWithoutSaving");
+			return;
+		}
 		health.value = health.maxValue;
 		SendMessage("Respawn");
 		GameObject.FindWithTag("Settings").GetComponent<Inventory>().GameMode();

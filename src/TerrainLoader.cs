@@ -247,14 +247,14 @@ public class TerrainLoader : MonoBehaviour {
 	public void LoadWorld(string name)
 	{
 		Debug.Log("Loading world " + name);
-		persistence = manager.Load( name );
-
-		GlobalPersistence = persistence;
 		// Unsubscribes before stopping so the old world raises no more events into the new chunk
-		// map.
+		// map; loads after the stop, whose save the new world must read.
 		world.ChunkLoadedEvent -= OnChunkLoaded;
 		world.ChunkDroppedEvent -= OnChunkDropped;
 		world.Stop();
+		persistence = manager.Load( name );
+
+		GlobalPersistence = persistence;
 		
 		StopAllCoroutines();
 

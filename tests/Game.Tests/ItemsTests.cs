@@ -587,6 +587,7 @@ public class ItemsTests : IDisposable
 		PlayerMounted.mounted = new GameObject("Dragon");
 		car.SendMessage("OnClick");
 		Assert.Equal("Dragon", PlayerMounted.mounted.name);
+		Assert.False(tool.coalCountObj.activeSelf);
 		PlayerMounted.mounted = null;
 		car.tag = "Vehicle";
 		tool.SendMessage("Releasing");

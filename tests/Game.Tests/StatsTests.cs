@@ -729,7 +729,7 @@ public class StatsTests : IDisposable
 	}
 
 	[Fact]
-	public void DeathShowsTheDiePanelCostsHalfTheExperienceWipesAHardcoreWorldAndTheButtonRevives()
+	public void DeathShowsTheDiePanelCostsHalfTheExperienceAndWipesAHardcoreWorldForGood()
 	{
 		Engine.Reset();
 		World();
@@ -750,10 +750,13 @@ public class StatsTests : IDisposable
 		string path = Path.Combine(Application.persistentDataPath, "worlds", "Hard");
 		Directory.CreateDirectory(path);
 		WorldManager.loadedWorldName = "Hard";
+		MasterDatabase.instance.terrain.world = world = new PriorityWorld(new ChunkGeneratorFlat("flat"), new Vector3i(16, 16, 16), new Vector3i(32, 32, 32), new FileWorldPersistence(path));
+		world.AddBed(new Blocksters.Terrain.Bed(new Vector3i(0, 1, 0), "Home"));
 		Inventory inv = Settings();
 		CP.SetInt("Current Experience", 30);
 		Experience exp = Player(Scaled("Health", 100));
 		exp.gameObject.AddComponent<TerrainAwareSpawner>().terrain = MasterDatabase.instance.terrain;
+		exp.gameObject.AddComponent<PlayerStateSave>().terrain = MasterDatabase.instance.terrain;
 		Engine.RunFrame();
 		Assert.Equal(9, inventory.Count("Dragon Heart", 0));
 		Assert.Equal(0, CP.GetInt("JustStarted", 1));
@@ -773,10 +776,36 @@ public class StatsTests : IDisposable
 		Assert.False(Directory.Exists(path));
 		Assert.False(CP.HasKey("JustStarted"));
 
+		// The die panel's button leaves for the menu; neither the autosave nor leaving saves the world.
+		Again(exp);
+		Engine.RunFrames(3, 30f);
+		world.Stop();
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.Equal(0, exp.GetComponent<PlayerHealth>().GetHealth());
+		Assert.False(Directory.Exists(path));
+	}
+
+	static void Again(Experience exp)
+	{
 		UIButtonMessage button = Go("Again").AddComponent<UIButtonMessage>();
 		button.target = exp.gameObject;
 		button.functionName = "Revive";
 		button.SendMessage("OnClick");
+	}
+
+	[Fact]
+	public void TheDiePanelsButtonRevivesOutsideHardcoreWorlds()
+	{
+		Engine.Reset();
+		World();
+		TerrainLoader.GlobalPersistence = null;
+		Inventory inv = Settings();
+		Experience exp = Player(Scaled("Health", 100));
+		exp.gameObject.AddComponent<TerrainAwareSpawner>().terrain = MasterDatabase.instance.terrain;
+		Engine.RunFrame();
+		exp.GetComponent<PlayerHealth>().AddjustCurrentHealth(-100);
+		Assert.True(inv.nonRewardedDiePanel.activeSelf);
+		Again(exp);
 		Assert.Equal(100, exp.GetComponent<PlayerHealth>().GetHealth());
 		Assert.Equal(new Vector3(0.5f, 2, 0.5f), exp.transform.position);
 		Assert.False(inv.dieGameObject.activeSelf);

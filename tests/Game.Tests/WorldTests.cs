@@ -358,10 +358,12 @@ public class WorldTests : IDisposable
 		player.transform.position = new Vector3(7, 8, 9);
 		spawner.SaveLastPos();
 		terrain.Save();
+		// A bed placed since the save is saved by the old world's stop, before the same world reloads.
+		World.AddBed(new Bed(new Vector3i(3, 2, 2), "Away"));
 		terrain.LoadWorld(name);
 		RunUntil(() => Loaded(2, 1, 2));
 		Assert.Equal(BlockTypes.Glass, World[2, 1, 2].type);
-		Assert.Equal("Home", World.GetBeds().Single().name);
+		Assert.Equal(new[] { "Home", "Away" }, World.GetBeds().Select(bed => bed.name));
 		Assert.Equal(new Vector3(7, 8, 9), World.persistence.Load("last.pos"));
 	}
 
