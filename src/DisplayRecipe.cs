@@ -27,6 +27,7 @@ public class DisplayRecipe : MonoBehaviour {
     /// needs ceil(45/18) = 3 coal.
     /// </summary>
     private float coalEnergy = 18; // How long 1 item of coal will last;
+    private string baseVariantName;
 
     /// <summary>
     /// Fills the result slot, title, price and a rows x columns grid of ingredient slots; inventory
@@ -45,20 +46,25 @@ public class DisplayRecipe : MonoBehaviour {
         if (number != null && price != null)
         {
             
-            // This appends, so each call lengthens the variant name rather than replacing it.
-            number.Variant.variantName += recipe.name;
+            // The display's own variant name stays the prefix of each recipe shown.
+            if (baseVariantName == null)
+                baseVariantName = number.Variant.variantName;
+            number.Variant.variantName = baseVariantName + recipe.name;
             
             //Set price
             number.Value = (int)((float)(recipe.result.baseItem.price * recipe.result.count) / recipe.result.baseItem.durability);
             
             number.Activate();
             
-            // A zero or negative price hides the buy button and leaves the price label untouched.
-            if(number.Value > 0)
+            // A zero or negative price hides the buy button and clears the price label.
+            if(number.Value > 0) {
                 price.text = ((int)number.Value).ToString();
-            else
+                buy.SetActive(true);
+            } else {
+                price.text = string.Empty;
                 //Deactivate buy button
                 buy.SetActive(false);
+            }
         }
         
         if (resultIcon != null) {
@@ -150,7 +156,8 @@ public class DisplayRecipe : MonoBehaviour {
                     // Subtracting per slot lets repeated ingredients draw down the same owned
                     // total across the grid.
                     invCount[item.name] -= count;
-                    if (ind != null && invCount[item.name] >= 0) {
+                    // The indicator marks an ingredient held short of the count needed.
+                    if (ind != null && invCount[item.name] < 0) {
                         ind.enabled = true;
                     }
                 }

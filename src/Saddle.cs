@@ -42,7 +42,7 @@ public class Saddle : Use
 		if (go.CompareTag("Pet"))
 		{
 			PetExperience exp = go.GetComponent<PetExperience>();
-			// Level 29 or above passes here, although the message speaks of level 30.
+			// curLvl counts from 0 and the pet's label shows curLvl + 1, so 29 is the shown level 30.
 			if (exp.curLvl < 29)
 			{
 				petWarning.Send();

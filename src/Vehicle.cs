@@ -73,6 +73,8 @@ public class Vehicle : MonoBehaviour
         playerMotor.enabled = true;
         PlayerMounted.mounted = null;
         StopAllCoroutines();
+        // UpdateAudio is stopped above, so the swim sound it started is stopped here.
+        audio.Stop();
         health.OnValueChanged -= CheckHealth;
     }
 

@@ -238,9 +238,15 @@ public class ItemsTests : IDisposable
 
 		Assert.Equal("200", card.price.text);
 		Assert.Equal(new[] { "", "3", "", "" }, Array.ConvertAll(card.craftTableCounts, l => l.text));
-		// Coal is held (3 for 2 cells), energy is not.
-		Assert.Equal(new[] { true, false, true, false }, Array.ConvertAll(card.craftTableIndicator, s => s.enabled));
+		// Coal is held (3 for 2 cells), energy is not and is marked.
+		Assert.Equal(new[] { false, true, false, false }, Array.ConvertAll(card.craftTableIndicator, s => s.enabled));
 		Assert.Same(torch.result, card.output.item);
+		// A free recipe hides the buy button and its price; a priced one shows them again.
+		card.ShowRecipe(new Recipe { name = "Stone", result = New("Stone", 1), ingredients = torch.ingredients }, null);
+		Assert.Equal("", card.price.text);
+		Assert.False(card.buy.activeSelf);
+		card.ShowRecipe(torch, collector);
+		Assert.True(card.buy.activeSelf);
 
 		// No room, bought, then too few diamonds.
 		Bag(collector, 1).item = New("Stone", 1);
