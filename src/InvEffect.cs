@@ -512,9 +512,8 @@ public class InvEffectSlowTime : InvEffectTimed
 	private void StopEffect()
 	{
 		_stopEffect = false;
-		// A stop at any phase restores normal speed at once and still raises OnComplete.
-		Time.timeScale = 1.0f;
-
+		// A stop comes from a newer slow-time, which holds the time scale from then on, so it is
+		// left as it is. OnComplete is still raised.
 		ActivateComplete(this);
 	}
 }

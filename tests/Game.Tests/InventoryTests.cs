@@ -178,6 +178,10 @@ public class InventoryTests : IDisposable
 		Assert.True(!At(inv.quickSlotStorage, 7).Locked && At(inv.quickSlotStorage, 8).Locked && UICustomCursor.current.Locked);
 		inv.SendMessage("OnJump", true);
 		Assert.True((bool)typeof(CharacterMotor).GetField("inputJump", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(inv.motor));
+		// A disabled drop no longer waits for the A/B service's init.
+		Digger.dropChance.gameObject.SetActive(false);
+		Delegate init = (Delegate)typeof(ABTestingManager).GetField("OnInit", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Assert.True(init == null || Array.TrueForAll(init.GetInvocationList(), d => d.Target != Digger.dropChance));
 	}
 
 	[Fact]
@@ -714,7 +718,11 @@ public class InventoryTests : IDisposable
 		sand.collector = collector;
 		sand.handToolObj = new GameObject("Hand");
 		sand.UseClock();
-		Engine.RunFrames(60);
+		Engine.RunFrames(200);
+		Assert.Equal(0.5f, Time.timeScale, 3);
+		// A second one late in the first's hold keeps its own full hold.
+		clock.effects[0].Apply(player.gameObject, player.gameObject);
+		Engine.RunFrames(200);
 		Assert.Equal(0.5f, Time.timeScale, 3);
 		Engine.RunFrames(500);
 		Assert.Equal(1f, Time.timeScale);
