@@ -34,6 +34,11 @@ public sealed class AchieveLevel : AchieveOption
 		manager.playerExp.OnLevelUp += OnLevelUp;
 	}
 
+	public override void OnDestroy()
+	{
+		AchievementManager.instance.playerExp.OnLevelUp -= OnLevelUp;
+	}
+
 	private void OnLevelUp(int lvl)
 	{
 		// Fires on every level-up, not only at the target level.

@@ -14,7 +14,8 @@ public sealed class AchieveRewardItem : AchieveReward
 		if (baseItem == null)
 		{
 			Debug.LogWarning("ACHIEVE REWARD: Invalid item " + rewardXml.item);
-			// Returns before creating the item, so item stays null for an unknown name.
+			// Returns before creating the item, so item stays null for an unknown name and the reward
+			// grants and shows nothing.
 			return;
 		}
 		item = InvDatabase.CreateItem(rewardXml.item, (byte) rewardXml.data, rewardXml.count);
@@ -22,6 +23,8 @@ public sealed class AchieveRewardItem : AchieveReward
 
 	public override bool Verify()
 	{
+		if (item == null)
+			return true;
 		// Diamonds go to DiamondManager rather than the inventory, so no space check applies.
 		if (item.name == "Diamond")
 			return true;
@@ -37,6 +40,8 @@ public sealed class AchieveRewardItem : AchieveReward
 
 	public override void Activate()
 	{
+		if (item == null)
+			return;
 		if (item.name == "Diamond")
 			DiamondManager.Award(item.count);
 		else
@@ -46,6 +51,8 @@ public sealed class AchieveRewardItem : AchieveReward
 
 	public override void CreateDrawable(Transform parent)
 	{
+		if (item == null)
+			return;
 		AchievementManager manager = AchievementManager.instance;
 		GameObject obj = Object.Instantiate(manager.rewardItemPrefab) as GameObject;
 		obj.transform.parent = parent;

@@ -35,8 +35,8 @@ public class FloatPreference : MonoBehaviour {
             }
         }
 
-        // Falls back to the raw label when no translation is used.
-        if (translatedLabel == null) {
+        // Falls back to the raw label when no translation is used or found.
+        if (string.IsNullOrEmpty(translatedLabel)) {
             translatedLabel = sliderlabel;
         }
 

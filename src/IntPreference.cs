@@ -48,7 +48,7 @@ public class IntPreference : MonoBehaviour {
             }
         }
 
-        if (translatedLabel == null)
+        if (string.IsNullOrEmpty(translatedLabel))
         {
             translatedLabel = sliderlabel;
         }

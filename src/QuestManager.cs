@@ -15,7 +15,8 @@ public class QuestManager : MonoBehaviour
 
 	[HideInInspector]
 	public int optionIndex;
-	// True while the window shows the current step: text options then fill buttons and the others run.
+	// True while the window shows the current step: text options then fill buttons. The others run
+	// while it is closed.
 	[HideInInspector]
 	public bool showWindow;
 	[HideInInspector]
@@ -43,7 +44,11 @@ public class QuestManager : MonoBehaviour
 	private void Update()
 	{
 		if (!WindowOpen())
+		{
 			showWindow = false;
+			foreach (Quest quest in running)
+				quest.ActivateOptions();
+		}
 		else if (!showWindow)
 			Show();
 	}

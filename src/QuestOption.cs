@@ -66,7 +66,7 @@ public class QuestOption {
 			return true;
 		}
 		// With no text, returns true while the window is open so nothing runs until it closes.
-		return !manager.showWindow;
+		return manager.showWindow;
 	}
 	
 	public virtual bool ActivateActions() {

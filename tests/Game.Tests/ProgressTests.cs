@@ -338,7 +338,7 @@ public class ProgressTests : IDisposable
 	}
 
 	[Fact]
-	public void AKillStepCountsKillsAndMovesOnWhenTheWindowShowsIt()
+	public void AKillStepCountsKillsAndMovesOnWhileTheWindowIsClosed()
 	{
 		QuestManager q = Quests();
 		q.settings.questGameObject.SetActive(true);
@@ -351,11 +351,12 @@ public class ProgressTests : IDisposable
 		Assert.Equal(2, CharPrefs.Current().GetInt("Quest: Q s2 kill " + spider, 0));
 		Assert.Equal(new[] { "NOTIFY: Kill Spider: [FF0000]1/2[-]", "NOTIFY: Kill Spider: [00FF00]2/2[-]" },
 			Engine.Log.Where(l => l.StartsWith("NOTIFY: Kill")).ToArray());
+		Engine.RunFrame();
+		Assert.Equal(0, CharPrefs.Current().GetInt("Quest: Q s2 kill " + spider, 0));
 
 		q.settings.questGameObject.SetActive(true);
 		Engine.RunFrame();
 		Assert.Equal("Done", q.text.text);
-		Assert.Equal(0, CharPrefs.Current().GetInt("Quest: Q s2 kill " + spider, 0));
 	}
 
 	[Fact]
