@@ -94,9 +94,9 @@ public class Acid : MonoBehaviour
             }
             else
             {
-                // After stopping, the top of the trail is cleared once; the shared dictionary
-                // keeps the same key, so a second Add would throw.
-                if (i <= 1 && step <= -3)
+                // After stopping, each of three ticks clears the next trail block from the top, so
+                // the whole column goes; cells above the start were never acid and are skipped.
+                if (i <= 2 && step <= -3)
                 {
                     acidBlocks.Add(new Vector3i(x, y + 3, z), Helper.NoneBlock);
                     world.Modify(acidBlocks);

@@ -104,9 +104,12 @@ public class MessageQueue
         }
 
         // Lookup and delivery run outside the lock so a receiver can send again without
-        // deadlocking; a missing object name makes Find return null.
+        // deadlocking; a message for a missing or destroyed object is dropped.
         GameObject go = GameObject.Find(m.gameObject);
-        go.SendMessage(m.method, m.data);
+        if (go != null)
+        {
+            go.SendMessage(m.method, m.data);
+        }
 
         return true;
     }

@@ -47,11 +47,15 @@ public class SpawnPlacer : Placer
     {
         yield return new WaitForEndOfFrame();
         // Waits a frame so isUsing, set by a use action this frame, can cancel the spawn. A press
-        // longer than selectorTimer counts as a hold and does nothing.
+        // longer than selectorTimer counts as a hold and only hides the preview.
         if (!isUsing)
         {
             if (Time.time - pressStart > selectorTimer)
             {
+                if (renderer != null)
+                {
+                    renderer.enabled = false;
+                }
                 yield break;
             }
             if (!Place())

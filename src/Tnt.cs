@@ -78,7 +78,8 @@ public class Tnt : MonoBehaviour
 
     IEnumerator Bloom()
     {
-        while (true)
+        // With no selection prefab there is no renderer to blink.
+        while (renderer != null)
         {
             yield return new WaitForSeconds(0.7f);
             renderer.enabled = false;
@@ -119,7 +120,10 @@ public class Tnt : MonoBehaviour
         // destroy the object as soon as it sees the TNT cell is gone.
         blowed = true;
         StopCoroutine("Bloom");
-        renderer.enabled = false;
+        if (renderer != null)
+        {
+            renderer.enabled = false;
+        }
         // Effects and sound need sel, which is only created once a selection prefab is set.
         if (explotions.Length > 0 && sel != null)
         {

@@ -402,6 +402,7 @@ public class WorldTests : IDisposable
 		var receiver = new GameObject("A").AddComponent<Recorder>();
 		var dispatcher = new GameObject("Dispatcher").AddComponent<MessageDispatcher>();
 		var thread = new Thread(() => {
+			dispatcher.Send("Gone", "M", null, 0);
 			dispatcher.Send("A", "M", "key", 1);
 			dispatcher.Send("A", "M", "key", 2);
 			dispatcher.Send("A", "M", null, 3);
@@ -599,6 +600,9 @@ public class WorldTests : IDisposable
 		fuse.selection = selection;
 		fuse.delay = 1;
 		Tap(placer);
+		// One placed with no selection prefab blows and goes too.
+		placer.selection = null;
+		Tap(placer, 10);
 		Assert.Equal(BlockTypes.TNT, World[3, 1, 0].type);
 		Engine.RunFrames(80, 0.1f);
 		Assert.Equal(BlockTypes.None, World[3, -1, 0].type);
@@ -619,7 +623,12 @@ public class WorldTests : IDisposable
 		Inventory("Dragon Egg", 0, 1);
 		var pet = Inactive("Pet");
 		pet.AddComponent<Hunger>();
-		var placer = Tool<SpawnPlacer>(p => p.gameObject.AddComponent<Summoner>().summon = pet);
+		var placer = Tool<SpawnPlacer>(p => { p.gameObject.AddComponent<Summoner>().summon = pet; p.selectorTimer = 0; });
+		// A hold spawns nothing and hides the preview.
+		Tap(placer);
+		Assert.Null(placer.summoner.prefab);
+		Assert.False(placer.renderer.enabled);
+		placer.selectorTimer = 0.5f;
 		Tap(placer);
 		Engine.RunFrame();
 		GameObject summoned = placer.summoner.prefab;
@@ -680,7 +689,8 @@ public class WorldTests : IDisposable
 		Assert.Equal(BlockTypes.None, World[3, 1, 0].type);
 		Assert.Contains("Acid moved down", Engine.Log);
 		Engine.RunFrames(40, 0.1f);
-		Assert.Equal(BlockTypes.None, World[3, 0, 0].type);
+		for (int y = -2; y <= 0; y++)
+			Assert.Equal(BlockTypes.None, World[3, y, 0].type);
 		Assert.Equal(BlockTypes.Glass, World[3, -3, 0].type);
 		Assert.True(acid == null);
 	}
