@@ -30,7 +30,7 @@ public class Hunger : MonoBehaviour {
 	public Health health { get { return _health; } }
 
 	static AudioSource eatSound;
-	List<Consumable> foodItems;
+	List<Consumable> foodItems = new List<Consumable>();
 
 	class Consumable {
 		public InvBaseItem item;
@@ -77,7 +77,7 @@ public class Hunger : MonoBehaviour {
 			Debug.LogWarning("HUNGER: "+name+" cannot satisfy hunger");
 		}
 
-		// Cleared after conversion; CanConsume relies on foodItems, which stays null if the list
+		// Cleared after conversion; CanConsume relies on foodItems, which stays empty if the list
 		// was empty.
 		foodDesired = null;
 	}

@@ -15,6 +15,10 @@ public class LvlValueDisplay : MonoBehaviour {
 		UpdateLevel( stat.curLvl );
 	}
 
+	void OnDestroy() {
+		stat.OnLevelUp -= UpdateLevel;
+	}
+
 	void UpdateLevel( int curLvl ) {
 		// Levels are zero-based, so level 0 shows as 1; a leading space pads single digits.
 		label.text = (curLvl+1<10 ? " " : string.Empty)+(curLvl+1).ToString();

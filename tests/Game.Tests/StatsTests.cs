@@ -474,6 +474,7 @@ public class StatsTests : IDisposable
 		hunger.AddjustCurrentHunger(10);
 		Assert.Equal("+10.0", LastLable(hunger.transform).text);
 		Assert.True(hunger.hungerBarObject.activeSelf);
+		Assert.False(hunger.CanConsume(new InvBaseItem()));
 	}
 
 	[Fact]
