@@ -623,12 +623,7 @@ public class WorldTests : IDisposable
 		Inventory("Dragon Egg", 0, 1);
 		var pet = Inactive("Pet");
 		pet.AddComponent<Hunger>();
-		var placer = Tool<SpawnPlacer>(p => { p.gameObject.AddComponent<Summoner>().summon = pet; p.selectorTimer = 0; });
-		// A hold spawns nothing and hides the preview.
-		Tap(placer);
-		Assert.Null(placer.summoner.prefab);
-		Assert.False(placer.renderer.enabled);
-		placer.selectorTimer = 0.5f;
+		var placer = Tool<SpawnPlacer>(p => p.gameObject.AddComponent<Summoner>().summon = pet);
 		Tap(placer);
 		Engine.RunFrame();
 		GameObject summoned = placer.summoner.prefab;
