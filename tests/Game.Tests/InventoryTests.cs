@@ -514,7 +514,7 @@ public class InventoryTests : IDisposable
 	public void ExitClosesEveryWindowAndOtherWindowSlips()
 	{
 		Inventory inv = Build();
-		// Exit closes the NPC quest, achievements, message and NPC store windows (D5).
+		// Exit closes the NPC quest, achievements, message and NPC store windows.
 		foreach (GameObject window in new[] { inv.questNPCGameObject, inv.achieveGameObject, inv.messageWindow.gameObject, inv.storeNPC })
 		{
 			window.SetActive(true);
@@ -523,7 +523,7 @@ public class InventoryTests : IDisposable
 			Engine.RunFrame();
 		}
 		Assert.Equal(0, Clicked(inv.functionButtons[1]));
-		// More-Diamond closed by Exit gives the GUI camera back (D7).
+		// More-Diamond closed by Exit gives the GUI camera back.
 		inv.ShowMoreDiamond();
 		Release("Exit");
 		Assert.True(inv.guiCamera.gameObject.activeSelf);
