@@ -511,7 +511,7 @@ public class InventoryTests : IDisposable
 	}
 
 	[Fact]
-	public void ExitClosesEveryWindowAndOtherWindowSlips()
+	public void ExitGameModeAndKillGUICloseTheWindows()
 	{
 		Inventory inv = Build();
 		// Exit closes the NPC quest, achievements, message and NPC store windows.
