@@ -34,8 +34,8 @@ public class PetNames : MonoBehaviour {
 		petNames[(int)current] = petInputLabel.text;
 		SaveNames();
 	
-		var pTube = GameObject.FindGameObjectWithTag("Settings").GetComponent<Inventory>();
-		pTube.GameMode();
+		var inventory = GameObject.FindGameObjectWithTag("Settings").GetComponent<Inventory>();
+		inventory.GameMode();
 	}
 
 	public void SaveNames() {
@@ -53,14 +53,14 @@ public class PetNames : MonoBehaviour {
 
 	public void LoadNames() {
 		Type type;
-		string tStr;
+		string typeName;
 
 		foreach (var v in Enum.GetValues(typeof(Type))) {
 			type = (Type) ((int) v);
 			if (type!=Type.Length) {
-				tStr = type.ToString();
+				typeName = type.ToString();
 				// Falls back to a localized default name when none is saved.
-				petNames[(int)type] = CharPrefs.Current().GetString(tStr+"_Name", T.Mobs(tStr+"_Pet"));
+				petNames[(int)type] = CharPrefs.Current().GetString(typeName+"_Name", T.Mobs(typeName+"_Pet"));
 			}
 		}
 	}
