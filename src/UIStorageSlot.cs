@@ -122,9 +122,9 @@ public class UIStorageSlot : UIItemSlot
 		
 		// A locked slot takes no clicks or key presses.
 		collider.enabled = !slot.Locked;
-		var butButtonKey = GetComponent<UIAutoButtonKey>();
-		if(butButtonKey != null)
-			butButtonKey.enabled = !slot.Locked;
+		var buttonKey = GetComponent<UIAutoButtonKey>();
+		if(buttonKey != null)
+			buttonKey.enabled = !slot.Locked;
 		
 		// Locked slots skip the base refresh and only hide the durability bar.
 		if (!slot.Locked)
