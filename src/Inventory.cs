@@ -1491,8 +1491,8 @@ public class Inventory : MonoBehaviour
 		    Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsEditor || 
 		    Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer)
 		{
-			Vector2 temp = UICustomCursor.current.Position;
-			return new Vector3(temp.y / Screen.height, 1.0f - (temp.x / Screen.width));
+			Vector2 cursor = UICustomCursor.current.Position;
+			return new Vector3(cursor.y / Screen.height, 1.0f - (cursor.x / Screen.width));
 		}
 		else
 		{
