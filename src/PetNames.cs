@@ -43,7 +43,7 @@ public class PetNames : MonoBehaviour {
 
 		foreach (var v in Enum.GetValues(typeof(Type))) {
 			// Enum values are sequential from zero, so the cast doubles as the array index.
-			type = (Type) ((int) v);
+			type = (Type) v;
 			if (type!=Type.Length) CharPrefs.Current().SetString(type.ToString()+"_Name", petNames[(int)type]);
 		}
 
@@ -56,7 +56,7 @@ public class PetNames : MonoBehaviour {
 		string typeName;
 
 		foreach (var v in Enum.GetValues(typeof(Type))) {
-			type = (Type) ((int) v);
+			type = (Type) v;
 			if (type!=Type.Length) {
 				typeName = type.ToString();
 				// Falls back to a localized default name when none is saved.
