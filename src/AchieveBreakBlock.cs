@@ -12,7 +12,7 @@ public class AchieveBreakBlock : AchieveOption
 	public AchieveBreakBlock(AchieveXml.BreakBlock breakblockXml, Achievement achieve) : base(achieve)
 	{
 		if (!string.IsNullOrEmpty(breakblockXml.tool))
-			tool = InvDatabase.CreateItem(breakblockXml.tool, (byte) 0, 1);
+			tool = InvDatabase.CreateItem(breakblockXml.tool, 0, 1);
 		count = breakblockXml.count;
 	}
 
@@ -32,7 +32,7 @@ public class AchieveBreakBlock : AchieveOption
 	public override void SetBar(UIFilledSprite bar, UILabel count)
 	{
 		// Unclamped; the handler unsubscribes once broken reaches count, so the bar tops out at 1.
-		bar.fillAmount = (float) broken / (float) this.count;
+		bar.fillAmount = (float) broken / this.count;
 		count.text = broken + "/" + this.count;
 	}
 

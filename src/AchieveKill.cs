@@ -33,7 +33,7 @@ public class AchieveKill : AchieveOption
 	{
 		// Clamped so extra kills never overfill: 12 kills of 10 shows 10/10.
 		int min = UnityEngine.Mathf.Min(killed, this.count);
-		bar.fillAmount = (float) min / (float) this.count;
+		bar.fillAmount = (float) min / this.count;
 		count.text = min + "/" + this.count;
 	}
 

@@ -12,7 +12,7 @@ public class AchieveKillItem : AchieveKill
 	public AchieveKillItem(AchieveXml.Kill killXml, Achievement achieve) : base(killXml, achieve)
 	{
 		// Only the name is compared later, so data 255 and count 0 just build a lookup item.
-		item = InvDatabase.CreateItem(killXml.item, (byte) 255, 0);
+		item = InvDatabase.CreateItem(killXml.item, 255, 0);
 	}
 
 	public override string GetDesc()

@@ -22,7 +22,7 @@ public sealed class AchieveLevel : AchieveOption
 		AchievementManager manager = AchievementManager.instance;
 		// curLvl is zero-based: curLvl 4 shows as 5, so 5/10 for a level-10 goal.
 		int min = Mathf.Min(level, manager.playerExp.curLvl + 1);
-		bar.fillAmount = (float) min / (float) this.level;
+		bar.fillAmount = (float) min / this.level;
 		count.text = min + "/" + this.level;
 	}
 

@@ -7,10 +7,6 @@ using UnityEngine;
 /// </summary>
 public class DeviceNotificationManager : MonoBehaviour
 {
-	public DeviceNotificationManager()
-	{
-	}
-
 	private void Awake()
 	{
 		string worldPath = Path.Combine(Application.persistentDataPath, "worlds");
@@ -25,7 +21,6 @@ public class DeviceNotificationManager : MonoBehaviour
 	private void OnDestroy()
 	{
 		string worldPath = Path.Combine(Application.persistentDataPath, "worlds");
-		DateTime now = DateTime.Now;
 
 		if ( !Directory.Exists( worldPath ))
 			return;
@@ -62,7 +57,7 @@ public class DeviceNotificationManager : MonoBehaviour
 				Debug.Log( "NOTIFICATION: Add " + subdir + type );
 
 				// The delay is in whole seconds: 90.7 s left schedules at 90.
-				int id = UM_NotificationController.instance.ScheduleLocalNotification(
+				UM_NotificationController.instance.ScheduleLocalNotification(
 					"Block Story", type + " crafting complete in " + subdir + "!", (int) span.TotalSeconds );
 			}
 			else PlayerPrefs.DeleteKey( subdir + type );

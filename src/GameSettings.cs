@@ -366,9 +366,7 @@ public class GameSettings : MonoBehaviour
     {
         string[] windowRes = resolution.Split('x');
         
-        int res = int.Parse(windowRes[0]);
-
-        hiResScreenShots.resWidth = res;
+        hiResScreenShots.resWidth = int.Parse(windowRes[0]);
     }
 	
     void ScreenResolution(string resolution){
