@@ -17,7 +17,7 @@ public class AchievementCategories : MonoBehaviour {
 	private void Awake()
 	{
 		Helper.DestroyChildren(gameObject);
-		int depth = 0;
+		int y = 0;
 
 		var categories = manager.Categories();
 		foreach (var category in categories)
@@ -29,10 +29,10 @@ public class AchievementCategories : MonoBehaviour {
 			GameObject obj = (GameObject) Instantiate(manager.categoryPrefab);
 			obj.transform.parent = transform;
 			// Buttons stack downward, padding units apart: with 30, the third sits at y = -60.
-			obj.transform.localPosition = new Vector3(0, -depth, 0);
+			obj.transform.localPosition = new Vector3(0, -y, 0);
 			obj.transform.localScale = Vector3.one;
 			obj.transform.localRotation = Quaternion.identity;
-			depth += padding;
+			y += padding;
 
 			UILabel text = obj.GetComponentInChildren<UILabel>();
 			text.text = category.ToString();

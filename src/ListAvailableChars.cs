@@ -79,8 +79,8 @@ public class ListAvailableChars : MonoBehaviour {
 		string charPath = GetCharPath(charName);
 		string remoteCharPath = GetRemoteCharPath(charName);
 		
-		string tmpPath = Path.Combine(Application.persistentDataPath, "characters");
-		Directory.CreateDirectory(tmpPath);
+		string charsFolder = Path.Combine(Application.persistentDataPath, "characters");
+		Directory.CreateDirectory(charsFolder);
 
 		bool succeed = false;
 		IEnumerator syncYield = client.DownloadFile(ROOT.SANDBOX, remoteCharPath, charPath, (m) => {
@@ -101,12 +101,12 @@ public class ListAvailableChars : MonoBehaviour {
 		menuActions.Confirm(T.UI("Successfully downloaded character {0}", charName), () => { myWindow.SetActive(true); });
 	}
 
-	private string GetCharPath(string worldName) {
-		var tmpFolder = Path.Combine(Application.persistentDataPath, "characters");
-		return Path.Combine(tmpFolder, worldName + ".chr");
+	private string GetCharPath(string charName) {
+		var charsFolder = Path.Combine(Application.persistentDataPath, "characters");
+		return Path.Combine(charsFolder, charName + ".chr");
 	}
 
-	private string GetRemoteCharPath(string worldPath) {
-		return "/characters/" + worldPath + ".chr";
+	private string GetRemoteCharPath(string charName) {
+		return "/characters/" + charName + ".chr";
 	}
 }

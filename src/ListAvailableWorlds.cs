@@ -123,8 +123,8 @@ public class ListAvailableWorlds : MonoBehaviour
 		return Path.Combine(worldsPath, worldName);		
 	}
 	
-	private string GetRemoteWorldPath(string worldPath)
+	private string GetRemoteWorldPath(string worldName)
 	{
-		return "/worlds/" + worldPath + ".zip";
+		return "/worlds/" + worldName + ".zip";
 	}
 }

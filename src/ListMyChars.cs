@@ -49,13 +49,13 @@ public class ListMyChars : MonoBehaviour {
 		StartCoroutine( UploadChar( go.GetComponent<UILabel>().text ) ); 
 	}
 	
-	private string GetCharPath(string worldName) {
-		var tmpFolder = Path.Combine(Application.persistentDataPath, "characters");
-		return Path.Combine(tmpFolder, worldName + ".chr");
+	private string GetCharPath(string charName) {
+		var charsFolder = Path.Combine(Application.persistentDataPath, "characters");
+		return Path.Combine(charsFolder, charName + ".chr");
 	}
 	
-	private string GetRemoteCharPath(string worldPath) {
-		return "/characters/" + worldPath + ".chr";
+	private string GetRemoteCharPath(string charName) {
+		return "/characters/" + charName + ".chr";
 	}
 	
 	/// <summary>

@@ -51,8 +51,8 @@ public class ListMyWorlds : MonoBehaviour {
 		return Path.Combine(worldsFolder, worldName);
 	}
 	
-	private string GetRemoteWorldPath(string worldPath) {
-		return "/worlds/" + worldPath + ".zip";
+	private string GetRemoteWorldPath(string worldName) {
+		return "/worlds/" + worldName + ".zip";
 	}
 	
 	/// <summary>

@@ -132,11 +132,11 @@ public class Synchronize : MonoBehaviour
 			var metadata = deltaQ.Dequeue();
 			// Remove(0,1) drops the leading "/"; otherwise Path.Combine would treat the remote
 			// path as rooted and ignore the data folder.
-			var localDir = Path.Combine(Application.persistentDataPath, metadata.Path.Remove(0,1));
+			var localPath = Path.Combine(Application.persistentDataPath, metadata.Path.Remove(0,1));
 			
-			if(IsInsideDataPath(localDir))
+			if(IsInsideDataPath(localPath))
 			{
-				var syncYield = client.SyncFile(ROOT.app_folder, localDir, metadata,
+				var syncYield = client.SyncFile(ROOT.app_folder, localPath, metadata,
 					dateTime => { },
 					(error) => { Debug.Log(error); });
 				while(syncYield.MoveNext()) yield return syncYield.Current;	

@@ -59,17 +59,16 @@ public class UIRadios : MonoBehaviour {
 		foreach (Option p in options) {
 			GameObject go = (GameObject)Instantiate(prefab);
 			go.transform.parent = transform;
-			// y carries the horizontal offset and x the vertical, so columns advance to the right
-			// and rows go downward.
-			go.transform.localPosition = new Vector3(y,-x,0);
+			// Columns advance to the right and rows go downward.
+			go.transform.localPosition = new Vector3(x,-y,0);
 			go.transform.localScale = new Vector3(1,1,1);
 			go.transform.localRotation= Quaternion.identity;
 			
 			if (colums > col) {
-				y += cpacing;
+				x += cpacing;
 			} else if (colums == col) {
-				y = 0;
-				x += padding;
+				x = 0;
+				y += padding;
 				col = 0;
 			}
 			
