@@ -103,8 +103,8 @@ public class MagicAttack:MonoBehaviour{
     }
 
     private void Attack(GameObject tool,GameObject target){
-        Transform TARGET=target.transform;
-        Instantiate(magicEffect,new Vector3(TARGET.position.x,TARGET.position.y+effectOffset,TARGET.position.z),TARGET.rotation);
+        Transform targetTransform=target.transform;
+        Instantiate(magicEffect,new Vector3(targetTransform.position.x,targetTransform.position.y+effectOffset,targetTransform.position.z),targetTransform.rotation);
         item.ApplyEffects(user,target);
         spellCastTimeNow=0f;//set the spell cast time back to 0
         mana.value-=needMana;

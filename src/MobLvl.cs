@@ -49,10 +49,10 @@ public class MobLvl : MonoBehaviour {
 		if (lvl < minLvl) lvl = minLvl;
 
 		// Per-level growth factor so level maxLvl yields maxStrModifier; defaults give 20^(1/50).
-		var sizeFactor = Mathf.Pow( maxStrModifier/minStrModifier, 1f/(float)maxLvl );
+		var strFactor = Mathf.Pow( maxStrModifier/minStrModifier, 1f/(float)maxLvl );
 		var expFactor = Mathf.Pow( maxExpModifier/minExpModifier, 1f/(float)maxLvl );
 
-		lvlStrModifier = minStrModifier*Mathf.Pow( sizeFactor, (float)lvl );
+		lvlStrModifier = minStrModifier*Mathf.Pow( strFactor, (float)lvl );
 		// The extra 0.1 scales experience down, e.g. level 50 gives 4*0.1 = 0.4 times base.
 		lvlExpModifier = minExpModifier*Mathf.Pow( expFactor, (float)lvl )*0.1f;
 

@@ -298,8 +298,7 @@ public class Mount : MonoBehaviour
         Vector3 toTarget = target.transform.position - transform.position;
         if(toTarget.sqrMagnitude > ai.attackRange*ai.attackRange)
 			return false;
-        Vector3 toTargetNorm = transform.forward;
-        float forwardCosine = Vector3.Dot(toTarget.normalized, toTargetNorm);
+        float forwardCosine = Vector3.Dot(toTarget.normalized, transform.forward);
         // 0.3 is the cosine of about 72.5 degrees, so targets further off the forward axis are
         // ignored.
         if(forwardCosine < attackForwardCosine)

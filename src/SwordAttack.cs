@@ -162,8 +162,8 @@ public class SwordAttack:Use {
         // only once; the first hit on an NPC is only a warning.
         if(health!=null && !health.IsDead() && !affected.Contains(target) && NPCHitWarning.WarnPlayer(target)){
             affected.Add(target);
-            Transform soad=target.transform;
-            Instantiate(attackEffect,soad.position,soad.rotation);
+            Transform targetTransform=target.transform;
+            Instantiate(attackEffect,targetTransform.position,targetTransform.rotation);
             item.ApplyEffects(user,target);
             // Wear is consumed per target hit, not per swing.
             collector.Consume();
