@@ -6,7 +6,7 @@ public class Cooldown : MonoBehaviour
 	public UIFilledSprite bar;
 	public UISprite icon;
 
-	public void UpdatableIndicator(float percent, string iconName)
+	public void UpdateIndicator(float percent, string iconName)
 	{
 		bar.fillAmount = percent;
 		bar.enabled = percent > 0;

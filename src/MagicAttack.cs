@@ -91,14 +91,14 @@ public class MagicAttack:MonoBehaviour{
 
         if(indicator!=null){//update our cooldown bar
             // With spellCastTime at 0 the spell goes off at once, so the bar stays empty.
-            indicator.UpdatableIndicator(spellCastTime>0?Mathf.Clamp01(spellCastTimeNow/spellCastTime):0,item.iconName);
+            indicator.UpdateIndicator(spellCastTime>0?Mathf.Clamp01(spellCastTimeNow/spellCastTime):0,item.iconName);
         }
     }
 
     private void Releasing(){//when the button lets go
         DiscardSpell();
         if(indicator!=null){//update our cooldown bar
-            indicator.UpdatableIndicator(0,item.iconName);
+            indicator.UpdateIndicator(0,item.iconName);
         }
     }
 

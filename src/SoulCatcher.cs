@@ -147,14 +147,14 @@ public class SoulCatcher:MonoBehaviour{
         // Runs even when the ray misses, so the bar keeps its last progress.
         float percent=Mathf.Clamp01(spellCastTimeNow/spellCastTime);
         if(indicator!=null){//update our cooldown bar
-            indicator.UpdatableIndicator(percent,iconName);
+            indicator.UpdateIndicator(percent,iconName);
         }
     }
 
     private void Releasing(){//when the button lets go
         DiscardSpell();
         if(indicator!=null){//update our cooldown bar
-            indicator.UpdatableIndicator(0,iconName);
+            indicator.UpdateIndicator(0,iconName);
         }
     }
 
