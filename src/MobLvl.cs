@@ -49,12 +49,12 @@ public class MobLvl : MonoBehaviour {
 		if (lvl < minLvl) lvl = minLvl;
 
 		// Per-level growth factor so level maxLvl yields maxStrModifier; defaults give 20^(1/50).
-		var strFactor = Mathf.Pow( maxStrModifier/minStrModifier, 1f/(float)maxLvl );
-		var expFactor = Mathf.Pow( maxExpModifier/minExpModifier, 1f/(float)maxLvl );
+		var strFactor = Mathf.Pow( maxStrModifier/minStrModifier, 1f/maxLvl );
+		var expFactor = Mathf.Pow( maxExpModifier/minExpModifier, 1f/maxLvl );
 
-		lvlStrModifier = minStrModifier*Mathf.Pow( strFactor, (float)lvl );
+		lvlStrModifier = minStrModifier*Mathf.Pow( strFactor, lvl );
 		// The extra 0.1 scales experience down, e.g. level 50 gives 4*0.1 = 0.4 times base.
-		lvlExpModifier = minExpModifier*Mathf.Pow( expFactor, (float)lvl )*0.1f;
+		lvlExpModifier = minExpModifier*Mathf.Pow( expFactor, lvl )*0.1f;
 
 		// Requires a tagged player with Experience; otherwise this throws.
 		playerLvl = GameObject.FindGameObjectWithTag("Player").GetComponent<Experience>().curLvl;
@@ -80,8 +80,8 @@ public class MobLvl : MonoBehaviour {
 		// Experience reward never drops below 1.
 		behave.experienceGain = Mathf.Max((int)(behave.experienceGain*lvlExpModifier), 1);
 
-		var sizeModFactor = Mathf.Pow( maxSizeModifier/minSizeModifier, 1f/(float)maxLvl );
-		sizeModifier = minSizeModifier*Mathf.Pow( sizeModFactor, (float)lvl );
+		var sizeModFactor = Mathf.Pow( maxSizeModifier/minSizeModifier, 1f/maxLvl );
+		sizeModifier = minSizeModifier*Mathf.Pow( sizeModFactor, lvl );
 		var newSize = transform.localScale.x * sizeModifier;
 		// Scales relative to the current scale, so running Calculate twice compounds the size.
 		transform.localScale = new Vector3(newSize, newSize, newSize);

@@ -111,7 +111,7 @@ public class RepairSlot : UIStorageSlot
     /// <summary>
     /// Number of Repair(1) calls needed. Example: RepairCount 7, repair 3 gives 3 ticks.
     /// </summary>
-    int TickCount { get { return Mathf.CeilToInt((float)RepairCount / (float)consume.repair); } }
+    int TickCount { get { return Mathf.CeilToInt((float)RepairCount / consume.repair); } }
     double RepairCost
     {
         get
@@ -121,7 +121,7 @@ public class RepairSlot : UIStorageSlot
                 // Price scaled by the share of durability being restored, divided by repair per
                 // consumable. Example: price 100, modifier 0.75, RepairCount 10, durability 40,
                 // repair 2 gives 100*0.75*0.25/2 = 9.375.
-                return (repairItem.price * costModifier * ((double)RepairCount / (double)repairItem.durability)) / consume.repair;
+                return (repairItem.price * costModifier * ((double)RepairCount / repairItem.durability)) / consume.repair;
             }
             return 0;
         }
