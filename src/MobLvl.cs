@@ -34,7 +34,7 @@ public class MobLvl : MonoBehaviour {
 	/// Level grows linearly with distance from the world origin between the two distance bounds.
 	/// </summary>
 	void Calculate() {
-		var distance = Vector3.Distance(gameObject.transform.position, new Vector3(0,0,0));
+		var distance = Vector3.Distance(gameObject.transform.position, Vector3.zero);
 
 		if (distance<minLvlDistance) {
 			lvl = minLvl;
