@@ -79,7 +79,6 @@ public class Mount : MonoBehaviour
 		sidewaySpeed = mobMotor.movement.maxSidewaysSpeed;
 		flySpeed = mobMotor.flying.flySpeed;
 		swimSpeed = mobMotor.swimming.swimmingSpeed;
-		tag = gameObject.tag;
 		mobMotor.movement.gravity = gravity;
 		mobMotor.jumping.baseHeight = jumpHeight;
 		// Extra jump height is half a unit above the base, and water jumps are double the base
@@ -225,13 +224,9 @@ public class Mount : MonoBehaviour
 			UnMount();
 
 		//player
-		Vector3 position = Vector3.zero;
-		position.x = saddlePivot.position.x;
-		position.y = saddlePivot.position.y;
-		position.z = saddlePivot.position.z;
 		// Time.time grows past 1 within the first second of play, so this effectively snaps
 		// straight to the saddle.
-		player.transform.position = Vector3.Slerp(player.transform.position, position, Time.time);
+		player.transform.position = Vector3.Slerp(player.transform.position, saddlePivot.position, Time.time);
 
 		//mount
 		Quaternion rotation = cameraPivotTransform.rotation;

@@ -12,9 +12,7 @@ public class NPCHitWarning:MonoBehaviour{
         if(!playerWarned)
             if(go.CompareTag("NPC")){
                 playerWarned=true;
-                Color warnCol=new Color(1f,0f,0f);
-                string warning=T.UI("You are trying to attack an NPC!!!",new object[]{});
-                Notify.Notification(warning,warnCol,2.0f);
+                Notify.Notification(T.UI("You are trying to attack an NPC!!!",new object[]{}),new Color(1f,0f,0f),2.0f);
                 CharPrefs.Current().SetInt("NPCAttacked",playerWarned?1:0);
                 return false;
             }

@@ -341,7 +341,7 @@ public class RepairSlot : UIStorageSlot
             var index = Notify.message.IndexOfValue(msg);
             if (index >= 0 && index < Notify.message.Count)
             {
-                KeyValuePair<System.DateTime, Notify.DelayedMessage> kvp = Notify.message.ElementAt(Notify.message.IndexOfValue(msg));
+                KeyValuePair<System.DateTime, Notify.DelayedMessage> kvp = Notify.message.ElementAt(index);
                 if (kvp.Key > finalTime)
                 {
                     finalTime = kvp.Key;

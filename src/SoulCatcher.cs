@@ -113,7 +113,7 @@ public class SoulCatcher:MonoBehaviour{
                     return;
                 }
                 
-                spellEffectTemp=(GameObject)Instantiate(spellEffect,new Vector3(target.position.x,target.position.y,target.position.z),target.rotation);
+                spellEffectTemp=(GameObject)Instantiate(spellEffect,target.position,target.rotation);
                 spellEffectTemp.transform.parent=target.transform;
 
                 center=Vector3.Lerp(target.transform.position,player.transform.position,0.5f);

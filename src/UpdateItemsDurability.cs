@@ -15,7 +15,7 @@ public class UpdateItemsDurability : MonoBehaviour {
 	private IEnumerator Start() {
 		yield return new WaitForSeconds(5f);
 		// A missing key defaults to 1, so characters that have never stored the flag are migrated.
-		notUpdated = (CharPrefs.Current().GetInt("InventoryUpdate",1) == 1 ? true : false);
+		notUpdated = CharPrefs.Current().GetInt("InventoryUpdate",1) == 1;
 		
 		inventory = gameObject.GetComponent<InventoryCollector>();
 		if (notUpdated) {

@@ -107,11 +107,7 @@ public class Vehicle : MonoBehaviour
         if (!mounted)
 			return;
 		//player
-		Vector3 position = Vector3.zero;
-		position.x = saddlePivot.position.x;
-		position.y = saddlePivot.position.y;
-		position.z = saddlePivot.position.z;
-		player.transform.position = Vector3.Slerp(player.transform.position, position, Time.time);
+		player.transform.position = Vector3.Slerp(player.transform.position, saddlePivot.position, Time.time);
 		
 		if (InputLook.turning || touchControl.joystickRotation.turning)
 		    time = smoothRotationDelay;
