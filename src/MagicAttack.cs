@@ -91,20 +91,20 @@ public class MagicAttack:MonoBehaviour{
 
         if(indicator!=null){//update our cooldown bar
             // With spellCastTime at 0 the spell goes off at once, so the bar stays empty.
-            indicator.UpdatableIndicator(spellCastTime>0?Mathf.Clamp01(spellCastTimeNow/spellCastTime):0,item.iconName);
+            indicator.UpdateIndicator(spellCastTime>0?Mathf.Clamp01(spellCastTimeNow/spellCastTime):0,item.iconName);
         }
     }
 
     private void Releasing(){//when the button lets go
         DiscardSpell();
         if(indicator!=null){//update our cooldown bar
-            indicator.UpdatableIndicator(0,item.iconName);
+            indicator.UpdateIndicator(0,item.iconName);
         }
     }
 
     private void Attack(GameObject tool,GameObject target){
-        Transform TARGET=target.transform;
-        Instantiate(magicEffect,new Vector3(TARGET.position.x,TARGET.position.y+effectOffset,TARGET.position.z),TARGET.rotation);
+        Transform targetTransform=target.transform;
+        Instantiate(magicEffect,new Vector3(targetTransform.position.x,targetTransform.position.y+effectOffset,targetTransform.position.z),targetTransform.rotation);
         item.ApplyEffects(user,target);
         spellCastTimeNow=0f;//set the spell cast time back to 0
         mana.value-=needMana;
