@@ -20,13 +20,13 @@ public class AtlasLoader : MonoBehaviour
         material.SetVector("_TextureSize", textureSize);
 
         Rect[] textureUv = new Rect[HorizontalTextures * VerticalTextures];
-        for (int h = 0; h < VerticalTextures; h++)
+        for (int row = 0; row < VerticalTextures; row++)
         {
-            for (int v = 0; v < HorizontalTextures; v++)
+            for (int column = 0; column < HorizontalTextures; column++)
             {
                 // Tile ids run row by row. The Rect holds the column and row index, not UVs.
-                int id = h * HorizontalTextures + v;
-                textureUv[id] = new Rect(v, h, 1, 1);
+                int id = row * HorizontalTextures + column;
+                textureUv[id] = new Rect(column, row, 1, 1);
             }
         }
         MeshBuilder.textureUv = textureUv;
