@@ -54,9 +54,9 @@ public class EyeManager : MonoBehaviour
             // Night wraps past midnight, so it is an OR of the two ends.
             if (timeOfDay > eveningStart || timeOfDay < morningEnd)
             {
-                GameObject eyes = SpawnEyes();
+                GameObject eye = SpawnEyes();
 
-                if (eyes == null)
+                if (eye == null)
                     continue;
 
                 // The int overload gives 2 to 4, and the loop runs that many whole seconds.
@@ -65,13 +65,13 @@ public class EyeManager : MonoBehaviour
                 for (int i = 0; i < duration; i++)
                 {
                     yield return new WaitForSeconds(1);
-                    if ((player.position - eyes.transform.position).sqrMagnitude < minEyeDistance * minEyeDistance)
+                    if ((player.position - eye.transform.position).sqrMagnitude < minEyeDistance * minEyeDistance)
                         break;
                 }
                 // The eye may already have been destroyed elsewhere; Unity's overloaded null test
                 // catches that.
-                if (eyes != null)
-                    Destroy(eyes);
+                if (eye != null)
+                    Destroy(eye);
             }
         }
     }
