@@ -22,13 +22,13 @@ public class MipMapTextureSelector : MonoBehaviour
         {
             throw new System.ArgumentException("" + x + " <= 0");
         }
-        int num;
-        int num2 = x;
-        for (num = -1; num2 > 0; num++)
+        int log;
+        int rest = x;
+        for (log = -1; rest > 0; log++)
         {
-            num2 >>= 1;
+            rest >>= 1;
         }
-        return num;
+        return log;
     }
     
     Texture2D createTexture()
