@@ -127,30 +127,30 @@ public class PinePlant : MonoBehaviour
                     radius2 = (radius * radius);
                 }
                  
-                for(int uxZ = -radius; uxZ <= radius; uxZ++)
+                for(int dx = -radius; dx <= radius; dx++)
                 {
-                    for(int uzZ = -radius; uzZ <= radius; uzZ++)
+                    for(int dz = -radius; dz <= radius; dz++)
                     {
-                        float magnitude = new Vector3(uxZ,0f,uzZ).sqrMagnitude;
-                        if(magnitude < radius2)
+                        float sqrMag = new Vector3(dx,0f,dz).sqrMagnitude;
+                        if(sqrMag < radius2)
                         {
                             // Below the trunk top the centre column is skipped so leaves never
                             // replace the bark placed above. From height on there is no bark, so
                             // the centre gets leaves too.
-                            if(uxZ+x != x || uzZ+z != z)
+                            if(dx+x != x || dz+z != z)
                             {
                                 if(step < height)
                                 {
-                                    delta.Add(new Vector3i(uxZ+x,y,uzZ+z),GetLeavesBlock());
+                                    delta.Add(new Vector3i(dx+x,y,dz+z),GetLeavesBlock());
                                 }
                                 else if(step >= height)
                                 {
-                                    delta.Add(new Vector3i(uxZ+x,y,uzZ+z),GetLeavesBlock());
+                                    delta.Add(new Vector3i(dx+x,y,dz+z),GetLeavesBlock());
                                 }
                             }  
                             else if(step >= height)
                             {
-                                delta.Add(new Vector3i(uxZ+x,y,uzZ+z),GetLeavesBlock());
+                                delta.Add(new Vector3i(dx+x,y,dz+z),GetLeavesBlock());
                             }
                         }
                     }
