@@ -52,8 +52,8 @@ public class TextureManager : MonoBehaviour {
 		}
 		
 		//According to system folders
-		DirectoryInfo rebaseDir = new DirectoryInfo(path);
-		DirectoryInfo[] dirInfo = rebaseDir.GetDirectories();
+		DirectoryInfo themesDir = new DirectoryInfo(path);
+		DirectoryInfo[] dirInfo = themesDir.GetDirectories();
 		foreach (DirectoryInfo subDir in dirInfo){
 			if (subDir.Name != "Current" && subDir.Name != "Defoult") {
 				packNames.Add(subDir.Name.ToString());
