@@ -56,9 +56,9 @@ public class TextureManager : MonoBehaviour {
 		DirectoryInfo[] dirInfo = themesDir.GetDirectories();
 		foreach (DirectoryInfo subDir in dirInfo){
 			if (subDir.Name != "Current" && subDir.Name != "Defoult") {
-				packNames.Add(subDir.Name.ToString());
+				packNames.Add(subDir.Name);
 			}
-			Debug.Log("Texture pack name " + subDir.Name.ToString());
+			Debug.Log("Texture pack name " + subDir.Name);
 		}		
 		StartCoroutine (Init ());
 	}
