@@ -12,11 +12,11 @@ public class ExpMaxValueDisplay : MonoBehaviour {
 	public int maxCount = 10;
 	void Start() 
 	{
-		stat.OnExperience += UpdateHealth;
-		UpdateHealth(stat.curExp, stat.maxExp);
+		stat.OnExperience += UpdateWidth;
+		UpdateWidth(stat.curExp, stat.maxExp);
 	}
 	
-	void UpdateHealth(int curExp, int max)
+	void UpdateWidth(int curExp, int max)
 	{
 		Vector3 scale = transform.localScale;
 		// Float division floored, so 89/30 gives 2.
