@@ -22,7 +22,7 @@ public class ExpValueDisplay : MonoBehaviour
 		int count = Mathf.FloorToInt(maxExp/adjust);
 		count = Mathf.Clamp(count, 0, maxCount);
 		// For example 45 of 90 with adjust 30 gives a count of 3 and an x scale of 1.5.
-		scale.x = (float)curExp/(float)maxExp*(float)count;
+		scale.x = (float)curExp/maxExp*count;
 		transform.localScale = scale;
 	}
 }
