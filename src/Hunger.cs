@@ -105,11 +105,11 @@ public class Hunger : MonoBehaviour {
 
 		// Only gains show a floating label; drain and damage do not.
 		if (hitLable!=null && adj>0) {
-			GameObject gameObject = Instantiate(hitLable, new Vector3( transform.position.x + Random.Range(-0.5f, 0.5f), transform.position.y, transform.position.z + Random.Range(-0.5f, 0.5f) ), transform.rotation) as GameObject;
-			gameObject.SendMessage("SetLable", "+"+adj.ToString("F1"), SendMessageOptions.DontRequireReceiver);
-			gameObject.SendMessage("SetColor", Color.blue, SendMessageOptions.DontRequireReceiver);
-        	gameObject.transform.parent = transform;
-        	gameObject.transform.localScale *= 0.7f;
+			GameObject label = Instantiate(hitLable, new Vector3( transform.position.x + Random.Range(-0.5f, 0.5f), transform.position.y, transform.position.z + Random.Range(-0.5f, 0.5f) ), transform.rotation) as GameObject;
+			label.SendMessage("SetLable", "+"+adj.ToString("F1"), SendMessageOptions.DontRequireReceiver);
+			label.SendMessage("SetColor", Color.blue, SendMessageOptions.DontRequireReceiver);
+        	label.transform.parent = transform;
+        	label.transform.localScale *= 0.7f;
 		}
 
 		// Saved on every change, including every drain tick.
