@@ -21,7 +21,7 @@ public class Hunger : MonoBehaviour {
 	/// <summary>
 	/// Keeps the unscaled base cap so level-ups recompute from it rather than compounding.
 	/// </summary>
-	float hunger;
+	float baseMaxHunger;
 	public float hungerDamage;
 	SpeakBubbleControl speakControl;
 	public InventoryCollector collector;
@@ -48,7 +48,7 @@ public class Hunger : MonoBehaviour {
 			speakControl = GetComponent<SpeakBubbleControl>();
 			exp = GetComponent<PetExperience>();
 			int lvl = CharPrefs.Current().GetInt(gameObject.name+" Current Level", 0);
-        	hunger = maxHunger;
+        	baseMaxHunger = maxHunger;
         	// Cap grows 5% per level, e.g. base 100 at level 10 gives about 162.9.
         	maxHunger *= Mathf.Pow(1.05f, (float)lvl);
 
@@ -141,7 +141,7 @@ public class Hunger : MonoBehaviour {
 	}
 
 	public void UpdateMaxHunger() {
-        maxHunger = hunger*Mathf.Pow(1.05f, (float)exp.curLvl);
+        maxHunger = baseMaxHunger*Mathf.Pow(1.05f, (float)exp.curLvl);
         // A level-up fully refills hunger.
         curHunger = maxHunger;
 
