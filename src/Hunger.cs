@@ -50,7 +50,7 @@ public class Hunger : MonoBehaviour {
 			int lvl = CharPrefs.Current().GetInt(gameObject.name+" Current Level", 0);
         	baseMaxHunger = maxHunger;
         	// Cap grows 5% per level, e.g. base 100 at level 10 gives about 162.9.
-        	maxHunger *= Mathf.Pow(1.05f, (float)lvl);
+        	maxHunger *= Mathf.Pow(1.05f, lvl);
 
 			// Saved hunger is clamped so a save from a higher cap cannot exceed the current one.
 			curHunger = Mathf.Min(CharPrefs.Current().GetFloat(gameObject.name+" Hunger", maxHunger), maxHunger);
@@ -141,7 +141,7 @@ public class Hunger : MonoBehaviour {
 	}
 
 	public void UpdateMaxHunger() {
-        maxHunger = baseMaxHunger*Mathf.Pow(1.05f, (float)exp.curLvl);
+        maxHunger = baseMaxHunger*Mathf.Pow(1.05f, exp.curLvl);
         // A level-up fully refills hunger.
         curHunger = maxHunger;
 

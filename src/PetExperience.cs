@@ -72,14 +72,14 @@ public class PetExperience : MonoBehaviour {
 
 	int CalculateMaxExp( int lvl ) {
 		float r = BASE_MAX_EXP;
-		r *= Mathf.Pow (1.05f, (float)(lvl >= 10 ? 10 : lvl) );
-		r *= Mathf.Pow (1.1f, (float)(lvl >= 29 ? 19 : Mathf.Max(0, lvl-10)) );
-		r *= Mathf.Pow (1.15f, (float)Mathf.Max(0, lvl-29f) );
+		r *= Mathf.Pow (1.05f, lvl >= 10 ? 10 : lvl );
+		r *= Mathf.Pow (1.1f, lvl >= 29 ? 19 : Mathf.Max(0, lvl-10) );
+		r *= Mathf.Pow (1.15f, Mathf.Max(0, lvl-29f) );
 		return Mathf.RoundToInt(r);
 	}
 
 	void AdjustSize() {
-		realSize = Mathf.Pow(1.0472f, (float)curLvl)*localSize;
+		realSize = Mathf.Pow(1.0472f, curLvl)*localSize;
 		transform.localScale = new Vector3( realSize, realSize,  realSize);
 		motor.movement.maxForwardSpeed = Mathf.Lerp( minLvlSpeed, maxLvlSpeed, (float)curLvl/maxLvl);
 		controller.attackRange = Mathf.Lerp( minLvlAttackRange, maxLvlAttackRange, (float)curLvl/maxLvl);
@@ -125,7 +125,7 @@ public class PetExperience : MonoBehaviour {
 
 		label.text = "Lvl "+(curLvl+1).ToString();
 		Vector3 size = expBar.transform.localScale;
-		size.x = barLength*curExp*1f/maxExp;
+		size.x = barLength*curExp/maxExp;
 		expBar.transform.localScale = size;
 
 		SaveStats();
