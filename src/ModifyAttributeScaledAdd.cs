@@ -5,13 +5,11 @@ public class ModifyAttributeScaledAdd : CharacterAttributeModifierScaled
 {
 	public override void Activate()
 	{
-		CharacterAttributeScaled attr = attribute;
-		attr.value += value;
+		attribute.value += value;
 	}
 
 	public override void Deactivate()
 	{
-		CharacterAttributeScaled attr = attribute;
-		attr.value -= value;
+		attribute.value -= value;
 	}
 }

@@ -105,8 +105,7 @@ public class PetExperience : MonoBehaviour {
 
 		if (curLvl>oldLvl) {
 			float levels = curLvl-oldLvl;
-			var trn = levelUpEffect;
-			var o = Instantiate( trn, transform.position, transform.rotation ) as GameObject;
+			var o = Instantiate( levelUpEffect, transform.position, transform.rotation ) as GameObject;
 			o.transform.parent = transform;
 			controller.attackDamage += attackEachLvl * levels;
 			health.maxHealth += hpEachLvl * levels;
