@@ -2,17 +2,14 @@ using UnityEngine;
 
 public class NameColor : MonoBehaviour {
 
-	/// <summary>
-	/// Hides Component.name inside this class.
-	/// </summary>
-	private UILabel name;
+	private UILabel label;
 	public Color angryNameColor;
 
 	void Start() {
-		name = GetComponent<UILabel>();
+		label = GetComponent<UILabel>();
 	}
 
 	private void ChangeNameColor() {
-		name.color = angryNameColor;
+		label.color = angryNameColor;
 	}
 }
