@@ -97,16 +97,16 @@ public class InvEffect
 	}
 
     /// <summary>
-    /// A modifier of -1 turns the sum into damage and 1 into healing. For a player user, amount 5
+    /// A sign of -1 turns the sum into damage and 1 into healing. For a player user, amount 5
     /// and a max stat of 10 give -15. Any other user gives -amount.
     /// </summary>
-    private void ApplyDamageStat(GameObject user, GameObject target, InvStat.Identifier id, float modifier = -1.0f)
+    private void ApplyDamageStat(GameObject user, GameObject target, InvStat.Identifier id, float sign = -1.0f)
     {
 		PlayerHealth healthUser = user.GetComponent<PlayerHealth>();
 		if (healthUser != null)
-			ApplyDamage(user, target, modifier * (amount + (float)healthUser.attributes[id].maxValue), duration);
+			ApplyDamage(user, target, sign * (amount + (float)healthUser.attributes[id].maxValue), duration);
 		else
-			ApplyDamage(user, target, modifier * amount, duration);
+			ApplyDamage(user, target, sign * amount, duration);
     }
 
 	public void Apply(GameObject user, GameObject target)
