@@ -104,7 +104,7 @@ public class InvEffect
     {
 		PlayerHealth healthUser = user.GetComponent<PlayerHealth>();
 		if (healthUser != null)
-			ApplyDamage(user, target, sign * (amount + (float)healthUser.attributes[id].maxValue), duration);
+			ApplyDamage(user, target, sign * (amount + healthUser.attributes[id].maxValue), duration);
 		else
 			ApplyDamage(user, target, sign * amount, duration);
     }
@@ -440,7 +440,7 @@ public class InvEffectTimedDamage : InvEffectTimed
 		       !health.IsDead() &&
 		       timer > 0.0f )
 		{
-			health.Attacked ((float)damage, player, effect.id);
+			health.Attacked (damage, player, effect.id);
 			
 			yield return new WaitForSeconds(InvEffect.tick);
 			
