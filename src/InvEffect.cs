@@ -236,43 +236,43 @@ public class InvEffect
 
 	private void ApplyDamage(GameObject user, GameObject target, float damage, float duration = 0.0f)
 	{
-		HealthBase attackingPlayer = user.GetComponent<HealthBase>();
+		HealthBase userHealth = user.GetComponent<HealthBase>();
 		
-		if (attackingPlayer == null)
+		if (userHealth == null)
 			return;
 		
-		HealthBase damagePlayer = target.GetComponent<HealthBase>();
+		HealthBase targetHealth = target.GetComponent<HealthBase>();
 		
-		if (damagePlayer == null)
+		if (targetHealth == null)
 			return;
 
 		// Reapplying a timed effect refreshes its duration rather than stacking. The damage per
 		// tick stays as first set.
 		if (duration > 0.0f)
 		{
-			InvEffectTimed timedEffect = damagePlayer.FindTimedEffect(this);
+			InvEffectTimed timedEffect = targetHealth.FindTimedEffect(this);
 			if (timedEffect != null)
 				(timedEffect as InvEffectTimedDamage).ResetTimer();
 			else
-				damagePlayer.AddTimedEffect(new InvEffectTimedDamage(this, damage, damagePlayer, attackingPlayer is PlayerHealth));
+				targetHealth.AddTimedEffect(new InvEffectTimedDamage(this, damage, targetHealth, userHealth is PlayerHealth));
 		}
 		else 
 		{
 			// With Percent, damage is a fraction of the target's max health: -0.1 on 200 gives
 			// -20.
 			if (modifier == Modifier.Added)
-				damagePlayer.Attacked(damage, attackingPlayer is PlayerHealth, id);
+				targetHealth.Attacked(damage, userHealth is PlayerHealth, id);
 			else
-				damagePlayer.Attacked(damage * damagePlayer.GetMaxHealth(), attackingPlayer is PlayerHealth, id);
+				targetHealth.Attacked(damage * targetHealth.GetMaxHealth(), userHealth is PlayerHealth, id);
 		}
 	}
 
 	void ApplyRadialDamage(GameObject user, Vector3 location, float radius, float damage)
 	{
-		HealthBase attackingPlayer = user.GetComponent<HealthBase>();
+		HealthBase userHealth = user.GetComponent<HealthBase>();
 		// The blast still hits when the user has no HealthBase; it simply counts as a non-player
 		// attack.
-		bool isUserPlayer = attackingPlayer != null && (attackingPlayer is PlayerHealth);
+		bool isUserPlayer = userHealth != null && (userHealth is PlayerHealth);
 
 		Collider[] colliders = Physics.OverlapSphere(location, radius);
 		foreach (var c in colliders) 
@@ -283,11 +283,11 @@ public class InvEffect
 			// and distance 1, 75% applies.
 			float falloffDamage = (1f - Mathf.Clamp01 (dist / radius)) * damage;
 
-			HealthBase damagePlayer = c.GetComponent<HealthBase>();
+			HealthBase targetHealth = c.GetComponent<HealthBase>();
 			// Colliders without a HealthBase take no damage.
-			if (damagePlayer == null)
+			if (targetHealth == null)
 				continue;
-			damagePlayer.Attacked(falloffDamage, isUserPlayer, Identifier.NormalDamage);
+			targetHealth.Attacked(falloffDamage, isUserPlayer, Identifier.NormalDamage);
 		}
 	}
 
