@@ -21,7 +21,7 @@ public class Hunger : MonoBehaviour {
 	/// <summary>
 	/// Keeps the unscaled base cap so level-ups recompute from it rather than compounding.
 	/// </summary>
-	float hunger;
+	float baseMaxHunger;
 	public float hungerDamage;
 	SpeakBubbleControl speakControl;
 	public InventoryCollector collector;
@@ -48,9 +48,9 @@ public class Hunger : MonoBehaviour {
 			speakControl = GetComponent<SpeakBubbleControl>();
 			exp = GetComponent<PetExperience>();
 			int lvl = CharPrefs.Current().GetInt(gameObject.name+" Current Level", 0);
-        	hunger = maxHunger;
+        	baseMaxHunger = maxHunger;
         	// Cap grows 5% per level, e.g. base 100 at level 10 gives about 162.9.
-        	maxHunger *= Mathf.Pow(1.05f, (float)lvl);
+        	maxHunger *= Mathf.Pow(1.05f, lvl);
 
 			// Saved hunger is clamped so a save from a higher cap cannot exceed the current one.
 			curHunger = Mathf.Min(CharPrefs.Current().GetFloat(gameObject.name+" Hunger", maxHunger), maxHunger);
@@ -105,11 +105,11 @@ public class Hunger : MonoBehaviour {
 
 		// Only gains show a floating label; drain and damage do not.
 		if (hitLable!=null && adj>0) {
-			GameObject gameObject = Instantiate(hitLable, new Vector3( transform.position.x + Random.Range(-0.5f, 0.5f), transform.position.y, transform.position.z + Random.Range(-0.5f, 0.5f) ), transform.rotation) as GameObject;
-			gameObject.SendMessage("SetLable", "+"+adj.ToString("F1"), SendMessageOptions.DontRequireReceiver);
-			gameObject.SendMessage("SetColor", Color.blue, SendMessageOptions.DontRequireReceiver);
-        	gameObject.transform.parent = transform;
-        	gameObject.transform.localScale *= 0.7f;
+			GameObject label = Instantiate(hitLable, new Vector3( transform.position.x + Random.Range(-0.5f, 0.5f), transform.position.y, transform.position.z + Random.Range(-0.5f, 0.5f) ), transform.rotation) as GameObject;
+			label.SendMessage("SetLable", "+"+adj.ToString("F1"), SendMessageOptions.DontRequireReceiver);
+			label.SendMessage("SetColor", Color.blue, SendMessageOptions.DontRequireReceiver);
+        	label.transform.parent = transform;
+        	label.transform.localScale *= 0.7f;
 		}
 
 		// Saved on every change, including every drain tick.
@@ -141,7 +141,7 @@ public class Hunger : MonoBehaviour {
 	}
 
 	public void UpdateMaxHunger() {
-        maxHunger = hunger*Mathf.Pow(1.05f, (float)exp.curLvl);
+        maxHunger = baseMaxHunger*Mathf.Pow(1.05f, exp.curLvl);
         // A level-up fully refills hunger.
         curHunger = maxHunger;
 

@@ -97,16 +97,16 @@ public class InvEffect
 	}
 
     /// <summary>
-    /// A modifier of -1 turns the sum into damage and 1 into healing. For a player user, amount 5
+    /// A sign of -1 turns the sum into damage and 1 into healing. For a player user, amount 5
     /// and a max stat of 10 give -15. Any other user gives -amount.
     /// </summary>
-    private void ApplyDamageStat(GameObject user, GameObject target, InvStat.Identifier id, float modifier = -1.0f)
+    private void ApplyDamageStat(GameObject user, GameObject target, InvStat.Identifier id, float sign = -1.0f)
     {
 		PlayerHealth healthUser = user.GetComponent<PlayerHealth>();
 		if (healthUser != null)
-			ApplyDamage(user, target, modifier * (amount + (float)healthUser.attributes[id].maxValue), duration);
+			ApplyDamage(user, target, sign * (amount + healthUser.attributes[id].maxValue), duration);
 		else
-			ApplyDamage(user, target, modifier * amount, duration);
+			ApplyDamage(user, target, sign * amount, duration);
     }
 
 	public void Apply(GameObject user, GameObject target)
@@ -236,43 +236,43 @@ public class InvEffect
 
 	private void ApplyDamage(GameObject user, GameObject target, float damage, float duration = 0.0f)
 	{
-		HealthBase attackingPlayer = user.GetComponent<HealthBase>();
+		HealthBase userHealth = user.GetComponent<HealthBase>();
 		
-		if (attackingPlayer == null)
+		if (userHealth == null)
 			return;
 		
-		HealthBase damagePlayer = target.GetComponent<HealthBase>();
+		HealthBase targetHealth = target.GetComponent<HealthBase>();
 		
-		if (damagePlayer == null)
+		if (targetHealth == null)
 			return;
 
 		// Reapplying a timed effect refreshes its duration rather than stacking. The damage per
 		// tick stays as first set.
 		if (duration > 0.0f)
 		{
-			InvEffectTimed timedEffect = damagePlayer.FindTimedEffect(this);
+			InvEffectTimed timedEffect = targetHealth.FindTimedEffect(this);
 			if (timedEffect != null)
 				(timedEffect as InvEffectTimedDamage).ResetTimer();
 			else
-				damagePlayer.AddTimedEffect(new InvEffectTimedDamage(this, damage, damagePlayer, attackingPlayer is PlayerHealth));
+				targetHealth.AddTimedEffect(new InvEffectTimedDamage(this, damage, targetHealth, userHealth is PlayerHealth));
 		}
 		else 
 		{
 			// With Percent, damage is a fraction of the target's max health: -0.1 on 200 gives
 			// -20.
 			if (modifier == Modifier.Added)
-				damagePlayer.Attacked(damage, attackingPlayer is PlayerHealth, id);
+				targetHealth.Attacked(damage, userHealth is PlayerHealth, id);
 			else
-				damagePlayer.Attacked(damage * damagePlayer.GetMaxHealth(), attackingPlayer is PlayerHealth, id);
+				targetHealth.Attacked(damage * targetHealth.GetMaxHealth(), userHealth is PlayerHealth, id);
 		}
 	}
 
 	void ApplyRadialDamage(GameObject user, Vector3 location, float radius, float damage)
 	{
-		HealthBase attackingPlayer = user.GetComponent<HealthBase>();
+		HealthBase userHealth = user.GetComponent<HealthBase>();
 		// The blast still hits when the user has no HealthBase; it simply counts as a non-player
 		// attack.
-		bool isUserPlayer = attackingPlayer != null && (attackingPlayer is PlayerHealth);
+		bool isUserPlayer = userHealth != null && (userHealth is PlayerHealth);
 
 		Collider[] colliders = Physics.OverlapSphere(location, radius);
 		foreach (var c in colliders) 
@@ -283,11 +283,11 @@ public class InvEffect
 			// and distance 1, 75% applies.
 			float falloffDamage = (1f - Mathf.Clamp01 (dist / radius)) * damage;
 
-			HealthBase damagePlayer = c.GetComponent<HealthBase>();
+			HealthBase targetHealth = c.GetComponent<HealthBase>();
 			// Colliders without a HealthBase take no damage.
-			if (damagePlayer == null)
+			if (targetHealth == null)
 				continue;
-			damagePlayer.Attacked(falloffDamage, isUserPlayer, Identifier.NormalDamage);
+			targetHealth.Attacked(falloffDamage, isUserPlayer, Identifier.NormalDamage);
 		}
 	}
 
@@ -440,7 +440,7 @@ public class InvEffectTimedDamage : InvEffectTimed
 		       !health.IsDead() &&
 		       timer > 0.0f )
 		{
-			health.Attacked ((float)damage, player, effect.id);
+			health.Attacked (damage, player, effect.id);
 			
 			yield return new WaitForSeconds(InvEffect.tick);
 			
