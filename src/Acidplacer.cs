@@ -5,9 +5,6 @@ using Blocksters.MathLib;
 
 using UnityEngine;
 
-using InvGameItem = InvGameItem;
-using InvBaseItem = InvBaseItem;
-
 /// <summary>
 /// Bucket that pours acid, then starts an Acid object at the poured block.
 /// </summary>

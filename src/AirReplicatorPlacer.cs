@@ -11,9 +11,6 @@ using UnityEngine;
 
 using Vector3 = UnityEngine.Vector3;
 
-using InvGameItem = InvGameItem;
-using InvBaseItem = InvBaseItem;
-
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 

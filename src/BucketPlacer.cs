@@ -5,9 +5,6 @@ using Blocksters.MathLib;
 
 using UnityEngine;
 
-using InvGameItem = InvGameItem;
-using InvBaseItem = InvBaseItem;
-
 /// <summary>
 /// Pours blocktype at the target and returns lootname, the empty bucket.
 /// </summary>

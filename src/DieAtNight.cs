@@ -94,7 +94,7 @@ public class DieAtNight : MonoBehaviour
         {
         Color sun = timeManager.realSun;
         // Block light plus the sun scaled by the S channel, times 16, clamped to 255.
-        return new Color32((byte)Mathf.Min(255, (light.R + sun.r * light.S) * 16), (byte)Mathf.Min(255, (light.G + sun.g * light.S) * 16), (byte)Mathf.Min(255, (light.B + sun.b * light.S) * 16), (byte)255);
+        return new Color32((byte)Mathf.Min(255, (light.R + sun.r * light.S) * 16), (byte)Mathf.Min(255, (light.G + sun.g * light.S) * 16), (byte)Mathf.Min(255, (light.B + sun.b * light.S) * 16), 255);
         }
 
 

@@ -50,7 +50,7 @@ public class TerrainAwareSpawner : MonoBehaviour
     private void Respawn()
     {
         Vector3i spawnPoint = GetSpawnPoint();
-        transform.position = new Vector3(spawnPoint.X + 0.5f, (float)spawnPoint.Y, spawnPoint.Z + 0.5f);
+        transform.position = new Vector3(spawnPoint.X + 0.5f, spawnPoint.Y, spawnPoint.Z + 0.5f);
         // FollowPlayer gets the floored cell so chunk loading centres on the new spot.
         terrain.world.FollowPlayer(
             new Vector3i(

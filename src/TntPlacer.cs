@@ -29,7 +29,7 @@ public class TntPlacer : Placer
         world[placePos.X, placePos.Y, placePos.Z] = blockType;
         GameObject tnt = new GameObject("Tnt");
         // Positioned at the cell's corner. Tnt floors this to get back the same cell.
-        tnt.transform.position = new Vector3((float)placePos.X, (float)placePos.Y, (float)placePos.Z);
+        tnt.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
         tnt.AddComponent<Tnt>();
         Tnt tntc = tnt.GetComponent<Tnt>();
         tntc.delay = delay;
