@@ -25,8 +25,7 @@ public class AcidPlacer : BucketPlacer
 
         var AcidTool = new GameObject("Acid");
         AcidTool.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
-        AcidTool.AddComponent<Acid>();
-        var acidComp = AcidTool.GetComponent<Acid>();
+        var acidComp = AcidTool.AddComponent<Acid>();
         // Set right after AddComponent; Start runs later, so the speed is in place before the
         // first tick.
         acidComp.acidSpeed = acidSpeed;

@@ -43,9 +43,8 @@ public class DieAtNight : MonoBehaviour
             Vector3i voxel = Vector3i.Floor(transform.position);
 
             Block block = world[voxel];
-            BlockLight bllight = block.light;
 
-            Color32 light = toRGB(bllight);
+            Color32 light = toRGB(block.light);
             // Dead mobs are never burned, so they never lose their reward after death.
             if (!InRange(MinLight, MaxLight, light) && !eh.IsDead())
             {

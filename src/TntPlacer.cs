@@ -30,8 +30,7 @@ public class TntPlacer : Placer
         GameObject tnt = new GameObject("Tnt");
         // Positioned at the cell's corner. Tnt floors this to get back the same cell.
         tnt.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
-        tnt.AddComponent<Tnt>();
-        Tnt tntc = tnt.GetComponent<Tnt>();
+        Tnt tntc = tnt.AddComponent<Tnt>();
         tntc.delay = delay;
         tntc.selection = selection;
         tntc.explotions = explotions;
