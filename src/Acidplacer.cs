@@ -23,12 +23,12 @@ public class AcidPlacer : BucketPlacer
 
         world[placePos.X, placePos.Y, placePos.Z] = block;
 
-        var AcidTool = new GameObject("Acid");
-        AcidTool.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
-        var acidComp = AcidTool.AddComponent<Acid>();
+        var acidObject = new GameObject("Acid");
+        acidObject.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
+        var acid = acidObject.AddComponent<Acid>();
         // Set right after AddComponent; Start runs later, so the speed is in place before the
         // first tick.
-        acidComp.acidSpeed = acidSpeed;
+        acid.acidSpeed = acidSpeed;
 
 
         CollectBucket(placePos);

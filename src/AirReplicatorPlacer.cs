@@ -35,7 +35,7 @@ public class AirReplicatorPlacer : Placer
 
     protected override void PlaceBlock(IWorld world, Vector3i placePos, GameObject player)
     {
-        var currentBlock = new Block(BlockTypes.None);
+        var air = new Block(BlockTypes.None);
 
         var face = BlockFace.normal[selFace];
 
@@ -47,7 +47,7 @@ public class AirReplicatorPlacer : Placer
         while (i > 0)
         {
             var block = world[placePos];
-            if (block.id == currentBlock.id)
+            if (block.id == air.id)
             {
                 placePos -= face;
             }
@@ -59,7 +59,7 @@ public class AirReplicatorPlacer : Placer
 
                 i--;
                 // Collected first and sent as one Modify so the whole line changes together.
-                replaced[placePos] = currentBlock;
+                replaced[placePos] = air;
 
                 placePos -= face;
             }

@@ -30,10 +30,10 @@ public class BlockDestroyParticle : MonoBehaviour {
             _tmpScale = minScale + Random.value * (maxScale - minScale);
             _tmpScale *= size;
             clone.transform.localScale = new Vector3(_tmpScale, _tmpScale, _tmpScale);
-            ItemMotor mo = clone.GetComponent<ItemMotor>();
+            ItemMotor motor = clone.GetComponent<ItemMotor>();
             // Each piece flies outward along its random offset, scaled per axis by velocity and
             // size.
-            mo.velocity = Vector3.Scale(randVect.normalized, effectVelocity);
+            motor.velocity = Vector3.Scale(randVect.normalized, effectVelocity);
 			// Started once per piece, but the first to finish destroys the whole effect after
 			// timeBeforeDestroy.
 			StartCoroutine(Kill());

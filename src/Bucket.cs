@@ -14,7 +14,7 @@ public class Bucket : Digger
         audio.Play();
     }
 
-    protected override void DestroyBlock(IWorld world, Vector3i currentBlock, Block block)
+    protected override void DestroyBlock(IWorld world, Vector3i position, Block block)
     {
 		var item = InvDatabase.FindByName(block.type.name);
 		
@@ -29,7 +29,7 @@ public class Bucket : Digger
 	        {
 	            // With a full inventory the scooped block drops as loot at its position instead of
 	            // being lost.
-	            inventoryCollector.DropLoot(currentBlock, block.type.name, block.data, 1, true);
+	            inventoryCollector.DropLoot(position, block.type.name, block.data, 1, true);
 	        }
 		}
     }

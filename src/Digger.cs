@@ -71,14 +71,14 @@ public class Digger : MonoBehaviour
 
 	// The block goes to the inventory, or drops where it was when the inventory is full; mining may
 	// also drop the scene's chance loot (diamonds).
-	protected virtual void DestroyBlock(IWorld world, Vector3i currentBlock, Block block)
+	protected virtual void DestroyBlock(IWorld world, Vector3i position, Block block)
 	{
 		if (inventoryCollector.CanCollect(block.type.name, block.data, 1))
 			inventoryCollector.Collect(block.type.name, block.data, 1);
 		else
-			inventoryCollector.DropLoot(currentBlock, block.type.name, block.data, 1, true);
+			inventoryCollector.DropLoot(position, block.type.name, block.data, 1, true);
 		if (dropChance != null)
-			dropChance.AttemptDrop(new Vector3(currentBlock.X + 0.5f, currentBlock.Y + 0.5f, currentBlock.Z + 0.5f), Quaternion.identity);
+			dropChance.AttemptDrop(new Vector3(position.X + 0.5f, position.Y + 0.5f, position.Z + 0.5f), Quaternion.identity);
 	}
 
 	protected virtual bool ContinueRay(Block block)

@@ -24,7 +24,7 @@ public class SolidReplicatorPlacer : Placer
     /// </summary>
     protected override void PlaceBlock(IWorld world, Vector3i placePos, GameObject player)
     {
-        Block blockType = world[placePos.X, placePos.Y, placePos.Z];
+        Block block = world[placePos.X, placePos.Y, placePos.Z];
         Vector3i normal = BlockFace.normal[selFace];
         var delta = new Dictionary<Vector3i, Block>(new Vector3iEqualityComparer());
         int copyAmount = count;
@@ -33,7 +33,7 @@ public class SolidReplicatorPlacer : Placer
             placePos += normal;
             Block otherBlock = world[placePos];
             // Cells that already hold the same block are passed over and don't use up the count.
-            if (otherBlock.id == blockType.id)
+            if (otherBlock.id == block.id)
             {
                 continue;
             }
@@ -48,7 +48,7 @@ public class SolidReplicatorPlacer : Placer
                 break;
             }
             copyAmount--;
-            delta[placePos] = blockType;
+            delta[placePos] = block;
         }
         // One equipped block is taken for the whole run, and only if at least one cell changes.
         if (delta.Count > 0)

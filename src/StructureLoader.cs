@@ -41,9 +41,9 @@ public class StructureLoader : MonoBehaviour
 		if (loadedStructures.TryGetValue(asset, out result))
 			return result;
 
-		using (var v_memStream = new MemoryStream (asset.bytes)) {
-			using (var v_reader = new BinaryReader (v_memStream)) {
-				result = new CompressedStructure (v_reader);
+		using (var stream = new MemoryStream (asset.bytes)) {
+			using (var reader = new BinaryReader (stream)) {
+				result = new CompressedStructure (reader);
 				loadedStructures.Add (asset, result);
 				return result;
 			}

@@ -23,10 +23,10 @@ public class TntPlacer : Placer
 
     protected override void PlaceBlock(IWorld world, Vector3i placePos, GameObject player)
     {
-        Block blockType = TakeEquippedBlock();
+        Block block = TakeEquippedBlock();
         // The world block is written before the Tnt object exists, so its first check finds "TNT"
         // in the cell.
-        world[placePos.X, placePos.Y, placePos.Z] = blockType;
+        world[placePos.X, placePos.Y, placePos.Z] = block;
         GameObject tnt = new GameObject("Tnt");
         // Positioned at the cell's corner. Tnt floors this to get back the same cell.
         tnt.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);

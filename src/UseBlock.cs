@@ -17,25 +17,25 @@ public class UseBlock : MonoBehaviour
     public void Use(BlockHit block)
     {
         string usedBlock = block.target.type.name;
-        foreach (BlockAction data in blockAction)
+        foreach (BlockAction action in blockAction)
         {
-            if (data.name == usedBlock)
+            if (action.name == usedBlock)
             {
                 // Marks the press as a use so placers skip placing on this release.
                 Placer.isUsing = true;
                 Debug.Log("Using block " + usedBlock);
-                if (data.includeChildren)
+                if (action.includeChildren)
                 {
-                    data.target.BroadcastMessage(
-                        data.message, 
+                    action.target.BroadcastMessage(
+                        action.message, 
                         block,
                         SendMessageOptions.DontRequireReceiver
                     );
                 }
                 else
                 {
-                    data.target.SendMessage(
-                        data.message, 
+                    action.target.SendMessage(
+                        action.message, 
                         block,
                         SendMessageOptions.DontRequireReceiver
                     );
@@ -54,9 +54,9 @@ public class UseBlock : MonoBehaviour
             return false;
         }
         string usedBlock = block.target.type.name;
-        foreach (BlockAction data in blockAction)
+        foreach (BlockAction action in blockAction)
         {
-            if (data.name == usedBlock)
+            if (action.name == usedBlock)
             {
                 return true;
             }
