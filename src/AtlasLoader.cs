@@ -32,7 +32,7 @@ public class AtlasLoader : MonoBehaviour
         MeshBuilder.textureUv = textureUv;
         
         string rybEncArray = string.Empty;
-        foreach (Vector2 rybEnc in RYBUtil.RGBEnc)
+        foreach (Vector2 rybEnc in RYBUtil.RYBEnc)
         {
             int r = Mathf.RoundToInt(rybEnc.x);
             int y = Mathf.RoundToInt(rybEnc.y);

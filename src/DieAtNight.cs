@@ -13,7 +13,7 @@ public class DieAtNight : MonoBehaviour
     IWorld world;
     DayTimeManager timeManager;
     GameObject burnEffect;
-    Health eh;
+    Health health;
     public GameObject fireEffect;
     BehaviourController controller;
     int exp;
@@ -30,7 +30,7 @@ public class DieAtNight : MonoBehaviour
         controller = gameObject.GetComponent<BehaviourController>();
         // Keeps the original reward so StopBurn can restore it after burning has set it to zero.
         exp = controller.experienceGain;
-        eh = gameObject.GetComponent<Health>();
+        health = gameObject.GetComponent<Health>();
 
         StartCoroutine(CustomUpdate());
     }
@@ -46,7 +46,7 @@ public class DieAtNight : MonoBehaviour
 
             Color32 light = toRGB(block.light);
             // Dead mobs are never burned, so they never lose their reward after death.
-            if (!InRange(MinLight, MaxLight, light) && !eh.IsDead())
+            if (!InRange(MinLight, MaxLight, light) && !health.IsDead())
             {
 
                 BurnMob();
@@ -70,7 +70,7 @@ public class DieAtNight : MonoBehaviour
             burnEffect.transform.parent = transform;
         }
         // Damage is passed as a negative adjustment, which Health adds to its current health.
-        eh.Attacked(-damage, false, InvEffect.Identifier.Fire);
+        health.Attacked(-damage, false, InvEffect.Identifier.Fire);
 
         if (controller.experienceGain > 0)
             controller.experienceGain = 0;
@@ -85,7 +85,7 @@ public class DieAtNight : MonoBehaviour
         // while the mob is alive, so one killed while burning keeps a reward of zero.
         if (controller.experienceGain > 0)
             exp = controller.experienceGain;
-        else if (!eh.IsDead())
+        else if (!health.IsDead())
             controller.experienceGain = exp;
         }
 

@@ -8,7 +8,7 @@ public class SelectorMat : MonoBehaviour
     public float prevValue;
     public float nextValue;
     public float waveSpeed;
-    private int swich;
+    private int toggle;
 
     private void Update()
     {
@@ -34,15 +34,15 @@ public class SelectorMat : MonoBehaviour
         if (freqTimeTarget != freqTimePrev)
         {
             prevValue = nextValue;
-            if (swich == 0)
+            if (toggle == 0)
             {
                 nextValue = 1;
-                swich = 1;
+                toggle = 1;
             }
-            else if (swich == 1)
+            else if (toggle == 1)
             {
                 nextValue = -1;
-                swich = 0;
+                toggle = 0;
             }
         }
         prevTime = targetTime;

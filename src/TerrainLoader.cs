@@ -30,7 +30,7 @@ public class TerrainLoader : MonoBehaviour {
 	Stack<ChunkLoader> chunksGO = new Stack<ChunkLoader>();
 	Dictionary<Vector3i, ChunkLoader> chunkMap = new Dictionary<Vector3i, ChunkLoader>( new Vector3iEqualityComparer() );
 
-	IChunkRenderer ChunkRenderer = new ChunkRendererRLE3();
+	IChunkRenderer chunkRenderer = new ChunkRendererRLE3();
 	Vector3i lastPosition = new Vector3i(0, 0, 0);
 
 	public bool firstTime = true;
@@ -100,7 +100,7 @@ public class TerrainLoader : MonoBehaviour {
 	{
 		Vector3i chunkId = chunk.Origin;
 		var chunkName = "Chunk " + chunkId;
-		var chunkMesh = ChunkRenderer.Render(chunk);
+		var chunkMesh = chunkRenderer.Render(chunk);
 		
 		FGWorker.Job job = () => {
 			ChunkLoader chunkLoader = null;

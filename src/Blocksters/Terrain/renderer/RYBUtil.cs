@@ -7,7 +7,7 @@ namespace Blocksters.Terrain.renderer
 	public static class RYBUtil
 	{
 		// The colour wheel's twelve colours as (red, yellow).
-		public static readonly Vector2[] RGBEnc = {
+		public static readonly Vector2[] RYBEnc = {
 			new Vector2(15, 0), new Vector2(15, 7), new Vector2(15, 15), new Vector2(7, 15),
 			new Vector2(0, 15), new Vector2(0, 11), new Vector2(0, 7), new Vector2(0, 3),
 			new Vector2(0, 0), new Vector2(3, 0), new Vector2(7, 0), new Vector2(11, 0)
