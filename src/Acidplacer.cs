@@ -5,9 +5,6 @@ using Blocksters.MathLib;
 
 using UnityEngine;
 
-using InvGameItem = InvGameItem;
-using InvBaseItem = InvBaseItem;
-
 /// <summary>
 /// Bucket that pours acid, then starts an Acid object at the poured block.
 /// </summary>
@@ -26,13 +23,12 @@ public class AcidPlacer : BucketPlacer
 
         world[placePos.X, placePos.Y, placePos.Z] = block;
 
-        var AcidTool = new GameObject("Acid");
-        AcidTool.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
-        AcidTool.AddComponent<Acid>();
-        var acidComp = AcidTool.GetComponent<Acid>();
+        var acidObject = new GameObject("Acid");
+        acidObject.transform.position = new Vector3(placePos.X, placePos.Y, placePos.Z);
+        var acid = acidObject.AddComponent<Acid>();
         // Set right after AddComponent; Start runs later, so the speed is in place before the
         // first tick.
-        acidComp.acidSpeed = acidSpeed;
+        acid.acidSpeed = acidSpeed;
 
 
         CollectBucket(placePos);

@@ -13,7 +13,7 @@ public class DieAtNight : MonoBehaviour
     IWorld world;
     DayTimeManager timeManager;
     GameObject burnEffect;
-    Health eh;
+    Health health;
     public GameObject fireEffect;
     BehaviourController controller;
     int exp;
@@ -30,7 +30,7 @@ public class DieAtNight : MonoBehaviour
         controller = gameObject.GetComponent<BehaviourController>();
         // Keeps the original reward so StopBurn can restore it after burning has set it to zero.
         exp = controller.experienceGain;
-        eh = gameObject.GetComponent<Health>();
+        health = gameObject.GetComponent<Health>();
 
         StartCoroutine(CustomUpdate());
     }
@@ -43,11 +43,10 @@ public class DieAtNight : MonoBehaviour
             Vector3i voxel = Vector3i.Floor(transform.position);
 
             Block block = world[voxel];
-            BlockLight bllight = block.light;
 
-            Color32 light = toRGB(bllight);
+            Color32 light = toRGB(block.light);
             // Dead mobs are never burned, so they never lose their reward after death.
-            if (!InRange(MinLight, MaxLight, light) && !eh.IsDead())
+            if (!InRange(MinLight, MaxLight, light) && !health.IsDead())
             {
 
                 BurnMob();
@@ -71,7 +70,7 @@ public class DieAtNight : MonoBehaviour
             burnEffect.transform.parent = transform;
         }
         // Damage is passed as a negative adjustment, which Health adds to its current health.
-        eh.Attacked(-damage, false, InvEffect.Identifier.Fire);
+        health.Attacked(-damage, false, InvEffect.Identifier.Fire);
 
         if (controller.experienceGain > 0)
             controller.experienceGain = 0;
@@ -86,7 +85,7 @@ public class DieAtNight : MonoBehaviour
         // while the mob is alive, so one killed while burning keeps a reward of zero.
         if (controller.experienceGain > 0)
             exp = controller.experienceGain;
-        else if (!eh.IsDead())
+        else if (!health.IsDead())
             controller.experienceGain = exp;
         }
 
@@ -94,7 +93,7 @@ public class DieAtNight : MonoBehaviour
         {
         Color sun = timeManager.realSun;
         // Block light plus the sun scaled by the S channel, times 16, clamped to 255.
-        return new Color32((byte)Mathf.Min(255, (light.R + sun.r * light.S) * 16), (byte)Mathf.Min(255, (light.G + sun.g * light.S) * 16), (byte)Mathf.Min(255, (light.B + sun.b * light.S) * 16), (byte)255);
+        return new Color32((byte)Mathf.Min(255, (light.R + sun.r * light.S) * 16), (byte)Mathf.Min(255, (light.G + sun.g * light.S) * 16), (byte)Mathf.Min(255, (light.B + sun.b * light.S) * 16), 255);
         }
 
 
