@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Lightning of the weather; GameSettings only holds it.
+// Lightning of the weather; GameSettings only holds it. The flash itself is rendering, not rebuilt.
 public class Thunder : MonoBehaviour
 {
 }
